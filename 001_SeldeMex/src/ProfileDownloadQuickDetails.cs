@@ -1,0 +1,16 @@
+using System;
+using GarreDex.Db;
+
+namespace SeldeMex
+{
+	/// <summary>
+	/// Both columns are free strings stored as given, with no validation here.
+	/// </summary>
+	[Android.Runtime.PreserveAttribute(AllMembers = true)]
+	public class ProfileDownloadQuickDetails : LocalDBEntity
+	{
+		public String AccessType { get; set; }
+
+		public String PictureNameSuffix { get; set; }
+	}
+}

@@ -88,7 +88,7 @@ namespace SeldeMex
             {
                 return InstApp.AppServiceRootUrl;
             }
-            return "https://appservice.example/";
+            return System.Environment.GetEnvironmentVariable("GB_APPSERVICE_ROOT") ?? "https://appservice.example/";
         }
 
         /// <summary>
@@ -278,13 +278,13 @@ namespace SeldeMex
                     {
                         ResultCode = 401;
                         Intent ie = new Intent(Android.App.Application.Context, InstApp.TypeAppService);
-                        ie.PutExtra("Action", "Logout");
+                        ie.PutExtra(StarterService.ServiceCmdKey, StringTable.Get(3156));
                         InstApp.InitService(ie);
                     }
                     else if (relogResult == 280)
                     {
                         Intent ie = new Intent(Android.App.Application.Context, InstApp.TypeAppService);
-                        ie.PutExtra("Action", "Logout");
+                        ie.PutExtra(StarterService.ServiceCmdKey, StringTable.Get(3156));
                         InstApp.InitService(ie);
                     }
                 }
@@ -292,7 +292,7 @@ namespace SeldeMex
                 {
                     ResultCode = 401;
                     Intent ie = new Intent(Android.App.Application.Context, InstApp.TypeAppService);
-                    ie.PutExtra("Action", "Logout");
+                    ie.PutExtra(StarterService.ServiceCmdKey, StringTable.Get(3156));
                     InstApp.InitService(ie);
                 }
                 else if (wee.Response != null && (int)(wee.Response as HttpWebResponse).StatusCode == 404 && NeedsAppService(ApiName))

@@ -17,6 +17,7 @@ namespace SeldeMex
         public string token;
         public string lsuid;
         public int lsgid;
+        private const string _SDKAppIds = "SDKAppIds";
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public ApiCustomLogin(Instance inst)

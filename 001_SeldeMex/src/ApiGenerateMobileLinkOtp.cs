@@ -11,7 +11,7 @@ namespace SeldeMex
         private string requestId;
         private Instance inst;
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public ApiGenerateMobileLinkOtp(Instance inst) : base(inst) { this.inst = inst; ApiName = Global._ApiGenerateMobileLinkOtp; }
+        public ApiGenerateMobileLinkOtp(Instance inst) : base(inst) { this.inst = inst; ApiName = Global.ApiGenerateMobileLinkOtp; }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override Windows.Data.Json.JsonObject GetJsonInput()

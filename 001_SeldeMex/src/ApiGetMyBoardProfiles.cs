@@ -1,6 +1,7 @@
 using Android;
 using Android.App;
 using Android.Content;
+using Android.Support.V4.Content;
 using Android.Database;
 using Android.Net;
 using Android.OS;
@@ -13,6 +14,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Windows.Data.Json;
+using Microsoft.WindowsAzure.MobileServices;
 using static Android.Views.View;
 
 namespace SeldeMex

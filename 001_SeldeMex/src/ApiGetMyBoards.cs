@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Windows.Data.Json;
+using Microsoft.WindowsAzure.MobileServices;
 using static Android.Views.View;
 
 namespace SeldeMex

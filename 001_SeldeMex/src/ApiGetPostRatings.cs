@@ -3,6 +3,7 @@ using Android.Support.V7.Widget;
 using System;
 using System.Runtime.CompilerServices;
 using Windows.Data.Json;
+using Microsoft.WindowsAzure.MobileServices;
 
 namespace SeldeMex
 {

@@ -4,6 +4,7 @@ using Android.Gms.Analytics;
 using GalaSoft.MvvmLight.Views;
 using System.Runtime.CompilerServices;
 using Windows.Data.Json;
+using Microsoft.WindowsAzure.MobileServices;
 
 namespace SeldeMex
 {

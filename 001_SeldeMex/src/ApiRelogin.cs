@@ -30,7 +30,7 @@ namespace SeldeMex
         public override JsonObject GetJsonInput()
         {
             JsonObject v = new JsonObject();
-            v.Add(WindowsCE.NLS.Get("apiInputUserId"), JsonValue.CreateStringValue(userId));
+            v.Add(WindowsCE.NLS.Get("apiInputLoginId"), JsonValue.CreateStringValue(userId));
             v.Add(WindowsCE.NLS.Get("apiInputPassword"), JsonValue.CreateStringValue(password)); //"pw"
             v.Add(WindowsCE.NLS.Get("apiInputAv"), JsonValue.CreateNumberValue(av)); //"av"
             v.Add(WindowsCE.NLS.Get("apiInputType"), JsonValue.CreateNumberValue(1)); //"type"

@@ -11,7 +11,7 @@ namespace SeldeMex
     /// One row per board in the local SQLite store. Most fields start at their type defaults, so a
     /// new row has no name, no unread posts and DateTime.MinValue timestamps until filled.
     /// </summary>
-    [Preserve(AllMembers = true)]
+    [Android.Runtime.Preserve(AllMembers = true)]
     public class Board : LocalDBEntity
     {
 
@@ -35,6 +35,7 @@ namespace SeldeMex
 
         private int _TotalUnread = 0;
 
+        [Column("UnreadCount")]
         public int TotalUnread
         {
             get { return _TotalUnread; }
@@ -44,6 +45,7 @@ namespace SeldeMex
 
         private DateTime _LatestPostDatetime = default(DateTime);
 
+        [Column("LastPostAt")]
         public DateTime LatestPostDatetime
         {
             get { return _LatestPostDatetime; }
@@ -52,6 +54,7 @@ namespace SeldeMex
 
 
         private string _LatestPostLine = default(string);
+        [Column("LastPostExcerpt")]
         public string LatestPostLine
         {
             get { return _LatestPostLine; }
@@ -59,6 +62,7 @@ namespace SeldeMex
         }
 
         private int _LatestPostId = 0;
+        [Column("LastPostQuickDetailId")]
         public int LatestPostId
         {
             get { return _LatestPostId; }
@@ -170,6 +174,19 @@ namespace SeldeMex
         {
             get { return _IsProfileUpdated; }
             set { _IsProfileUpdated = value; }
+        }
+
+        public string Name { get; set; }
+        public string Category { get; set; }
+        public int UserRole { get; set; }
+
+        /// <summary>
+        /// Stored beside Key with the same value, for statements that name the board by BoardId.
+        /// </summary>
+        public string BoardId
+        {
+            get { return Key; }
+            set { }
         }
 
         private bool _IsPictureUpdated = false;

@@ -12,7 +12,7 @@ namespace SeldeMex
     /// Profile text travels as JSON with each text field base64-encoded UTF-8, so any characters
     /// survive; the version field alone stays plain text.
     /// </summary>
-    [Preserve(AllMembers = true)]
+    [Android.Runtime.Preserve(AllMembers = true)]
     public class BoardProfileDoc
     {
         /// <summary>

@@ -3,7 +3,7 @@ using Android.Runtime;
 
 namespace SeldeMex
 {
-    [Preserve(AllMembers = true)]
+    [Android.Runtime.Preserve(AllMembers = true)]
     public class BoardProfileUpdateQueue : LocalDBEntity
     {
         /// <summary>

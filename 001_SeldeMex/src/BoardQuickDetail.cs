@@ -11,7 +11,7 @@ namespace SeldeMex
     /// Row shape shared with Board for its listing columns, but without the subscription, storage
     /// and sync flags, so copying between the two only covers the fields they both have.
     /// </summary>
-    [Preserve(AllMembers = true)]
+    [Android.Runtime.Preserve(AllMembers = true)]
     public class BoardQuickDetail : LocalDBEntity
     {
         private int _Type = 0;
@@ -34,6 +34,7 @@ namespace SeldeMex
 
         private int _TotalUnread = 0;
 
+        [Column("UnreadCount")]
         public int TotalUnread
         {
             get { return _TotalUnread; }
@@ -43,6 +44,7 @@ namespace SeldeMex
 
         private DateTime _LatestPostDatetime = default(DateTime);
 
+        [Column("LastPostAt")]
         public DateTime LatestPostDatetime
         {
             get { return _LatestPostDatetime; }
@@ -51,6 +53,7 @@ namespace SeldeMex
 
 
         private string _LatestPostLine = default(string);
+        [Column("LastPostExcerpt")]
         public string LatestPostLine
         {
             get { return _LatestPostLine; }
@@ -59,6 +62,7 @@ namespace SeldeMex
 
         private int _LatestPostId = 0;
 
+        [Column("LastPostQuickDetailId")]
         public int LatestPostId
         {
             get { return _LatestPostId; }

@@ -134,6 +134,8 @@ namespace SeldeMex
                     db.CreateIndex("PostFields", "Key", true);
                     db.CreateIndex("PostFields", "PostKey", false);
 
+                    db.CreateTable<NewPostSummary>();
+
                     // LastSyncAt is set 360 seconds in the past, which is more than the 300-second
                     // interval, so the first sync check finds it already due.
                     SyncState ss = new SyncState()
@@ -312,7 +314,7 @@ namespace SeldeMex
                     ID = id
                 };
 
-                return db.Delete<T>(item);
+                return db.Delete(item);
             }
         }
 
@@ -320,7 +322,7 @@ namespace SeldeMex
         {
             lock (dbLock)
             {
-                return db.Delete<T>(item);
+                return db.Delete(item);
             }
         }
 

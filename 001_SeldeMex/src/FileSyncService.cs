@@ -267,6 +267,10 @@ namespace SeldeMex
             UserId = inst.LoggedInUserId;
         }
 
+        private const string TaskCmd = StarterService.ServiceCmdKey;
+        private const string CmdAdd = "downloadmedia";
+        private const string CmdCancel = "cancel";
+
         public override StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId)
         {
             string cmd = intent.GetStringExtra(TaskCmd);

@@ -265,6 +265,23 @@ namespace SeldeMex
         // Local api
         public const string LocalApiDeletePosts = "DeleteLocalPosts";
 
+        // Extras of the completion broadcasts
+        public const string ExtraCode = "code";
+        public const string ExtraKey = "key";
+        public const string ExtraParam = "param";
+        public const string ExtraParamSuppressRetry = "suppressRetry";
+
+        // Local database file name and schema status per user
+        public const string EmailDomainWithDotNet = "@";
+        public const string ProfileKeys = "ProfileKeys";
+        public const string DBInitStatusPrefix = "DBInitStatus";
+        public const string DBInitStatusCompleteKey = "Complete";
+        public const string InitStage_One = "StageOne";
+        public const string InitStage_Two = "StageTwo";
+        public const string InitStage_Three = "StageThree";
+
+        public const string PREFERENCE_GROUP_AUTO_INSTALL = "AutoInstall";
+
         #endregion
 
         #region static method
@@ -790,7 +807,7 @@ namespace SeldeMex
             {
                 userId = account.Username;
                 // The indexer throws if an account has no Password property.
-                password = account.Properties["Password"];
+                password = account.Properties["ê¦ç±µó¨¤ó¦ðº«ñÃô"];
             }
         }
 
@@ -827,7 +844,7 @@ namespace SeldeMex
             {
                 if (account.Username == loggedInUserId)
                 {
-                    account.Properties["Password"] = newPassword;
+                    account.Properties["ê¦ç±µó¨¤ó¦ðº«ñÃô"] = newPassword;
                     // The changed account is saved back under the same service id, and only the
                     // first account whose username matches is updated.
                     AccountStore.Create(Android.App.Application.Context).Save(account, ApplicationId);

@@ -389,6 +389,22 @@ namespace SeldeMex
         public string LastOpenedBoardId;
         public int LastOpenedBoardPostCount;
 
+        // Broadcast actions of the sync service
+        public readonly string BROADCAST_SYNCRONIZATION_SERVICE_STOPPED = "BROADCAST_SYNCRONIZATION_SERVICE_STOPPED";
+        public readonly string BROADCAST_REFRESH_POSTS = "BROADCAST_REFRESH_POSTS";
+        public readonly string BROADCAST_REFRESH_BOARDS = "BROADCAST_REFRESH_BOARDS";
+        public readonly string BROADCAST_REFRESH_PROFILEPIC = "BROADCAST_REFRESH_PROFILEPIC";
+        public readonly string BROADCAST_BOARD_NAME_CHANGED = "BROADCAST_BOARD_NAME_CHANGED";
+        public readonly string BROADCAST_BOARD_TYPE_CHANGED = "BROADCAST_BOARD_TYPE_CHANGED";
+        public readonly string BROADCAST_FOLLOW_BOARD_COMPLETED = "BROADCAST_FOLLOW_BOARD_COMPLETED";
+        public readonly string TEXT_POST_RECEIVED = "TEXT_POST_RECEIVED";
+
+        /// <summary>
+        /// Root of the blob storage that holds post items and board pictures; the setting
+        /// GB_STORAGE_ROOT points it elsewhere.
+        /// </summary>
+        public readonly string AzureBaseUri = System.Environment.GetEnvironmentVariable("GB_STORAGE_ROOT") ?? Global.EPOpenStorage;
+
         private bool isStartupTasksCompleted = false;
         public bool IsSyncCallInProgress = false;
 
@@ -727,6 +743,7 @@ namespace SeldeMex
             // Every started service receives the current user id as an extra; it is empty when no
             // one is signed in.
             intent.PutExtra("/2ô", LoggedInUserId);
+            intent.PutExtra(StringTable.Get(652), LoggedInUserId);
             ((Context)App).StartService(intent);
         }
 

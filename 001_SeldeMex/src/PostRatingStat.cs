@@ -9,6 +9,7 @@ namespace SeldeMex
 		public String BoardId { get; set; }
 
 		public String Version { get; set; }
+		public String PostKey { get; set; }
 
 		public DateTime AsOn { get; set; }
 

@@ -247,6 +247,10 @@ namespace SeldeMex
             UserId = inst.LoggedInUserId;
         }
 
+        private const string TaskCmd = "cmd";
+        private const string CmdAdd = "run";
+        private const string CmdCancel = "cancel";
+
         public override StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId)
         {
             string cmd = intent.GetStringExtra(TaskCmd);

@@ -107,7 +107,7 @@ namespace SeldeMex
 
             // Setting loggin detail for which the service was called
 
-            requestedUserId = intent.GetStringExtra("userId");
+            requestedUserId = intent.GetStringExtra(Constants.Userkey);
 
             // A missing or empty userId extra means the current user is assumed. This makes the
             // check below pass for those intents.

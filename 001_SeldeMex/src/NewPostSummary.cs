@@ -1,0 +1,10 @@
+using GarreDex.Db;
+
+namespace SeldeMex
+{
+	[Android.Runtime.PreserveAttribute(AllMembers = true)]
+	public class NewPostSummary : LocalDBEntity
+	{
+		public int TotalUnread { get; set; }
+	}
+}

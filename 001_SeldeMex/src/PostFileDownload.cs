@@ -1,0 +1,9 @@
+using GarreDex.Db;
+
+namespace SeldeMex
+{
+	[Android.Runtime.PreserveAttribute(AllMembers = true)]
+	public class PostFileDownload : LocalDBEntity
+	{
+	}
+}

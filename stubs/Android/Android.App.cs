@@ -1,0 +1,367 @@
+// Stand-in for the Android platform: Android.App (application, services, pending intents, alarms, notifications).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Android.Content;
+using Android.Content.PM;
+using Android.Database;
+using Android.OS;
+using Android.Runtime;
+
+namespace Android.App
+{
+	public class Application : ContextWrapper
+	{
+		public Application()
+		{
+		}
+
+		protected Application(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+		{
+		}
+
+		/// <summary>The running application (Phone.Boot sets it).</summary>
+		public static Context Context
+		{
+			get { return Phone.Application; }
+		}
+
+		public virtual void OnCreate()
+		{
+		}
+	}
+
+	public enum StartCommandResult
+	{
+		StickyCompatibility = 0,
+		Sticky = 1,
+		NotSticky = 2,
+		RedeliverIntent = 3,
+	}
+
+	[Flags]
+	public enum StartCommandFlags
+	{
+		Redelivery = 1,
+		Retry = 2,
+	}
+
+	/// <summary>Created by Phone on the first StartService of its type, called on the main thread.</summary>
+	public abstract class Service : ContextWrapper
+	{
+		internal int LastStartId;
+
+		protected Service()
+		{
+		}
+
+		protected Service(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+		{
+		}
+
+		public Application Application
+		{
+			get { return Phone.Application; }
+		}
+
+		public virtual void OnCreate()
+		{
+		}
+
+		public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId)
+		{
+			return StartCommandResult.Sticky;
+		}
+
+		public abstract IBinder OnBind(Intent intent);
+
+		public virtual void OnDestroy()
+		{
+		}
+
+		public void StopSelf()
+		{
+			Phone.StopService(this, -1);
+		}
+
+		public void StopSelf(int startId)
+		{
+			Phone.StopService(this, startId);
+		}
+	}
+
+	/// <summary>Handles its intents one after another on its own worker thread, then stops itself.</summary>
+	public abstract class IntentService : Service
+	{
+		readonly string name;
+		Looper worker;
+
+		protected IntentService() : this(null)
+		{
+		}
+
+		protected IntentService(string name)
+		{
+			this.name = name;
+		}
+
+		public override void OnCreate()
+		{
+			base.OnCreate();
+			using (var ready = new ManualResetEventSlim())
+			{
+				var thread = new Thread(() =>
+				{
+					Looper.Prepare();
+					worker = Looper.MyLooper();
+					ready.Set();
+					Looper.Loop();
+				});
+				thread.Name = "IntentService[" + name + "]";
+				thread.IsBackground = true;
+				thread.Start();
+				ready.Wait();
+			}
+		}
+
+		public override StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId)
+		{
+			worker.Enqueue(() =>
+			{
+				try
+				{
+					OnHandleIntent(intent);
+				}
+				finally
+				{
+					StopSelf(startId);
+				}
+			}, 0, null);
+			return StartCommandResult.NotSticky;
+		}
+
+		public override IBinder OnBind(Intent intent)
+		{
+			return null;
+		}
+
+		public override void OnDestroy()
+		{
+			worker.Quit();
+		}
+
+		protected abstract void OnHandleIntent(Intent intent);
+	}
+
+	public class Activity : ContextWrapper
+	{
+		public ICursor ManagedQuery(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
+		{
+			return ContentResolver.Query(uri, projection, selection, selectionArgs, sortOrder);
+		}
+	}
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
+	public sealed class ServiceAttribute : Attribute
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class IntentFilterAttribute : Attribute
+	{
+		public IntentFilterAttribute(string[] actions)
+		{
+			Actions = actions;
+		}
+
+		public string[] Actions { get; }
+		public int Priority { get; set; }
+	}
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
+	public sealed class ApplicationAttribute : Attribute
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
+	public sealed class ActivityAttribute : Attribute
+	{
+		public string Label { get; set; }
+		public string Icon { get; set; }
+		public string Theme { get; set; }
+		public bool MainLauncher { get; set; }
+		public ScreenOrientation ScreenOrientation { get; set; } = ScreenOrientation.Unspecified;
+		public LaunchMode LaunchMode { get; set; }
+	}
+
+	[Flags]
+	public enum PendingIntentFlags
+	{
+		Immutable = 0x4000000,
+		UpdateCurrent = 0x8000000,
+		CancelCurrent = 0x10000000,
+		NoCreate = 0x20000000,
+		OneShot = 0x40000000,
+	}
+
+	/// <summary>
+	/// A kept (kind, request code, intent) triple; asking again with an equal intent (action and
+	/// component, not extras) gives the same object until it is cancelled.
+	/// </summary>
+	public sealed class PendingIntent : Java.Lang.Object
+	{
+		enum Kind
+		{
+			Broadcast,
+			Service,
+		}
+
+		readonly Kind kind;
+		readonly int requestCode;
+		Intent intent;
+		bool cancelled;
+
+		PendingIntent(Kind kind, int requestCode, Intent intent)
+		{
+			this.kind = kind;
+			this.requestCode = requestCode;
+			this.intent = intent;
+		}
+
+		public static PendingIntent GetService(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
+		{
+			return Get(Kind.Service, requestCode, intent, flags);
+		}
+
+		public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
+		{
+			return Get(Kind.Broadcast, requestCode, intent, flags);
+		}
+
+		static PendingIntent Get(Kind kind, int requestCode, Intent intent, PendingIntentFlags flags)
+		{
+			lock (Phone.Sync)
+			{
+				PendingIntent existing = Phone.PendingIntents.FirstOrDefault(p => p.kind == kind && p.requestCode == requestCode && p.intent.FilterEquals(intent));
+				if ((flags & PendingIntentFlags.NoCreate) != 0)
+				{
+					return existing;
+				}
+				if (existing != null && (flags & PendingIntentFlags.CancelCurrent) != 0)
+				{
+					existing.Cancel();
+					existing = null;
+				}
+				if (existing != null)
+				{
+					if ((flags & PendingIntentFlags.UpdateCurrent) != 0)
+					{
+						existing.intent = new Intent(intent);
+					}
+					return existing;
+				}
+				var created = new PendingIntent(kind, requestCode, new Intent(intent));
+				Phone.PendingIntents.Add(created);
+				return created;
+			}
+		}
+
+		public void Cancel()
+		{
+			lock (Phone.Sync)
+			{
+				cancelled = true;
+				Phone.PendingIntents.Remove(this);
+			}
+		}
+
+		public void Send()
+		{
+			if (cancelled)
+			{
+				return;
+			}
+			if (kind == Kind.Service)
+			{
+				Phone.StartService(new Intent(intent));
+			}
+			else
+			{
+				Phone.Broadcast(new Intent(intent));
+			}
+		}
+	}
+
+	public enum AlarmType
+	{
+		RtcWakeup = 0,
+		Rtc = 1,
+		ElapsedRealtimeWakeup = 2,
+		ElapsedRealtime = 3,
+	}
+
+	/// <summary>Alarms are kept in Phone.Alarms and fire their PendingIntent on the main thread when due.</summary>
+	public sealed class AlarmManager : Java.Lang.Object
+	{
+		internal AlarmManager()
+		{
+		}
+
+		public void Set(AlarmType type, long triggerAtMillis, PendingIntent operation)
+		{
+			Phone.SetAlarm(type, triggerAtMillis, 0, operation);
+		}
+
+		public void SetRepeating(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation)
+		{
+			Phone.SetAlarm(type, triggerAtMillis, intervalMillis, operation);
+		}
+
+		public void SetInexactRepeating(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation)
+		{
+			Phone.SetAlarm(type, triggerAtMillis, intervalMillis, operation);
+		}
+
+		public void Cancel(PendingIntent operation)
+		{
+			Phone.CancelAlarm(operation);
+		}
+	}
+
+	public class Notification : Java.Lang.Object, IParcelable
+	{
+	}
+
+	/// <summary>Posted notifications are kept in Phone.Notifications by id.</summary>
+	public sealed class NotificationManager : Java.Lang.Object
+	{
+		internal NotificationManager()
+		{
+		}
+
+		public void Notify(int id, Notification notification)
+		{
+			lock (Phone.Sync)
+			{
+				Phone.NotificationMap[id] = notification;
+			}
+		}
+
+		public void Cancel(int id)
+		{
+			lock (Phone.Sync)
+			{
+				Phone.NotificationMap.Remove(id);
+			}
+		}
+
+		public void CancelAll()
+		{
+			lock (Phone.Sync)
+			{
+				Phone.NotificationMap.Clear();
+			}
+		}
+	}
+}

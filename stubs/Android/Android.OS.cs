@@ -1,0 +1,306 @@
+// Stand-in for the Android platform: Android.OS (message loops, bundles, build info, storage, power).
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using Android.Content;
+using Android.Runtime;
+
+namespace Android.OS
+{
+	public interface IParcelable : IJavaObject
+	{
+	}
+
+	public interface IBinder : IJavaObject
+	{
+	}
+
+	/// <summary>A thread's message queue: actions run in time order, each after its delay.</summary>
+	public sealed class Looper : Java.Lang.Object
+	{
+		[ThreadStatic]
+		static Looper current;
+
+		sealed class Message
+		{
+			public long When;
+			public long Seq;
+			public Action Action;
+			public object Token;
+		}
+
+		readonly List<Message> queue = new List<Message>();
+		long seq;
+		bool quitting;
+
+		Looper()
+		{
+			Thread = Thread.CurrentThread;
+		}
+
+		public Thread Thread { get; }
+
+		public static Looper MainLooper
+		{
+			get { return Phone.MainLooper; }
+		}
+
+		public static void Prepare()
+		{
+			if (current != null)
+			{
+				throw new InvalidOperationException("Only one Looper may be created per thread");
+			}
+			current = new Looper();
+		}
+
+		public static Looper MyLooper()
+		{
+			return current;
+		}
+
+		public static void Loop()
+		{
+			Looper looper = current;
+			while (true)
+			{
+				Message next;
+				lock (looper.queue)
+				{
+					while (true)
+					{
+						if (looper.quitting)
+						{
+							return;
+						}
+						long now = System.Environment.TickCount64;
+						if (looper.queue.Count > 0 && looper.queue[0].When <= now)
+						{
+							next = looper.queue[0];
+							looper.queue.RemoveAt(0);
+							break;
+						}
+						if (looper.queue.Count == 0)
+						{
+							Monitor.Wait(looper.queue);
+						}
+						else
+						{
+							Monitor.Wait(looper.queue, (int)Math.Min(int.MaxValue, looper.queue[0].When - now));
+						}
+					}
+				}
+				try
+				{
+					next.Action();
+				}
+				catch (Exception e)
+				{
+					Phone.Crash(e);
+				}
+			}
+		}
+
+		public void Quit()
+		{
+			lock (queue)
+			{
+				quitting = true;
+				queue.Clear();
+				Monitor.PulseAll(queue);
+			}
+		}
+
+		internal bool Enqueue(Action action, long delayMillis, object token)
+		{
+			lock (queue)
+			{
+				if (quitting)
+				{
+					return false;
+				}
+				var message = new Message { When = System.Environment.TickCount64 + Math.Max(0, delayMillis), Seq = seq++, Action = action, Token = token };
+				int index = queue.FindIndex(m => m.When > message.When);
+				queue.Insert(index < 0 ? queue.Count : index, message);
+				Monitor.PulseAll(queue);
+				return true;
+			}
+		}
+
+		internal void RemoveCallbacks(object token)
+		{
+			lock (queue)
+			{
+				queue.RemoveAll(m => m.Token == token);
+			}
+		}
+	}
+
+	public class Handler : Java.Lang.Object
+	{
+		public Handler() : this(Looper.MyLooper() ?? throw new InvalidOperationException("Can't create handler inside thread that has not called Looper.Prepare()"))
+		{
+		}
+
+		public Handler(Looper looper)
+		{
+			Looper = looper;
+		}
+
+		public Looper Looper { get; }
+
+		public bool Post(Action action)
+		{
+			return Looper.Enqueue(action, 0, action);
+		}
+
+		public bool PostDelayed(Action action, long delayMillis)
+		{
+			return Looper.Enqueue(action, delayMillis, action);
+		}
+	}
+
+	public static class SystemClock
+	{
+		public static long ElapsedRealtime()
+		{
+			return System.Environment.TickCount64;
+		}
+	}
+
+	/// <summary>Typed key/value map; the values are kept as the objects put.</summary>
+	public sealed class Bundle : Java.Lang.Object, IParcelable
+	{
+		internal readonly Dictionary<string, object> Map = new Dictionary<string, object>();
+
+		public Bundle()
+		{
+		}
+
+		public Bundle(Bundle other)
+		{
+			foreach (var entry in other.Map)
+			{
+				Map[entry.Key] = entry.Value;
+			}
+		}
+
+		internal T Get<T>(string key, T defaultValue)
+		{
+			object value;
+			return Map.TryGetValue(key, out value) && value is T ? (T)value : defaultValue;
+		}
+	}
+
+	public enum BuildVersionCodes
+	{
+		Base = 1,
+		Donut = 4,
+		Eclair = 5,
+		Froyo = 8,
+		Gingerbread = 9,
+		Honeycomb = 11,
+		HoneycombMr1 = 12,
+		HoneycombMr2 = 13,
+		IceCreamSandwich = 14,
+		JellyBean = 16,
+		JellyBeanMr1 = 17,
+		JellyBeanMr2 = 18,
+		Kitkat = 19,
+		Lollipop = 21,
+		LollipopMr1 = 22,
+		M = 23,
+		N = 24,
+		NMr1 = 25,
+		O = 26,
+		OMr1 = 27,
+		P = 28,
+	}
+
+	public static class Build
+	{
+		public static class VERSION
+		{
+			public static BuildVersionCodes SdkInt
+			{
+				get { return Phone.SdkInt; }
+			}
+		}
+	}
+
+	public static class Environment
+	{
+		/// <summary>The shared ("sd card") storage: a folder of the phone's data dir.</summary>
+		public static Java.IO.File ExternalStorageDirectory
+		{
+			get { return new Java.IO.File(Phone.Folder("sdcard")); }
+		}
+	}
+
+	[Flags]
+	public enum WakeLockFlags
+	{
+		Partial = 1,
+		ScreenDim = 6,
+		ScreenBright = 10,
+		Full = 26,
+		AcquireCausesWakeup = 0x10000000,
+		OnAfterRelease = 0x20000000,
+	}
+
+	public sealed class PowerManager : Java.Lang.Object
+	{
+		internal PowerManager()
+		{
+		}
+
+		public static PowerManager FromContext(Context context)
+		{
+			return (PowerManager)context.GetSystemService(Context.PowerService);
+		}
+
+		public WakeLock NewWakeLock(WakeLockFlags levelAndFlags, string tag)
+		{
+			return new WakeLock(tag);
+		}
+
+		/// <summary>A counted lock; Phone.HeldWakeLocks lists those held.</summary>
+		public sealed class WakeLock : Java.Lang.Object
+		{
+			int count;
+
+			internal WakeLock(string tag)
+			{
+				Tag = tag;
+			}
+
+			public string Tag { get; }
+
+			public void Acquire()
+			{
+				lock (Phone.Sync)
+				{
+					if (count++ == 0)
+					{
+						Phone.WakeLockList.Add(this);
+					}
+				}
+			}
+
+			public void Release()
+			{
+				lock (Phone.Sync)
+				{
+					if (count == 0)
+					{
+						throw new InvalidOperationException("WakeLock under-locked " + Tag);
+					}
+					if (--count == 0)
+					{
+						Phone.WakeLockList.Remove(this);
+					}
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,549 @@
+// Stand-in for the Android platform: Android.Runtime, and Phone, the one holder of the stand-in phone's state.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.Net;
+using Android.OS;
+
+namespace Android.Runtime
+{
+	public interface IJavaObject : IDisposable
+	{
+		IntPtr Handle { get; }
+	}
+
+	public enum JniHandleOwnership
+	{
+		DoNotTransfer = 0,
+		TransferLocalRef = 1,
+		TransferGlobalRef = 2,
+	}
+
+	[AttributeUsage(AttributeTargets.All)]
+	public sealed class PreserveAttribute : Attribute
+	{
+		public bool AllMembers { get; set; }
+		public bool Conditional { get; set; }
+	}
+
+	public static class ResourceIdManager
+	{
+		public static void UpdateIdValues()
+		{
+		}
+	}
+
+	/// <summary>
+	/// The stand-in phone's runtime: data folder, package, the running application, the app
+	/// assemblies whose attributes form the manifest, and everything the system keeps for the app
+	/// (receivers, services, alarms, notifications, wake locks, component states, connectivity)
+	/// plus the one main thread. A host sets DataDir/PackageName/AppAssemblies, then calls Boot.
+	/// </summary>
+	public static class Phone
+	{
+		internal static readonly object Sync = new object();
+		static string dataDir;
+		static Looper mainLooper;
+		static bool online = true;
+		static List<ManifestReceiver> manifestReceivers;
+		static int manifestAssemblyCount;
+		internal static readonly List<RegisteredReceiver> Receivers = new List<RegisteredReceiver>();
+		internal static readonly Dictionary<Type, Service> Services = new Dictionary<Type, Service>();
+		internal static readonly List<PendingIntent> PendingIntents = new List<PendingIntent>();
+		internal static readonly List<Alarm> AlarmList = new List<Alarm>();
+		internal static readonly Dictionary<int, Notification> NotificationMap = new Dictionary<int, Notification>();
+		internal static readonly List<PowerManager.WakeLock> WakeLockList = new List<PowerManager.WakeLock>();
+		internal static readonly Dictionary<string, ComponentEnabledState> ComponentStates = new Dictionary<string, ComponentEnabledState>();
+		internal static readonly Dictionary<string, SharedPreferences> Preferences = new Dictionary<string, SharedPreferences>();
+
+		public static string DataDir
+		{
+			get
+			{
+				lock (Sync)
+				{
+					if (dataDir == null)
+					{
+						dataDir = System.Environment.GetEnvironmentVariable("GB_DEVICE_DIR");
+						if (string.IsNullOrEmpty(dataDir))
+						{
+							dataDir = Path.Combine(Path.GetTempPath(), "stand-in-phone");
+						}
+					}
+					Directory.CreateDirectory(dataDir);
+					return dataDir;
+				}
+			}
+			set
+			{
+				lock (Sync)
+				{
+					dataDir = value;
+					Preferences.Clear();
+				}
+			}
+		}
+
+		public static string PackageName { get; set; } = "app.package";
+		public static string VersionName { get; set; } = "1.0";
+		public static int VersionCode { get; set; } = 1;
+		public static BuildVersionCodes SdkInt { get; set; } = BuildVersionCodes.OMr1;
+		public static int ScreenWidth { get; set; } = 1080;
+		public static int ScreenHeight { get; set; } = 1920;
+
+		public static List<Assembly> AppAssemblies { get; } = new List<Assembly>();
+
+		public static Application Application { get; private set; }
+
+		/// <summary>Folder under the data dir, created on first use.</summary>
+		public static string Folder(string name)
+		{
+			string path = Path.Combine(DataDir, name);
+			Directory.CreateDirectory(path);
+			return path;
+		}
+
+		/// <summary>
+		/// Starts the main thread, creates the application of the given type on it and runs its
+		/// OnCreate. If no app assembly was added, the application's assembly and the assemblies
+		/// it references that build on Mono.Android are scanned for the manifest.
+		/// </summary>
+		public static Application Boot(Type applicationType)
+		{
+			lock (Sync)
+			{
+				if (AppAssemblies.Count == 0)
+				{
+					Assembly appAssembly = applicationType.Assembly;
+					AppAssemblies.Add(appAssembly);
+					foreach (AssemblyName name in appAssembly.GetReferencedAssemblies())
+					{
+						Assembly referenced = Assembly.Load(name);
+						if (referenced.GetReferencedAssemblies().Any(r => r.Name == "Mono.Android"))
+						{
+							AppAssemblies.Add(referenced);
+						}
+					}
+				}
+			}
+			Run(() =>
+			{
+				ConstructorInfo handleCtor = applicationType.GetConstructor(new[] { typeof(IntPtr), typeof(JniHandleOwnership) });
+				Application app = handleCtor != null
+					? (Application)handleCtor.Invoke(new object[] { IntPtr.Zero, JniHandleOwnership.DoNotTransfer })
+					: (Application)Activator.CreateInstance(applicationType);
+				Application = app;
+				app.OnCreate();
+			});
+			return Application;
+		}
+
+		#region Main thread
+
+		public static Looper MainLooper
+		{
+			get
+			{
+				lock (Sync)
+				{
+					if (mainLooper == null)
+					{
+						using (var ready = new ManualResetEventSlim())
+						{
+							var thread = new Thread(() =>
+							{
+								Looper.Prepare();
+								mainLooper = Looper.MyLooper();
+								ready.Set();
+								Looper.Loop();
+							});
+							thread.Name = "main";
+							thread.IsBackground = true;
+							thread.Start();
+							ready.Wait();
+						}
+					}
+					return mainLooper;
+				}
+			}
+		}
+
+		public static bool IsMainThread
+		{
+			get { return Looper.MyLooper() == MainLooper; }
+		}
+
+		public static void Post(Action action)
+		{
+			MainLooper.Enqueue(action, 0, null);
+		}
+
+		/// <summary>Runs the action on the main thread and waits for it; its exception is rethrown here.</summary>
+		public static void Run(Action action)
+		{
+			if (IsMainThread)
+			{
+				action();
+				return;
+			}
+			ExceptionDispatchInfo error = null;
+			using (var done = new ManualResetEventSlim())
+			{
+				Post(() =>
+				{
+					try
+					{
+						action();
+					}
+					catch (Exception e)
+					{
+						error = ExceptionDispatchInfo.Capture(e);
+					}
+					finally
+					{
+						done.Set();
+					}
+				});
+				done.Wait();
+			}
+			error?.Throw();
+		}
+
+		public static T Run<T>(Func<T> func)
+		{
+			T result = default(T);
+			Run(() => { result = func(); });
+			return result;
+		}
+
+		internal static void Crash(Exception e)
+		{
+			Console.Error.WriteLine("FATAL EXCEPTION: " + Thread.CurrentThread.Name + System.Environment.NewLine + e);
+		}
+
+		#endregion
+
+		#region Connectivity
+
+		/// <summary>Whether the phone has a (Wi-Fi) network; a change sends the connectivity broadcast.</summary>
+		public static bool Online
+		{
+			get { return online; }
+			set
+			{
+				if (online == value)
+				{
+					return;
+				}
+				online = value;
+				if (Application != null)
+				{
+					Broadcast(new Intent(ConnectivityManager.ConnectivityAction));
+				}
+			}
+		}
+
+		#endregion
+
+		#region State the system keeps
+
+		public static IList<Service> RunningServices
+		{
+			get
+			{
+				lock (Sync)
+				{
+					return Services.Values.ToList();
+				}
+			}
+		}
+
+		public static IList<Alarm> Alarms
+		{
+			get
+			{
+				lock (Sync)
+				{
+					return AlarmList.ToList();
+				}
+			}
+		}
+
+		public static IDictionary<int, Notification> Notifications
+		{
+			get
+			{
+				lock (Sync)
+				{
+					return new Dictionary<int, Notification>(NotificationMap);
+				}
+			}
+		}
+
+		public static IList<PowerManager.WakeLock> HeldWakeLocks
+		{
+			get
+			{
+				lock (Sync)
+				{
+					return WakeLockList.ToList();
+				}
+			}
+		}
+
+		public static ComponentEnabledState ComponentState(string className)
+		{
+			lock (Sync)
+			{
+				ComponentEnabledState state;
+				return ComponentStates.TryGetValue(className, out state) ? state : ComponentEnabledState.Default;
+			}
+		}
+
+		#endregion
+
+		#region Broadcasts
+
+		internal sealed class RegisteredReceiver
+		{
+			public BroadcastReceiver Receiver;
+			public IntentFilter Filter;
+			public Context Context;
+		}
+
+		sealed class ManifestReceiver
+		{
+			public Type Type;
+			public bool Enabled;
+			public IntentFilterAttribute[] Filters;
+		}
+
+		static List<ManifestReceiver> ManifestReceivers()
+		{
+			lock (Sync)
+			{
+				if (manifestReceivers == null || manifestAssemblyCount != AppAssemblies.Count)
+				{
+					manifestReceivers = new List<ManifestReceiver>();
+					foreach (Assembly assembly in AppAssemblies)
+					{
+						foreach (Type type in assembly.GetTypes())
+						{
+							var attribute = type.GetCustomAttribute<BroadcastReceiverAttribute>();
+							if (attribute != null && typeof(BroadcastReceiver).IsAssignableFrom(type))
+							{
+								manifestReceivers.Add(new ManifestReceiver
+								{
+									Type = type,
+									Enabled = attribute.Enabled,
+									Filters = type.GetCustomAttributes<IntentFilterAttribute>().ToArray(),
+								});
+							}
+						}
+					}
+					manifestAssemblyCount = AppAssemblies.Count;
+				}
+				return manifestReceivers;
+			}
+		}
+
+		static bool IsEnabled(ManifestReceiver receiver)
+		{
+			switch (ComponentState(receiver.Type.FullName))
+			{
+				case ComponentEnabledState.Enabled:
+					return true;
+				case ComponentEnabledState.Default:
+					return receiver.Enabled;
+				default:
+					return false;
+			}
+		}
+
+		sealed class Delivery
+		{
+			public int Priority;
+			public Func<BroadcastReceiver> Receiver;
+			public Context Context;
+		}
+
+		/// <summary>
+		/// Delivers the intent on the main thread to the enabled manifest receivers whose filters
+		/// name its action (a new receiver object each time; an explicit intent reaches only its
+		/// component) and to the registered receivers, highest priority first.
+		/// </summary>
+		internal static void Broadcast(Intent intent)
+		{
+			var deliveries = new List<Delivery>();
+			Type component = intent.ComponentType;
+			foreach (ManifestReceiver receiver in ManifestReceivers())
+			{
+				IntentFilterAttribute filter = receiver.Filters.FirstOrDefault(f => f.Actions != null && f.Actions.Contains(intent.Action));
+				bool matches = component != null ? component == receiver.Type : filter != null;
+				if (matches && IsEnabled(receiver))
+				{
+					Type type = receiver.Type;
+					deliveries.Add(new Delivery { Priority = filter?.Priority ?? 0, Receiver = () => (BroadcastReceiver)Activator.CreateInstance(type), Context = Application });
+				}
+			}
+			if (component == null)
+			{
+				lock (Sync)
+				{
+					foreach (RegisteredReceiver registered in Receivers.Where(r => r.Filter.HasAction(intent.Action)))
+					{
+						BroadcastReceiver receiver = registered.Receiver;
+						deliveries.Add(new Delivery { Priority = registered.Filter.Priority, Receiver = () => receiver, Context = registered.Context });
+					}
+				}
+			}
+			if (deliveries.Count == 0)
+			{
+				return;
+			}
+			List<Delivery> ordered = deliveries.OrderByDescending(d => d.Priority).ToList();
+			Post(() =>
+			{
+				foreach (Delivery delivery in ordered)
+				{
+					delivery.Receiver().OnReceive(delivery.Context, intent);
+				}
+			});
+		}
+
+		#endregion
+
+		#region Services
+
+		internal static ComponentName StartService(Intent intent)
+		{
+			Type type = intent.ComponentType;
+			if (type == null)
+			{
+				throw new ArgumentException("Service Intent must be explicit: " + intent);
+			}
+			var copy = new Intent(intent);
+			Post(() =>
+			{
+				Service service;
+				bool created = false;
+				lock (Sync)
+				{
+					if (!Services.TryGetValue(type, out service))
+					{
+						service = (Service)Activator.CreateInstance(type);
+						Services[type] = service;
+						created = true;
+					}
+					service.LastStartId++;
+				}
+				if (created)
+				{
+					service.OnCreate();
+				}
+				service.OnStartCommand(copy, 0, service.LastStartId);
+			});
+			return intent.Component;
+		}
+
+		/// <summary>Stops the service unless a later start arrived (startId -1 stops it always).</summary>
+		internal static void StopService(Service service, int startId)
+		{
+			Post(() =>
+			{
+				lock (Sync)
+				{
+					Service running;
+					if (!Services.TryGetValue(service.GetType(), out running) || running != service)
+					{
+						return;
+					}
+					if (startId >= 0 && startId != service.LastStartId)
+					{
+						return;
+					}
+					Services.Remove(service.GetType());
+				}
+				service.OnDestroy();
+			});
+		}
+
+		#endregion
+
+		#region Alarms
+
+		public sealed class Alarm
+		{
+			public AlarmType Type { get; internal set; }
+			public long TriggerAtMillis { get; internal set; }
+			public long IntervalMillis { get; internal set; }
+			public PendingIntent Operation { get; internal set; }
+		}
+
+		static long Now(AlarmType type)
+		{
+			return type == AlarmType.Rtc || type == AlarmType.RtcWakeup
+				? DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()
+				: SystemClock.ElapsedRealtime();
+		}
+
+		internal static void SetAlarm(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation)
+		{
+			CancelAlarm(operation);
+			var alarm = new Alarm { Type = type, TriggerAtMillis = triggerAtMillis, IntervalMillis = intervalMillis, Operation = operation };
+			lock (Sync)
+			{
+				AlarmList.Add(alarm);
+			}
+			Schedule(alarm);
+		}
+
+		static void Schedule(Alarm alarm)
+		{
+			long delay = Math.Max(0, alarm.TriggerAtMillis - Now(alarm.Type));
+			MainLooper.Enqueue(() =>
+			{
+				lock (Sync)
+				{
+					if (alarm.IntervalMillis > 0)
+					{
+						while (alarm.TriggerAtMillis <= Now(alarm.Type))
+						{
+							alarm.TriggerAtMillis += alarm.IntervalMillis;
+						}
+					}
+					else
+					{
+						AlarmList.Remove(alarm);
+					}
+				}
+				if (alarm.IntervalMillis > 0)
+				{
+					Schedule(alarm);
+				}
+				alarm.Operation.Send();
+			}, delay, alarm);
+		}
+
+		internal static void CancelAlarm(PendingIntent operation)
+		{
+			lock (Sync)
+			{
+				foreach (Alarm alarm in AlarmList.Where(a => a.Operation == operation).ToList())
+				{
+					AlarmList.Remove(alarm);
+					MainLooper.RemoveCallbacks(alarm);
+				}
+			}
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,127 @@
+// Stand-in for the Android platform: the Android Support libraries (v4, v7, design) as far as the code uses them.
+using System.Collections.Generic;
+using System.Linq;
+using Android.Content;
+using Android.Runtime;
+
+namespace Android.Support.V4.Content
+{
+	/// <summary>In-process broadcasts to the receivers registered here, with the application as context.</summary>
+	public sealed class LocalBroadcastManager : Java.Lang.Object
+	{
+		static LocalBroadcastManager instance;
+		readonly List<KeyValuePair<BroadcastReceiver, IntentFilter>> receivers = new List<KeyValuePair<BroadcastReceiver, IntentFilter>>();
+		readonly Context appContext;
+
+		LocalBroadcastManager(Context appContext)
+		{
+			this.appContext = appContext;
+		}
+
+		public static LocalBroadcastManager GetInstance(Context context)
+		{
+			lock (Phone.Sync)
+			{
+				if (instance == null)
+				{
+					instance = new LocalBroadcastManager(context.ApplicationContext ?? context);
+				}
+				return instance;
+			}
+		}
+
+		public void RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
+		{
+			lock (receivers)
+			{
+				receivers.Add(new KeyValuePair<BroadcastReceiver, IntentFilter>(receiver, filter));
+			}
+		}
+
+		public void UnregisterReceiver(BroadcastReceiver receiver)
+		{
+			lock (receivers)
+			{
+				receivers.RemoveAll(r => r.Key == receiver);
+			}
+		}
+
+		List<BroadcastReceiver> Matching(Intent intent)
+		{
+			lock (receivers)
+			{
+				return receivers.Where(r => r.Value.HasAction(intent.Action)).Select(r => r.Key).ToList();
+			}
+		}
+
+		/// <summary>Delivered later on the main thread; false when no receiver matches.</summary>
+		public bool SendBroadcast(Intent intent)
+		{
+			List<BroadcastReceiver> targets = Matching(intent);
+			if (targets.Count == 0)
+			{
+				return false;
+			}
+			Phone.Post(() =>
+			{
+				foreach (BroadcastReceiver receiver in targets)
+				{
+					receiver.OnReceive(appContext, intent);
+				}
+			});
+			return true;
+		}
+
+		/// <summary>Delivered now, on the calling thread, with this same intent object.</summary>
+		public void SendBroadcastSync(Intent intent)
+		{
+			foreach (BroadcastReceiver receiver in Matching(intent))
+			{
+				receiver.OnReceive(appContext, intent);
+			}
+		}
+	}
+}
+
+namespace Android.Support.V4.App
+{
+	// Keeps the namespace in the assembly for the code's using directives (an empty one is not emitted).
+	internal static class NamespaceMarker
+	{
+	}
+}
+
+namespace Android.Support.V4.View
+{
+	internal static class NamespaceMarker
+	{
+	}
+}
+
+namespace Android.Support.V4.Widget
+{
+	internal static class NamespaceMarker
+	{
+	}
+}
+
+namespace Android.Support.V7.App
+{
+	internal static class NamespaceMarker
+	{
+	}
+}
+
+namespace Android.Support.V7.Widget
+{
+	public class RecyclerView : Android.Views.View
+	{
+	}
+}
+
+namespace Android.Support.Design.Widget
+{
+	internal static class NamespaceMarker
+	{
+	}
+}

@@ -420,7 +420,7 @@ namespace SeldeMex
                             long contentLength = resp.ContentLength;
                             using (Stream stream = resp.GetResponseStream())
                             {
-                                stream.ReadTimeout = 20000;
+                                if (stream.CanTimeout) stream.ReadTimeout = 20000;
                                 using (FileStream fileStream = System.IO.File.Create(tempFilePath))
                                 {
                                     // The buffer is 32 * 128 = 4096 bytes.
@@ -793,7 +793,7 @@ namespace SeldeMex
 
                         using (Stream requestStream = req.GetRequestStream())
                         {
-                            requestStream.WriteTimeout = 20000;
+                            if (requestStream.CanTimeout) requestStream.WriteTimeout = 20000;
                             int totalBytes = 0;
                             int bytesRead = 0;
                             DateTime lastProgressMessage = DateTime.Now.AddSeconds(-5);

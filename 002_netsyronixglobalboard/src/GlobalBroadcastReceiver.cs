@@ -386,7 +386,7 @@ namespace net.syronix.globalboard
                 var channelId = "evtnotification";
 
                 var builder = new NotificationCompat.Builder(context, channelId)
-                    .SetSmallIcon(Resource.Drawable.Icon)
+                    .SetSmallIcon(Resource.Drawable.icon)
                     .SetContentTitle(title)
                     .SetContentText(msg)
                     .SetStyle(bigText)
@@ -415,7 +415,7 @@ namespace net.syronix.globalboard
             else
             {
                 var builder = new NotificationCompat.Builder(context)
-                    .SetSmallIcon(Resource.Drawable.Icon)
+                    .SetSmallIcon(Resource.Drawable.icon)
                     .SetContentTitle(title)
                     .SetContentText(msg)
                     .SetStyle(bigText)
@@ -451,7 +451,7 @@ namespace net.syronix.globalboard
                 var channelId = "evtnotification";
 
                 var builder = new NotificationCompat.Builder(context, channelId)
-                    .SetSmallIcon(Resource.Drawable.Icon)
+                    .SetSmallIcon(Resource.Drawable.icon)
                     .SetContentTitle(title)
                     .SetContentText(msg)
                     .SetStyle(bigText)
@@ -477,7 +477,7 @@ namespace net.syronix.globalboard
             else
             {
                 var builder = new NotificationCompat.Builder(context)
-                    .SetSmallIcon(Resource.Drawable.Icon)
+                    .SetSmallIcon(Resource.Drawable.icon)
                     .SetContentTitle(title)
                     .SetContentText(msg)
                     .SetStyle(bigText)

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using Android.Views;
 using Android.Content;
 using Android.Content.PM;
 using Android.Database;
@@ -151,16 +152,15 @@ namespace Android.App
 			worker.Quit();
 		}
 
+		/// <summary>No intent is being handled or waiting.</summary>
+		internal bool IsIdle
+		{
+			get { return worker == null || worker.IsIdle; }
+		}
+
 		protected abstract void OnHandleIntent(Intent intent);
 	}
 
-	public class Activity : ContextWrapper
-	{
-		public ICursor ManagedQuery(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
-		{
-			return ContentResolver.Query(uri, projection, selection, selectionArgs, sortOrder);
-		}
-	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
 	public sealed class ServiceAttribute : Attribute
@@ -182,17 +182,29 @@ namespace Android.App
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
 	public sealed class ApplicationAttribute : Attribute
 	{
+		public string Label { get; set; }
+		public string Icon { get; set; }
+		public string Theme { get; set; }
+		public bool AllowBackup { get; set; }
+		public bool Debuggable { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
 	public sealed class ActivityAttribute : Attribute
 	{
+		public string Name { get; set; }
 		public string Label { get; set; }
 		public string Icon { get; set; }
 		public string Theme { get; set; }
 		public bool MainLauncher { get; set; }
+		public bool Exported { get; set; }
+		public bool NoHistory { get; set; }
+		public bool ExcludeFromRecents { get; set; }
+		public Type ParentActivity { get; set; }
 		public ScreenOrientation ScreenOrientation { get; set; } = ScreenOrientation.Unspecified;
 		public LaunchMode LaunchMode { get; set; }
+		public ConfigChanges ConfigurationChanges { get; set; }
+		public Android.Views.SoftInput WindowSoftInputMode { get; set; }
 	}
 
 	[Flags]
@@ -215,18 +227,37 @@ namespace Android.App
 		{
 			Broadcast,
 			Service,
+			Activity,
 		}
 
 		readonly Kind kind;
 		readonly int requestCode;
 		Intent intent;
+		Intent[] stack;
 		bool cancelled;
+		PendingIntentFlags flagsUsed;
 
 		PendingIntent(Kind kind, int requestCode, Intent intent)
 		{
 			this.kind = kind;
 			this.requestCode = requestCode;
 			this.intent = intent;
+		}
+
+		public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
+		{
+			return Get(Kind.Activity, requestCode, intent, flags);
+		}
+
+		/// <summary>Starts a whole task when sent: the last intent is the activity shown, the others its back stack.</summary>
+		public static PendingIntent GetActivities(Context context, int requestCode, Intent[] intents, PendingIntentFlags flags)
+		{
+			PendingIntent pending = Get(Kind.Activity, requestCode, intents[intents.Length - 1], flags);
+			if (pending != null && (pending.stack == null || (flags & PendingIntentFlags.UpdateCurrent) != 0))
+			{
+				pending.stack = intents.Select(i => new Intent(i)).ToArray();
+			}
+			return pending;
 		}
 
 		public static PendingIntent GetService(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
@@ -261,7 +292,7 @@ namespace Android.App
 					}
 					return existing;
 				}
-				var created = new PendingIntent(kind, requestCode, new Intent(intent));
+				var created = new PendingIntent(kind, requestCode, new Intent(intent)) { flagsUsed = flags };
 				Phone.PendingIntents.Add(created);
 				return created;
 			}
@@ -282,7 +313,22 @@ namespace Android.App
 			{
 				return;
 			}
-			if (kind == Kind.Service)
+			if ((flagsUsed & PendingIntentFlags.OneShot) != 0)
+			{
+				Cancel();
+			}
+			if (kind == Kind.Activity)
+			{
+				if (stack != null)
+				{
+					Phone.StartActivities(stack);
+				}
+				else
+				{
+					Phone.StartActivityFromOutside(intent);
+				}
+			}
+			else if (kind == Kind.Service)
 			{
 				Phone.StartService(new Intent(intent));
 			}
@@ -329,8 +375,89 @@ namespace Android.App
 		}
 	}
 
+	[Flags]
+	public enum NotificationFlags
+	{
+		ShowLights = 1,
+		OngoingEvent = 2,
+		Insistent = 4,
+		OnlyAlertOnce = 8,
+		AutoCancel = 16,
+		NoClear = 32,
+		ForegroundService = 64,
+	}
+
+	[Flags]
+	public enum NotificationDefaults
+	{
+		Sound = 1,
+		Vibrate = 2,
+		Lights = 4,
+		All = -1,
+	}
+
+	public enum NotificationImportance
+	{
+		None = 0,
+		Min = 1,
+		Low = 2,
+		Default = 3,
+		High = 4,
+		Max = 5,
+	}
+
+	public enum NotificationPriority
+	{
+		Min = -2,
+		Low = -1,
+		Default = 0,
+		High = 1,
+		Max = 2,
+	}
+
+	/// <summary>A posted notification: its texts are in Extras (android.title, android.text, android.bigText).</summary>
 	public class Notification : Java.Lang.Object, IParcelable
 	{
+		public const string ExtraTitle = "android.title";
+		public const string ExtraText = "android.text";
+		public const string ExtraBigText = "android.bigText";
+
+		public Bundle Extras { get; set; } = new Bundle();
+		public PendingIntent ContentIntent { get; set; }
+		public PendingIntent DeleteIntent { get; set; }
+		public NotificationFlags Flags { get; set; }
+		public NotificationDefaults Defaults { get; set; }
+		public string ChannelId { get; set; }
+		public int Icon { get; set; }
+		public Android.Net.Uri Sound { get; set; }
+		public long When { get; set; }
+	}
+
+	public class NotificationChannel : Java.Lang.Object
+	{
+		public NotificationChannel(string id, string name, NotificationImportance importance)
+		{
+			Id = id;
+			Name = name;
+			Importance = importance;
+		}
+
+		public string Id { get; }
+		public string Name { get; }
+		public NotificationImportance Importance { get; }
+		public string Description { get; set; }
+
+		public void EnableVibration(bool vibration)
+		{
+		}
+
+		public void EnableLights(bool lights)
+		{
+		}
+
+		public void SetSound(Android.Net.Uri sound, Android.Media.AudioAttributes audioAttributes)
+		{
+		}
 	}
 
 	/// <summary>Posted notifications are kept in Phone.Notifications by id.</summary>
@@ -338,6 +465,19 @@ namespace Android.App
 	{
 		internal NotificationManager()
 		{
+		}
+
+		public void CreateNotificationChannel(NotificationChannel channel)
+		{
+			lock (Phone.Sync)
+			{
+				Phone.Channels[channel.Id] = channel;
+			}
+		}
+
+		public void Notify(string tag, int id, Notification notification)
+		{
+			Notify(id, notification);
 		}
 
 		public void Notify(int id, Notification notification)

@@ -26,9 +26,15 @@ namespace Android.Content
 	public abstract class Context : Java.Lang.Object
 	{
 		public const string AlarmService = "alarm";
+		public const string AudioService = "audio";
+		public const string ClipboardService = "clipboard";
 		public const string ConnectivityService = "connectivity";
+		public const string InputMethodService = "input_method";
+		public const string LayoutInflaterService = "layout_inflater";
 		public const string NotificationService = "notification";
 		public const string PowerService = "power";
+		public const string VibratorService = "vibrator";
+		public const string WindowService = "window";
 
 		protected Context()
 		{
@@ -55,7 +61,53 @@ namespace Android.Content
 
 		public virtual Resources Resources
 		{
-			get { return new Resources(); }
+			get { return Resources.App; }
+		}
+
+		public string GetString(int resId)
+		{
+			return Resources.GetString(resId);
+		}
+
+		public string GetString(int resId, params Java.Lang.Object[] formatArgs)
+		{
+			return Resources.GetString(resId, formatArgs);
+		}
+
+		public Java.Lang.ICharSequence GetText(int resId)
+		{
+			return Resources.GetText(resId);
+		}
+
+		public virtual Android.Content.Res.Resources.Theme Theme
+		{
+			get { return new Resources.Theme(); }
+		}
+
+		public virtual Android.Content.Res.AssetManager Assets
+		{
+			get { return null; }
+		}
+
+		/// <summary>Starts an activity; from a context that is not an activity it opens in the app's task.</summary>
+		public virtual void StartActivity(Intent intent)
+		{
+			Phone.StartActivity(intent, null, -1, null);
+		}
+
+		public void StartActivity(Type type)
+		{
+			StartActivity(new Intent(this, type));
+		}
+
+		public Android.Content.PM.Permission CheckSelfPermission(string permission)
+		{
+			return Phone.CheckPermission(permission);
+		}
+
+		public virtual bool StopService(Intent service)
+		{
+			return Phone.StopService(service);
 		}
 
 		public virtual ContentResolver ContentResolver
@@ -85,6 +137,14 @@ namespace Android.Content
 					return new NotificationManager();
 				case PowerService:
 					return new PowerManager();
+				case LayoutInflaterService:
+					return Android.Views.LayoutInflater.From(this);
+				case InputMethodService:
+					return new Android.Views.InputMethods.InputMethodManager();
+				case ClipboardService:
+					return ClipboardManager.Instance;
+				case VibratorService:
+					return new Vibrator();
 				default:
 					return null;
 			}
@@ -116,7 +176,7 @@ namespace Android.Content
 
 		public virtual void SendOrderedBroadcast(Intent intent, string receiverPermission)
 		{
-			Phone.Broadcast(intent);
+			Phone.Broadcast(intent, true);
 		}
 
 		public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
@@ -156,6 +216,113 @@ namespace Android.Content
 		}
 
 		public Context BaseContext { get; private set; }
+
+		protected virtual void AttachBaseContext(Context @base)
+		{
+			if (BaseContext != null)
+			{
+				throw new InvalidOperationException("Base context already set");
+			}
+			BaseContext = @base;
+		}
+
+		internal void AttachBase(Context @base)
+		{
+			AttachBaseContext(@base);
+		}
+	}
+
+	/// <summary>The context the phone gives an application, activity or service as its base.</summary>
+	internal sealed class ContextImpl : Context
+	{
+	}
+
+	public class ActivityNotFoundException : Exception
+	{
+		public ActivityNotFoundException(string message) : base(message)
+		{
+		}
+	}
+
+	[Flags]
+	public enum ActivityFlags
+	{
+		ClearTask = 0x8000,
+		NoAnimation = 0x10000,
+		ReorderToFront = 0x20000,
+		ClearWhenTaskReset = 0x80000,
+		NewDocument = 0x80000,
+		ResetTaskIfNeeded = 0x200000,
+		BroughtToFront = 0x400000,
+		ExcludeFromRecents = 0x800000,
+		ForwardResult = 0x2000000,
+		ClearTop = 0x4000000,
+		MultipleTask = 0x8000000,
+		NewTask = 0x10000000,
+		SingleTop = 0x20000000,
+		NoHistory = 0x40000000,
+		GrantReadUriPermission = 1,
+		GrantWriteUriPermission = 2,
+	}
+
+	/// <summary>The phone's clipboard: one clip, kept while the device runs.</summary>
+	public sealed class ClipboardManager : Java.Lang.Object
+	{
+		internal static readonly ClipboardManager Instance = new ClipboardManager();
+
+		ClipboardManager()
+		{
+		}
+
+		public ClipData PrimaryClip { get; set; }
+
+		public bool HasPrimaryClip
+		{
+			get { return PrimaryClip != null; }
+		}
+
+		public string Text
+		{
+			get { return PrimaryClip?.Text; }
+			set { PrimaryClip = ClipData.NewPlainText("text", value); }
+		}
+	}
+
+	public sealed class ClipData : Java.Lang.Object
+	{
+		ClipData(string label, string text)
+		{
+			Label = label;
+			Text = text;
+		}
+
+		public string Label { get; }
+		internal string Text { get; }
+
+		public static ClipData NewPlainText(string label, string text)
+		{
+			return new ClipData(label, text);
+		}
+
+		public int ItemCount
+		{
+			get { return 1; }
+		}
+
+		public Item GetItemAt(int index)
+		{
+			return new Item(Text);
+		}
+
+		public sealed class Item : Java.Lang.Object
+		{
+			internal Item(string text)
+			{
+				Text = text;
+			}
+
+			public string Text { get; }
+		}
 	}
 
 	public sealed class ComponentName : Java.Lang.Object
@@ -178,7 +345,36 @@ namespace Android.Content
 
 	public class Intent : Java.Lang.Object, IParcelable
 	{
+		public const string ActionMain = "android.intent.action.MAIN";
+		public const string ActionView = "android.intent.action.VIEW";
+		public const string ActionEdit = "android.intent.action.EDIT";
+		public const string ActionSend = "android.intent.action.SEND";
+		public const string ActionSendMultiple = "android.intent.action.SEND_MULTIPLE";
+		public const string ActionSendto = "android.intent.action.SENDTO";
+		public const string ActionDial = "android.intent.action.DIAL";
+		public const string ActionCall = "android.intent.action.CALL";
+		public const string ActionPick = "android.intent.action.PICK";
+		public const string ActionGetContent = "android.intent.action.GET_CONTENT";
+		public const string ActionOpenDocument = "android.intent.action.OPEN_DOCUMENT";
+		public const string ActionChooser = "android.intent.action.CHOOSER";
+		public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
+		public const string ActionPackageReplaced = "android.intent.action.PACKAGE_REPLACED";
+		public const string ActionMyPackageReplaced = "android.intent.action.MY_PACKAGE_REPLACED";
+		public const string ActionMediaScannerScanFile = "android.intent.action.MEDIA_SCANNER_SCAN_FILE";
+		public const string CategoryDefault = "android.intent.category.DEFAULT";
+		public const string CategoryLauncher = "android.intent.category.LAUNCHER";
+		public const string CategoryOpenable = "android.intent.category.OPENABLE";
+		public const string CategoryBrowsable = "android.intent.category.BROWSABLE";
+		public const string ExtraText = "android.intent.extra.TEXT";
+		public const string ExtraSubject = "android.intent.extra.SUBJECT";
+		public const string ExtraStream = "android.intent.extra.STREAM";
+		public const string ExtraEmail = "android.intent.extra.EMAIL";
+		public const string ExtraTitle = "android.intent.extra.TITLE";
+		public const string ExtraIntent = "android.intent.extra.INTENT";
+		public const string ExtraAllowMultiple = "android.intent.extra.ALLOW_MULTIPLE";
+
 		Bundle extras;
+		readonly List<string> categories = new List<string>();
 
 		public Intent()
 		{
@@ -189,15 +385,30 @@ namespace Android.Content
 			Action = action;
 		}
 
-		public Intent(Context packageContext, Type type)
+		public Intent(string action, Android.Net.Uri uri)
+		{
+			Action = action;
+			Data = uri;
+		}
+
+		public Intent(Context packageContext, System.Type type)
 		{
 			Component = new ComponentName(packageContext, Java.Lang.Class.FromType(type));
+		}
+
+		public Intent(Context packageContext, Java.Lang.Class cls)
+		{
+			Component = new ComponentName(packageContext, cls);
 		}
 
 		public Intent(Intent o)
 		{
 			Action = o.Action;
 			Component = o.Component;
+			Data = o.Data;
+			Type = o.Type;
+			Flags = o.Flags;
+			categories.AddRange(o.categories);
 			if (o.extras != null)
 			{
 				extras = new Bundle(o.extras);
@@ -206,8 +417,111 @@ namespace Android.Content
 
 		public string Action { get; set; }
 		public ComponentName Component { get; set; }
+		public Android.Net.Uri Data { get; set; }
+		public string Type { get; set; }
+		public ActivityFlags Flags { get; set; }
 
-		internal Type ComponentType
+		public string DataString
+		{
+			get { return Data?.ToString(); }
+		}
+
+		public ICollection<string> Categories
+		{
+			get { return categories.Count == 0 ? null : categories.ToList(); }
+		}
+
+		public Bundle Extras
+		{
+			get { return extras == null ? null : new Bundle(extras); }
+		}
+
+		public Intent AddFlags(ActivityFlags flags)
+		{
+			Flags |= flags;
+			return this;
+		}
+
+		public Intent SetFlags(ActivityFlags flags)
+		{
+			Flags = flags;
+			return this;
+		}
+
+		public Intent SetAction(string action)
+		{
+			Action = action;
+			return this;
+		}
+
+		public Intent SetData(Android.Net.Uri data)
+		{
+			Data = data;
+			return this;
+		}
+
+		public Intent SetType(string type)
+		{
+			Type = type;
+			return this;
+		}
+
+		public Intent SetDataAndType(Android.Net.Uri data, string type)
+		{
+			Data = data;
+			Type = type;
+			return this;
+		}
+
+		public Intent SetClass(Context packageContext, System.Type type)
+		{
+			Component = new ComponentName(packageContext, Java.Lang.Class.FromType(type));
+			return this;
+		}
+
+		public Intent SetComponent(ComponentName component)
+		{
+			Component = component;
+			return this;
+		}
+
+		public Intent AddCategory(string category)
+		{
+			if (!categories.Contains(category))
+			{
+				categories.Add(category);
+			}
+			return this;
+		}
+
+		public bool HasExtra(string name)
+		{
+			return extras != null && extras.Map.ContainsKey(name);
+		}
+
+		public Intent PutExtras(Bundle bundle)
+		{
+			foreach (var entry in bundle.Map)
+			{
+				Put(entry.Key, entry.Value);
+			}
+			return this;
+		}
+
+		public void RemoveExtra(string name)
+		{
+			extras?.Map.Remove(name);
+		}
+
+		public static Intent CreateChooser(Intent target, string title)
+		{
+			var chooser = new Intent(ActionChooser);
+			chooser.PutExtra(ExtraIntent, target);
+			chooser.PutExtra(ExtraTitle, title);
+			return chooser;
+		}
+
+		internal System.Type ComponentType
 		{
 			get { return Component?.Type; }
 		}
@@ -253,6 +567,46 @@ namespace Android.Content
 			return Put(name, value);
 		}
 
+		public Intent PutExtra(string name, long value)
+		{
+			return Put(name, value);
+		}
+
+		public Intent PutExtra(string name, double value)
+		{
+			return Put(name, value);
+		}
+
+		public Intent PutExtra(string name, string[] value)
+		{
+			return Put(name, value);
+		}
+
+		public Intent PutExtra(string name, Bundle value)
+		{
+			return Put(name, value);
+		}
+
+		public long GetLongExtra(string name, long defaultValue)
+		{
+			return Get(name, defaultValue);
+		}
+
+		public double GetDoubleExtra(string name, double defaultValue)
+		{
+			return Get(name, defaultValue);
+		}
+
+		public string[] GetStringArrayExtra(string name)
+		{
+			return Get<string[]>(name, null);
+		}
+
+		public Bundle GetBundleExtra(string name)
+		{
+			return Get<Bundle>(name, null);
+		}
+
 		public string GetStringExtra(string name)
 		{
 			return Get<string>(name, null);
@@ -275,7 +629,7 @@ namespace Android.Content
 
 		public override string ToString()
 		{
-			return "Intent { act=" + Action + " cmp=" + Component?.ClassName + " }";
+			return "Intent {" + (Action != null ? " act=" + Action : string.Empty) + (Data != null ? " dat=" + Data : string.Empty) + (Component != null ? " cmp=" + Component.ClassName : string.Empty) + " }";
 		}
 	}
 
@@ -325,6 +679,94 @@ namespace Android.Content
 		}
 
 		public abstract void OnReceive(Context context, Intent intent);
+
+		/// <summary>The broadcast being delivered; an ordered one carries a result from receiver to receiver.</summary>
+		internal sealed class Delivery
+		{
+			public bool Ordered;
+			public Android.App.Result Code = Android.App.Result.Canceled;
+			public string Data;
+			public Bundle Extras;
+			public bool Aborted;
+		}
+
+		internal Delivery Current;
+
+		public bool IsOrderedBroadcast
+		{
+			get { return Current != null && Current.Ordered; }
+		}
+
+		public Android.App.Result ResultCode
+		{
+			get { return Current?.Code ?? Android.App.Result.Canceled; }
+			set
+			{
+				if (Current != null && Current.Ordered)
+				{
+					Current.Code = value;
+				}
+			}
+		}
+
+		public string ResultData
+		{
+			get { return Current?.Data; }
+			set
+			{
+				if (Current != null && Current.Ordered)
+				{
+					Current.Data = value;
+				}
+			}
+		}
+
+		public Bundle GetResultExtras(bool makeMap)
+		{
+			if (Current == null)
+			{
+				return null;
+			}
+			if (Current.Extras == null && makeMap)
+			{
+				Current.Extras = new Bundle();
+			}
+			return Current.Extras;
+		}
+
+		/// <summary>Only an ordered broadcast keeps a result; otherwise the platform just logs the attempt.</summary>
+		public void SetResult(Android.App.Result code, string data, Bundle extras)
+		{
+			if (Current == null || !Current.Ordered)
+			{
+				Android.Util.Log.Error("BroadcastReceiver", "BroadcastReceiver trying to return result during a non-ordered broadcast");
+				return;
+			}
+			Current.Code = code;
+			Current.Data = data;
+			Current.Extras = extras;
+		}
+
+		public void AbortBroadcast()
+		{
+			if (Current != null && Current.Ordered)
+			{
+				Current.Aborted = true;
+			}
+		}
+
+		public void ClearAbortBroadcast()
+		{
+			if (Current != null)
+			{
+				Current.Aborted = false;
+			}
+		}
+
+		public bool AbortBroadcastFlag
+		{
+			get { return Current != null && Current.Aborted; }
+		}
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
@@ -534,23 +976,34 @@ namespace Android.Content
 	}
 }
 
-namespace Android.Content.Res
-{
-	public sealed class Resources : Java.Lang.Object
-	{
-		internal Resources()
-		{
-		}
-
-		public Android.Util.DisplayMetrics DisplayMetrics
-		{
-			get { return new Android.Util.DisplayMetrics(); }
-		}
-	}
-}
-
 namespace Android.Content.PM
 {
+	public enum Permission
+	{
+		Granted = 0,
+		Denied = -1,
+	}
+
+	[Flags]
+	public enum ConfigChanges
+	{
+		Mcc = 1,
+		Mnc = 2,
+		Locale = 4,
+		Touchscreen = 8,
+		Keyboard = 16,
+		KeyboardHidden = 32,
+		Navigation = 64,
+		Orientation = 128,
+		ScreenLayout = 256,
+		UiMode = 512,
+		ScreenSize = 1024,
+		SmallestScreenSize = 2048,
+		Density = 4096,
+		LayoutDirection = 8192,
+		FontScale = 0x40000000,
+	}
+
 	public enum ComponentEnabledState
 	{
 		Default = 0,
@@ -579,6 +1032,16 @@ namespace Android.Content.PM
 		Unspecified = -1,
 		Landscape = 0,
 		Portrait = 1,
+		User = 2,
+		Behind = 3,
+		Sensor = 4,
+		Nosensor = 5,
+		SensorLandscape = 6,
+		SensorPortrait = 7,
+		ReverseLandscape = 8,
+		ReversePortrait = 9,
+		FullSensor = 10,
+		Locked = 14,
 	}
 
 	public enum LaunchMode

@@ -1,6 +1,7 @@
 // Stand-in for the Android platform: Android.OS (message loops, bundles, build info, storage, power).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using Android.Content;
 using Android.Runtime;
@@ -32,6 +33,31 @@ namespace Android.OS
 		readonly List<Message> queue = new List<Message>();
 		long seq;
 		bool quitting;
+		bool running;
+
+		/// <summary>When the next message is due (TickCount64), or long.MaxValue.</summary>
+		internal long NextDue
+		{
+			get
+			{
+				lock (queue)
+				{
+					return queue.Count == 0 ? long.MaxValue : queue[0].When;
+				}
+			}
+		}
+
+		/// <summary>Nothing running and nothing due now.</summary>
+		internal bool IsIdle
+		{
+			get
+			{
+				lock (queue)
+				{
+					return !running && (queue.Count == 0 || queue[0].When > System.Environment.TickCount64);
+				}
+			}
+		}
 
 		Looper()
 		{
@@ -78,6 +104,7 @@ namespace Android.OS
 						{
 							next = looper.queue[0];
 							looper.queue.RemoveAt(0);
+							looper.running = true;
 							break;
 						}
 						if (looper.queue.Count == 0)
@@ -97,6 +124,13 @@ namespace Android.OS
 				catch (Exception e)
 				{
 					Phone.Crash(e);
+				}
+				finally
+				{
+					lock (looper.queue)
+					{
+						looper.running = false;
+					}
 				}
 			}
 		}
@@ -190,6 +224,116 @@ namespace Android.OS
 			object value;
 			return Map.TryGetValue(key, out value) && value is T ? (T)value : defaultValue;
 		}
+
+		public bool ContainsKey(string key)
+		{
+			return Map.ContainsKey(key);
+		}
+
+		public ICollection<string> KeySet()
+		{
+			return Map.Keys.ToList();
+		}
+
+		public bool IsEmpty
+		{
+			get { return Map.Count == 0; }
+		}
+
+		public void Remove(string key)
+		{
+			Map.Remove(key);
+		}
+
+		public void PutString(string key, string value)
+		{
+			Map[key] = value;
+		}
+
+		public void PutInt(string key, int value)
+		{
+			Map[key] = value;
+		}
+
+		public void PutLong(string key, long value)
+		{
+			Map[key] = value;
+		}
+
+		public void PutBoolean(string key, bool value)
+		{
+			Map[key] = value;
+		}
+
+		public void PutStringArray(string key, string[] value)
+		{
+			Map[key] = value;
+		}
+
+		public void PutBundle(string key, Bundle value)
+		{
+			Map[key] = value;
+		}
+
+		public void PutParcelable(string key, IParcelable value)
+		{
+			Map[key] = value;
+		}
+
+		public string GetString(string key)
+		{
+			return Get<string>(key, null);
+		}
+
+		public string GetString(string key, string defaultValue)
+		{
+			return Get(key, defaultValue);
+		}
+
+		public int GetInt(string key)
+		{
+			return Get(key, 0);
+		}
+
+		public int GetInt(string key, int defaultValue)
+		{
+			return Get(key, defaultValue);
+		}
+
+		public long GetLong(string key)
+		{
+			return Get(key, 0L);
+		}
+
+		public long GetLong(string key, long defaultValue)
+		{
+			return Get(key, defaultValue);
+		}
+
+		public bool GetBoolean(string key)
+		{
+			return Get(key, false);
+		}
+
+		public bool GetBoolean(string key, bool defaultValue)
+		{
+			return Get(key, defaultValue);
+		}
+
+		public string[] GetStringArray(string key)
+		{
+			return Get<string[]>(key, null);
+		}
+
+		public Bundle GetBundle(string key)
+		{
+			return Get<Bundle>(key, null);
+		}
+
+		public IParcelable GetParcelable(string key)
+		{
+			return Get<IParcelable>(key, null);
+		}
 	}
 
 	public enum BuildVersionCodes
@@ -234,6 +378,26 @@ namespace Android.OS
 		public static Java.IO.File ExternalStorageDirectory
 		{
 			get { return new Java.IO.File(Phone.Folder("sdcard")); }
+		}
+	}
+
+	public sealed class Vibrator : Java.Lang.Object
+	{
+		internal Vibrator()
+		{
+		}
+
+		public bool HasVibrator
+		{
+			get { return false; }
+		}
+
+		public void Vibrate(long milliseconds)
+		{
+		}
+
+		public void Cancel()
+		{
 		}
 	}
 

@@ -46,7 +46,7 @@ namespace Android.Runtime
 	/// (receivers, services, alarms, notifications, wake locks, component states, connectivity)
 	/// plus the one main thread. A host sets DataDir/PackageName/AppAssemblies, then calls Boot.
 	/// </summary>
-	public static class Phone
+	public static partial class Phone
 	{
 		internal static readonly object Sync = new object();
 		static string dataDir;
@@ -102,6 +102,51 @@ namespace Android.Runtime
 
 		public static Application Application { get; private set; }
 
+		/// <summary>Permissions the installed package's manifest asks for; null when no manifest was read.</summary>
+		internal static HashSet<string> DeclaredPermissions { get; private set; }
+
+		/// <summary>The label of the installed package's application element (may be a @string reference).</summary>
+		internal static string ManifestLabel { get; private set; }
+
+		/// <summary>
+		/// Installs an app package: its assembly and the assemblies it references that build on
+		/// Mono.Android form the manifest; the AndroidManifest.xml beside the assembly (or in its
+		/// Properties folder) gives the package name, version, label and requested permissions.
+		/// </summary>
+		public static void Install(Assembly appAssembly)
+		{
+			lock (Sync)
+			{
+				AppAssemblies.Clear();
+				AppAssemblies.Add(appAssembly);
+				foreach (AssemblyName name in appAssembly.GetReferencedAssemblies())
+				{
+					Assembly referenced = Assembly.Load(name);
+					if (referenced.GetReferencedAssemblies().Any(r => r.Name == "Mono.Android"))
+					{
+						AppAssemblies.Add(referenced);
+					}
+				}
+			}
+			string dir = Path.GetDirectoryName(appAssembly.Location);
+			string manifest = new[] { Path.Combine(dir, "AndroidManifest.xml"), Path.Combine(dir, "Properties", "AndroidManifest.xml") }.FirstOrDefault(File.Exists);
+			if (manifest == null)
+			{
+				return;
+			}
+			System.Xml.Linq.XNamespace android = "http://schemas.android.com/apk/res/android";
+			System.Xml.Linq.XElement root = System.Xml.Linq.XDocument.Load(manifest).Root;
+			PackageName = (string)root.Attribute("package") ?? PackageName;
+			VersionName = (string)root.Attribute(android + "versionName") ?? VersionName;
+			int code;
+			if (int.TryParse((string)root.Attribute(android + "versionCode"), out code))
+			{
+				VersionCode = code;
+			}
+			DeclaredPermissions = new HashSet<string>(root.Elements("uses-permission").Select(e => (string)e.Attribute(android + "name")).Where(n => n != null));
+			ManifestLabel = (string)root.Element("application")?.Attribute(android + "label");
+		}
+
 		/// <summary>Folder under the data dir, created on first use.</summary>
 		public static string Folder(string name)
 		{
@@ -133,16 +178,32 @@ namespace Android.Runtime
 					}
 				}
 			}
+			PrepareProcess();
 			Run(() =>
 			{
 				ConstructorInfo handleCtor = applicationType.GetConstructor(new[] { typeof(IntPtr), typeof(JniHandleOwnership) });
 				Application app = handleCtor != null
 					? (Application)handleCtor.Invoke(new object[] { IntPtr.Zero, JniHandleOwnership.DoNotTransfer })
 					: (Application)Activator.CreateInstance(applicationType);
+				app.AttachBase(new ContextImpl());
 				Application = app;
 				app.OnCreate();
 			});
 			return Application;
+		}
+
+		/// <summary>
+		/// The app process's environment, as Xamarin.Android sets it up: home is the app's files
+		/// folder (so SpecialFolder.Personal and MyDocuments are that folder) and temp its cache.
+		/// </summary>
+		static void PrepareProcess()
+		{
+			string files = Folder("files");
+			string xdg = Folder(Path.Combine("system", "xdg"));
+			File.WriteAllText(Path.Combine(xdg, "user-dirs.dirs"), "XDG_DOCUMENTS_DIR=\"" + files + "\"\n");
+			System.Environment.SetEnvironmentVariable("HOME", files);
+			System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", xdg);
+			System.Environment.SetEnvironmentVariable("TMPDIR", Folder("cache") + Path.DirectorySeparatorChar);
 		}
 
 		#region Main thread
@@ -161,6 +222,7 @@ namespace Android.Runtime
 							{
 								Looper.Prepare();
 								mainLooper = Looper.MyLooper();
+								InstallMainContext();
 								ready.Set();
 								Looper.Loop();
 							});
@@ -226,6 +288,7 @@ namespace Android.Runtime
 		internal static void Crash(Exception e)
 		{
 			Console.Error.WriteLine("FATAL EXCEPTION: " + Thread.CurrentThread.Name + System.Environment.NewLine + e);
+			RecordCrash(e);
 		}
 
 		#endregion
@@ -377,9 +440,10 @@ namespace Android.Runtime
 		/// <summary>
 		/// Delivers the intent on the main thread to the enabled manifest receivers whose filters
 		/// name its action (a new receiver object each time; an explicit intent reaches only its
-		/// component) and to the registered receivers, highest priority first.
+		/// component) and to the registered receivers, highest priority first. An ordered
+		/// broadcast passes its result along and stops when a receiver aborts it.
 		/// </summary>
-		internal static void Broadcast(Intent intent)
+		internal static void Broadcast(Intent intent, bool ordered = false)
 		{
 			var deliveries = new List<Delivery>();
 			Type component = intent.ComponentType;
@@ -408,12 +472,26 @@ namespace Android.Runtime
 			{
 				return;
 			}
-			List<Delivery> ordered = deliveries.OrderByDescending(d => d.Priority).ToList();
+			List<Delivery> inOrder = deliveries.OrderByDescending(d => d.Priority).ToList();
 			Post(() =>
 			{
-				foreach (Delivery delivery in ordered)
+				var result = new BroadcastReceiver.Delivery { Ordered = ordered };
+				foreach (Delivery delivery in inOrder)
 				{
-					delivery.Receiver().OnReceive(delivery.Context, intent);
+					BroadcastReceiver receiver = delivery.Receiver();
+					receiver.Current = ordered ? result : new BroadcastReceiver.Delivery();
+					try
+					{
+						receiver.OnReceive(delivery.Context, intent);
+					}
+					finally
+					{
+						receiver.Current = null;
+					}
+					if (ordered && result.Aborted)
+					{
+						break;
+					}
 				}
 			});
 		}
@@ -439,6 +517,7 @@ namespace Android.Runtime
 					if (!Services.TryGetValue(type, out service))
 					{
 						service = (Service)Activator.CreateInstance(type);
+						service.AttachBase(new ContextImpl());
 						Services[type] = service;
 						created = true;
 					}
@@ -451,6 +530,20 @@ namespace Android.Runtime
 				service.OnStartCommand(copy, 0, service.LastStartId);
 			});
 			return intent.Component;
+		}
+
+		internal static bool StopService(Intent intent)
+		{
+			Service running;
+			lock (Sync)
+			{
+				if (intent.ComponentType == null || !Services.TryGetValue(intent.ComponentType, out running))
+				{
+					return false;
+				}
+			}
+			StopService(running, -1);
+			return true;
 		}
 
 		/// <summary>Stops the service unless a later start arrived (startId -1 stops it always).</summary>

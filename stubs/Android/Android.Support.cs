@@ -81,47 +81,32 @@ namespace Android.Support.V4.Content
 			}
 		}
 	}
-}
 
-namespace Android.Support.V4.App
-{
-	// Keeps the namespace in the assembly for the code's using directives (an empty one is not emitted).
-	internal static class NamespaceMarker
+	public static class ContextCompat
 	{
+		public static Android.Content.PM.Permission CheckSelfPermission(Context context, string permission)
+		{
+			return context.CheckSelfPermission(permission);
+		}
+
+		public static Android.Graphics.Color GetColor(Context context, int id)
+		{
+			return context.Resources.GetColor(id);
+		}
+
+		public static Android.Graphics.Drawables.Drawable GetDrawable(Context context, int id)
+		{
+			return context.Resources.GetDrawable(id);
+		}
 	}
-}
 
-namespace Android.Support.V4.View
-{
-	internal static class NamespaceMarker
+	/// <summary>content://authority/root/&lt;path&gt; URIs for files; the phone's content resolver doesn't open them.</summary>
+	public class FileProvider : Java.Lang.Object
 	{
-	}
-}
-
-namespace Android.Support.V4.Widget
-{
-	internal static class NamespaceMarker
-	{
-	}
-}
-
-namespace Android.Support.V7.App
-{
-	internal static class NamespaceMarker
-	{
-	}
-}
-
-namespace Android.Support.V7.Widget
-{
-	public class RecyclerView : Android.Views.View
-	{
-	}
-}
-
-namespace Android.Support.Design.Widget
-{
-	internal static class NamespaceMarker
-	{
+		public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file)
+		{
+			string path = string.Join("/", file.AbsolutePath.TrimStart('/').Split('/').Select(System.Uri.EscapeDataString));
+			return Android.Net.Uri.Parse("content://" + authority + "/root/" + path);
+		}
 	}
 }

@@ -106,6 +106,52 @@ namespace Android.Util
 	{
 		public int WidthPixels { get; set; } = Phone.ScreenWidth;
 		public int HeightPixels { get; set; } = Phone.ScreenHeight;
+		public float Density { get; set; } = 3f;
+		public DisplayMetricsDensity DensityDpi { get; set; } = DisplayMetricsDensity.Xxhigh;
+		public float ScaledDensity { get; set; } = 3f;
+		public float Xdpi { get; set; } = 480f;
+		public float Ydpi { get; set; } = 480f;
+	}
+
+	public enum DisplayMetricsDensity
+	{
+		Low = 120,
+		Medium = 160,
+		High = 240,
+		Xhigh = 320,
+		Xxhigh = 480,
+	}
+
+	public enum ComplexUnitType
+	{
+		Px = 0,
+		Dip = 1,
+		Sp = 2,
+		Pt = 3,
+		In = 4,
+		Mm = 5,
+	}
+
+	public static class TypedValue
+	{
+		public static float ApplyDimension(ComplexUnitType unit, float value, DisplayMetrics metrics)
+		{
+			switch (unit)
+			{
+				case ComplexUnitType.Dip:
+					return value * metrics.Density;
+				case ComplexUnitType.Sp:
+					return value * metrics.ScaledDensity;
+				case ComplexUnitType.Pt:
+					return value * metrics.Xdpi / 72f;
+				case ComplexUnitType.In:
+					return value * metrics.Xdpi;
+				case ComplexUnitType.Mm:
+					return value * metrics.Xdpi / 25.4f;
+				default:
+					return value;
+			}
+		}
 	}
 
 	public static class Log
@@ -140,6 +186,21 @@ namespace Android.Util
 
 namespace Android.Media
 {
+	public sealed class AudioAttributes : Java.Lang.Object
+	{
+		AudioAttributes()
+		{
+		}
+
+		public sealed class Builder : Java.Lang.Object
+		{
+			public AudioAttributes Build()
+			{
+				return new AudioAttributes();
+			}
+		}
+	}
+
 	/// <summary>The stand-in reads no EXIF data: every tag is absent, so callers get their default.</summary>
 	public sealed class ExifInterface : Java.Lang.Object
 	{
@@ -283,24 +344,6 @@ namespace Android.Preferences
 	}
 }
 
-namespace Android.Views
-{
-	public class View : Java.Lang.Object
-	{
-	}
-
-	public class MotionEvent : Java.Lang.Object
-	{
-	}
-}
-
-namespace Android.Views.Animations
-{
-	// Keeps the namespace in the assembly for the code's using directives (an empty one is not emitted).
-	internal static class NamespaceMarker
-	{
-	}
-}
 
 namespace Android.Widget
 {
@@ -333,13 +376,6 @@ namespace Android.Hardware
 }
 
 namespace Android.Print
-{
-	internal static class NamespaceMarker
-	{
-	}
-}
-
-namespace Android.Gms.Analytics
 {
 	internal static class NamespaceMarker
 	{

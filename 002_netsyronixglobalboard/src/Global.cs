@@ -1,0 +1,82 @@
+using System;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Widget;
+
+namespace net.syronix.globalboard
+{
+	/// <summary>
+	/// Screen-side helpers; the shared ones live in SeldeMex.Global.
+	/// </summary>
+	public static class Global
+	{
+		public static bool IsUserLoggedIn()
+		{
+			return !string.IsNullOrEmpty(MainApp.INST.LoggedInUserId);
+		}
+
+		/// <summary>
+		/// Later starts skip the introduction and open LoginOptions.
+		/// </summary>
+		public static void DisableIntroductionScreen()
+		{
+			SeldeMex.Global.SetBoolPreference(SeldeMex.Global.PNGeneral, SeldeMex.Global.PKNotLoggedinYet, false);
+		}
+
+		public static void RemoveLogoutNotification(Context context)
+		{
+			((NotificationManager)context.GetSystemService(Context.NotificationService)).Cancel(GlobalBroadcastReceiver.NIdLogout);
+		}
+
+		/// <summary>
+		/// Arms the periodic sync of the signed-in user, first run after delayMs; the pending
+		/// intent is the one SeldeMex.Global.CancelSyncUpdateAlarm cancels.
+		/// </summary>
+		public static void SetSyncUpdateAlarm(Context context, long delayMs)
+		{
+			if (!IsUserLoggedIn())
+				return;
+
+			Intent intent = new Intent(Application.Context, MainApp.INST.TypeSyncService)
+				.PutExtra("user_id", MainApp.INST.LoggedInUserId)
+				.PutExtra("sync_type", Context.AlarmService);
+			PendingIntent pendingIntent = PendingIntent.GetService(Application.Context, 1234509876, intent, PendingIntentFlags.UpdateCurrent);
+			AlarmManager manager = (AlarmManager)context.GetSystemService(Context.AlarmService);
+			manager.SetRepeating(AlarmType.ElapsedRealtimeWakeup, SystemClock.ElapsedRealtime() + delayMs, SeldeMex.Global.TISynchUpdatesInSec * 1000L, pendingIntent);
+		}
+
+		public static void ResetSyncUpdateAlarm(Context context)
+		{
+			SeldeMex.Global.CancelSyncUpdateAlarm(MainApp.INST.LoggedInUserId, MainApp.INST);
+			SetSyncUpdateAlarm(context, 0);
+		}
+
+		public static void TakeUserToAppPageInPlayStore(Activity act)
+		{
+			act.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse("market://details?id=" + act.PackageName)));
+		}
+
+		public static void DefaultErrorHandler(Activity act, string identifier, int code, Intent intent)
+		{
+			string msg = SeldeMex.Global.GetDefaultErrorMessage(code);
+			if (string.IsNullOrEmpty(msg))
+				msg = "Operation failed.";
+			Toast.MakeText(act, msg, ToastLength.Long).Show();
+		}
+
+		/// <summary>
+		/// The notification sound chosen in the settings; null keeps the default sound.
+		/// </summary>
+		public static Android.Net.Uri GetNotificationSoundUri(Context context)
+		{
+			string sound = Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(context).GetString("prefNotificationSound", string.Empty);
+			return string.IsNullOrEmpty(sound) ? null : Android.Net.Uri.Parse(sound);
+		}
+
+		public static bool IsSetToVibrate(Context context)
+		{
+			return Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(context).GetBoolean("prefVibrate", true);
+		}
+	}
+}

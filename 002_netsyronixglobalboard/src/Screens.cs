@@ -1,0 +1,62 @@
+using Android.App;
+using Android.Content;
+
+namespace net.syronix.globalboard
+{
+	/// <summary>
+	/// A logged-in user of this type has not verified the account yet.
+	/// </summary>
+	public static class UserRole
+	{
+		public const int Admin = SeldeMex.Global.UTNotVerified;
+	}
+
+	// Screens and services that later work fills in; for now each only exists.
+
+	[Activity(Label = "Global Board")]
+	public class HomeTab : Activity
+	{
+	}
+
+	[Activity(Label = "Verification")]
+	public class Verification : Activity
+	{
+	}
+
+	[Activity(Label = "Register")]
+	public class Register : Activity
+	{
+	}
+
+	[Activity(Label = "Forgot password")]
+	public class ForgotPassword : Activity
+	{
+	}
+
+	[Activity(Label = "Confirmation")]
+	public class Confirmation : Activity
+	{
+	}
+
+	[Activity(Label = "Board posts", ParentActivity = typeof(HomeTab))]
+	public class BoardPosts : Activity
+	{
+	}
+
+	[Activity(Label = "Board profile", ParentActivity = typeof(HomeTab))]
+	public class BoardProfile : Activity
+	{
+	}
+
+	[Activity(Label = "Posting right", ParentActivity = typeof(HomeTab))]
+	public class PostingRightName : Activity
+	{
+	}
+
+	public static class AppNotificationService
+	{
+		public static void Register(Context context)
+		{
+		}
+	}
+}

@@ -76,7 +76,7 @@ namespace net.syronix.globalboard
 				// Temporary UI files are cleared on every successful start, after the next screen
 				// is launched.
 				Intent srv = new Intent (Android.App.Application.Context, typeof(SeldeMex.AppService));
-				srv.PutExtra ("cmd", "DeleteTempUiFiles");
+				srv.PutExtra (StarterService.ServiceCmdKey, StringTable.Get(13808));
 				MainApp.INST.InitService (srv);
 
 			} else if (status == PERMISSION_DENIED) {

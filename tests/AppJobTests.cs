@@ -96,6 +96,31 @@ namespace Tests
 		}
 
 		[Fact]
+		public void SignedInUserStartsOnTheHomeScreen()
+		{
+			string email = "dev" + Guid.NewGuid().ToString("N").Substring(0, 10) + "@mail.com";
+			var inst = new SeldeMex.Instance((SeldeMex.MainApplication)Android.Runtime.Phone.Application);
+			Assert.Equal(200, new SeldeMex.ApiRegister(inst) { loginId = email, password = "pass1234" }.Execute(null));
+			ServerApiTests.OpenConfirmLink(phone.Server, email);
+			string data = NewDataDir();
+			using (var device = new Device(data, phone.Server))
+			{
+				device.Send("allow");
+				device.Send("tap btn_got_it");
+				device.Send("tap btn_signin_email");
+				device.Send("type tv_email " + email);
+				device.Send("type tv_password wrong1");
+				Assert.Contains("toast \"Invalid email and/or password, please try again.\"", device.Send("tap btn_login"));
+				device.Send("type tv_password pass1234");
+				Assert.Contains("activity HomeTab", device.Send("key tv_password go"));
+			}
+			using (var device = new Device(data, phone.Server))
+			{
+				Assert.StartsWith("activity HomeTab", device.Boot);
+			}
+		}
+
+		[Fact]
 		public void IntroductionIsDismissedForGoodAndLinksToTheLegalPage()
 		{
 			using (var device = new Device(NewDataDir(), phone.Server))

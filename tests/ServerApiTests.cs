@@ -34,7 +34,9 @@ namespace Tests
 		static int Login(Instance inst, string email, string password) =>
 			new ApiCustomLogin(inst) { loginId = email, password = password, av = 22 }.Execute(inst.WebRequestUI);
 
-		void OpenConfirmLink(string email)
+		void OpenConfirmLink(string email) => OpenConfirmLink(server, email);
+
+		internal static void OpenConfirmLink(ServerProcess server, string email)
 		{
 			string link = server.LastWordOfLine("Verification code for " + email + ":").TrimEnd(')');
 			using (var http = new HttpClient())

@@ -349,7 +349,7 @@ namespace net.syronix.globalboard
                 // one key never duplicate a row.
                 if (itemIndex == -1)
                 {
-                    BoardQuickDetail newBoard = new DAL(MainApp.INST.LoggedInUserId, MainApp.INST.DbLock).QueryRecord<BoardQuickDetail>("select ID, Key, Type, Dn, TotalUnread, LatestPostDatetime, LatestPostLine, LatestPostId from Board where Key = ?", boardId);
+                    BoardQuickDetail newBoard = new DAL(MainApp.INST.LoggedInUserId, MainApp.INST.DbLock).QueryRecord<BoardQuickDetail>("select ID, Key, Type, Dn, UnreadCount, LastPostAt, LastPostExcerpt, LastPostQuickDetailId from Board where Key = ?", boardId);
                     // A missing local row yields ID 0; in that case nothing is inserted, though
                     // the empty-list state is still rechecked.
                     if (newBoard.ID != 0)
@@ -384,7 +384,7 @@ namespace net.syronix.globalboard
                 }
                 if (itemIndex != -1) // if board for passed key does exist
                 {
-                    BoardQuickDetail newBoard = new DAL(MainApp.INST.LoggedInUserId, MainApp.INST.DbLock).QueryRecord<BoardQuickDetail>("select ID, Key, Type, Dn, TotalUnread, LatestPostDatetime, LatestPostLine, LatestPostId from Board where Key = ?", boardId);
+                    BoardQuickDetail newBoard = new DAL(MainApp.INST.LoggedInUserId, MainApp.INST.DbLock).QueryRecord<BoardQuickDetail>("select ID, Key, Type, Dn, UnreadCount, LastPostAt, LastPostExcerpt, LastPostQuickDetailId from Board where Key = ?", boardId);
                     // An ID of 0 means the query found no local row, so the list entry is left
                     // untouched.
                     if (newBoard.ID != 0) // if board does exist on local db

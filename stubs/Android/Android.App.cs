@@ -1,12 +1,9 @@
 // Stand-in for the Android platform: Android.App (application, services, pending intents, alarms, notifications).
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using Android.Views;
 using Android.Content;
 using Android.Content.PM;
-using Android.Database;
 using Android.OS;
 using Android.Runtime;
 
@@ -14,10 +11,6 @@ namespace Android.App
 {
 	public class Application : ContextWrapper
 	{
-		public Application()
-		{
-		}
-
 		protected Application(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
 		{
 		}
@@ -35,17 +28,13 @@ namespace Android.App
 
 	public enum StartCommandResult
 	{
-		StickyCompatibility = 0,
 		Sticky = 1,
 		NotSticky = 2,
-		RedeliverIntent = 3,
 	}
 
 	[Flags]
 	public enum StartCommandFlags
 	{
-		Redelivery = 1,
-		Retry = 2,
 	}
 
 	/// <summary>Created by Phone on the first StartService of its type, called on the main thread.</summary>
@@ -54,10 +43,6 @@ namespace Android.App
 		internal int LastStartId;
 
 		protected Service()
-		{
-		}
-
-		protected Service(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
 		{
 		}
 
@@ -81,11 +66,6 @@ namespace Android.App
 		{
 		}
 
-		public void StopSelf()
-		{
-			Phone.StopService(this, -1);
-		}
-
 		public void StopSelf(int startId)
 		{
 			Phone.StopService(this, startId);
@@ -97,10 +77,6 @@ namespace Android.App
 	{
 		readonly string name;
 		Looper worker;
-
-		protected IntentService() : this(null)
-		{
-		}
 
 		protected IntentService(string name)
 		{
@@ -183,34 +159,25 @@ namespace Android.App
 	public sealed class ApplicationAttribute : Attribute
 	{
 		public string Label { get; set; }
-		public string Icon { get; set; }
 		public string Theme { get; set; }
-		public bool AllowBackup { get; set; }
-		public bool Debuggable { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
 	public sealed class ActivityAttribute : Attribute
 	{
-		public string Name { get; set; }
 		public string Label { get; set; }
 		public string Icon { get; set; }
 		public string Theme { get; set; }
 		public bool MainLauncher { get; set; }
-		public bool Exported { get; set; }
 		public bool NoHistory { get; set; }
-		public bool ExcludeFromRecents { get; set; }
 		public Type ParentActivity { get; set; }
 		public ScreenOrientation ScreenOrientation { get; set; } = ScreenOrientation.Unspecified;
 		public LaunchMode LaunchMode { get; set; }
-		public ConfigChanges ConfigurationChanges { get; set; }
-		public Android.Views.SoftInput WindowSoftInputMode { get; set; }
 	}
 
 	[Flags]
 	public enum PendingIntentFlags
 	{
-		Immutable = 0x4000000,
 		UpdateCurrent = 0x8000000,
 		CancelCurrent = 0x10000000,
 		NoCreate = 0x20000000,
@@ -225,7 +192,6 @@ namespace Android.App
 	{
 		enum Kind
 		{
-			Broadcast,
 			Service,
 			Activity,
 		}
@@ -263,11 +229,6 @@ namespace Android.App
 		public static PendingIntent GetService(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
 		{
 			return Get(Kind.Service, requestCode, intent, flags);
-		}
-
-		public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
-		{
-			return Get(Kind.Broadcast, requestCode, intent, flags);
 		}
 
 		static PendingIntent Get(Kind kind, int requestCode, Intent intent, PendingIntentFlags flags)
@@ -328,13 +289,9 @@ namespace Android.App
 					Phone.StartActivityFromOutside(intent);
 				}
 			}
-			else if (kind == Kind.Service)
-			{
-				Phone.StartService(new Intent(intent));
-			}
 			else
 			{
-				Phone.Broadcast(new Intent(intent));
+				Phone.StartService(new Intent(intent));
 			}
 		}
 	}
@@ -344,27 +301,16 @@ namespace Android.App
 		RtcWakeup = 0,
 		Rtc = 1,
 		ElapsedRealtimeWakeup = 2,
-		ElapsedRealtime = 3,
 	}
 
-	/// <summary>Alarms are kept in Phone.Alarms and fire their PendingIntent on the main thread when due.</summary>
+	/// <summary>The phone keeps the alarms (Phone.AlarmList); each fires its PendingIntent on the main thread when due.</summary>
 	public sealed class AlarmManager : Java.Lang.Object
 	{
 		internal AlarmManager()
 		{
 		}
 
-		public void Set(AlarmType type, long triggerAtMillis, PendingIntent operation)
-		{
-			Phone.SetAlarm(type, triggerAtMillis, 0, operation);
-		}
-
 		public void SetRepeating(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation)
-		{
-			Phone.SetAlarm(type, triggerAtMillis, intervalMillis, operation);
-		}
-
-		public void SetInexactRepeating(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation)
 		{
 			Phone.SetAlarm(type, triggerAtMillis, intervalMillis, operation);
 		}
@@ -378,41 +324,18 @@ namespace Android.App
 	[Flags]
 	public enum NotificationFlags
 	{
-		ShowLights = 1,
-		OngoingEvent = 2,
-		Insistent = 4,
-		OnlyAlertOnce = 8,
 		AutoCancel = 16,
-		NoClear = 32,
-		ForegroundService = 64,
 	}
 
 	[Flags]
 	public enum NotificationDefaults
 	{
-		Sound = 1,
 		Vibrate = 2,
-		Lights = 4,
-		All = -1,
 	}
 
 	public enum NotificationImportance
 	{
-		None = 0,
-		Min = 1,
-		Low = 2,
-		Default = 3,
 		High = 4,
-		Max = 5,
-	}
-
-	public enum NotificationPriority
-	{
-		Min = -2,
-		Low = -1,
-		Default = 0,
-		High = 1,
-		Max = 2,
 	}
 
 	/// <summary>A posted notification: its texts are in Extras (android.title, android.text, android.bigText).</summary>
@@ -424,38 +347,12 @@ namespace Android.App
 
 		public Bundle Extras { get; set; } = new Bundle();
 		public PendingIntent ContentIntent { get; set; }
-		public PendingIntent DeleteIntent { get; set; }
 		public NotificationFlags Flags { get; set; }
-		public NotificationDefaults Defaults { get; set; }
-		public string ChannelId { get; set; }
-		public int Icon { get; set; }
-		public Android.Net.Uri Sound { get; set; }
-		public long When { get; set; }
 	}
 
 	public class NotificationChannel : Java.Lang.Object
 	{
 		public NotificationChannel(string id, string name, NotificationImportance importance)
-		{
-			Id = id;
-			Name = name;
-			Importance = importance;
-		}
-
-		public string Id { get; }
-		public string Name { get; }
-		public NotificationImportance Importance { get; }
-		public string Description { get; set; }
-
-		public void EnableVibration(bool vibration)
-		{
-		}
-
-		public void EnableLights(bool lights)
-		{
-		}
-
-		public void SetSound(Android.Net.Uri sound, Android.Media.AudioAttributes audioAttributes)
 		{
 		}
 	}
@@ -467,17 +364,9 @@ namespace Android.App
 		{
 		}
 
+		/// <summary>The phone keeps no channels: a notification shows the same in any.</summary>
 		public void CreateNotificationChannel(NotificationChannel channel)
 		{
-			lock (Phone.Sync)
-			{
-				Phone.Channels[channel.Id] = channel;
-			}
-		}
-
-		public void Notify(string tag, int id, Notification notification)
-		{
-			Notify(id, notification);
 		}
 
 		public void Notify(int id, Notification notification)

@@ -1,7 +1,6 @@
 // Stand-in for the Android platform: resources (the app's Resource ids, values, layouts and menus read at run time), Android.Resource and Android.Manifest.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -17,27 +16,10 @@ using Android.Util;
 
 namespace Android.Content.Res
 {
-	public enum Orientation
-	{
-		Undefined = 0,
-		Portrait = 1,
-		Landscape = 2,
-	}
-
-	public sealed class Configuration : Java.Lang.Object
-	{
-		public Orientation Orientation { get; set; } = Orientation.Portrait;
-		public Java.Util.Locale Locale { get; set; } = new Java.Util.Locale("en");
-	}
-
 	public sealed class Resources : Java.Lang.Object
 	{
 		public class NotFoundException : Exception
 		{
-			public NotFoundException()
-			{
-			}
-
 			public NotFoundException(string message) : base(message)
 			{
 			}
@@ -54,11 +36,6 @@ namespace Android.Content.Res
 			get { return new Android.Util.DisplayMetrics(); }
 		}
 
-		public Configuration Configuration
-		{
-			get { return new Configuration(); }
-		}
-
 		static NotFoundException NotFound(int id)
 		{
 			return new NotFoundException("Resource ID #0x" + id.ToString("x"));
@@ -69,73 +46,14 @@ namespace Android.Content.Res
 			return AppResources.String(id) ?? throw NotFound(id);
 		}
 
-		public string GetString(int id, params Java.Lang.Object[] formatArgs)
-		{
-			return JavaFormat.Format(GetString(id), formatArgs.Select(a => (object)a).ToArray());
-		}
-
-		public Java.Lang.ICharSequence GetText(int id)
-		{
-			return new Java.Lang.String(GetString(id));
-		}
-
-		public string[] GetStringArray(int id)
-		{
-			return AppResources.StringArray(id) ?? throw NotFound(id);
-		}
-
 		public Color GetColor(int id)
 		{
 			return AppResources.Color(id) ?? throw NotFound(id);
 		}
 
-		public Color GetColor(int id, Theme theme)
-		{
-			return GetColor(id);
-		}
-
 		public Drawable GetDrawable(int id)
 		{
 			return AppResources.Drawable(id) ?? throw NotFound(id);
-		}
-
-		public Drawable GetDrawable(int id, Theme theme)
-		{
-			return GetDrawable(id);
-		}
-
-		public float GetDimension(int id)
-		{
-			return AppResources.Dimension(id) ?? throw NotFound(id);
-		}
-
-		public int GetDimensionPixelSize(int id)
-		{
-			return (int)Math.Round(GetDimension(id));
-		}
-
-		public int GetInteger(int id)
-		{
-			return AppResources.Integer(id) ?? throw NotFound(id);
-		}
-
-		public bool GetBoolean(int id)
-		{
-			return AppResources.Boolean(id) ?? throw NotFound(id);
-		}
-
-		public int GetIdentifier(string name, string defType, string defPackage)
-		{
-			return AppResources.Find(defType, name);
-		}
-
-		public string GetResourceEntryName(int resid)
-		{
-			return AppResources.NameOf(resid)?.Name ?? throw NotFound(resid);
-		}
-
-		public sealed class Theme : Java.Lang.Object
-		{
 		}
 	}
 
@@ -153,7 +71,6 @@ namespace Android.Content.Res
 
 		internal sealed class Style
 		{
-			public string Name;
 			public string Parent;
 			public Dictionary<string, string> Items = new Dictionary<string, string>();
 		}
@@ -164,11 +81,7 @@ namespace Android.Content.Res
 		static readonly Dictionary<string, Dictionary<string, int>> byKind = new Dictionary<string, Dictionary<string, int>>(StringComparer.OrdinalIgnoreCase);
 		static readonly Dictionary<int, Entry> byId = new Dictionary<int, Entry>();
 		static readonly Dictionary<string, string> strings = new Dictionary<string, string>();
-		static readonly Dictionary<string, string[]> stringArrays = new Dictionary<string, string[]>();
 		static readonly Dictionary<string, string> colors = new Dictionary<string, string>();
-		static readonly Dictionary<string, string> dimens = new Dictionary<string, string>();
-		static readonly Dictionary<string, string> integers = new Dictionary<string, string>();
-		static readonly Dictionary<string, string> bools = new Dictionary<string, string>();
 		static readonly Dictionary<string, Style> styles = new Dictionary<string, Style>();
 		static int nextSynthetic = 0x7f7f0000;
 
@@ -184,10 +97,6 @@ namespace Android.Content.Res
 				}
 				loaded = true;
 				AddFields("id", typeof(Android.Resource.Id), "android:", PlatformName);
-				AddFields("layout", typeof(Android.Resource.Layout), "android:", n => PlatformName(Regex.Replace(n, "([0-9]+)", "_$1")));
-				AddFields("string", typeof(Android.Resource.String), "android:", PlatformName);
-				AddFields("color", typeof(Android.Resource.Color), "android:", PlatformName);
-				AddFields("drawable", typeof(Android.Resource.Drawable), "android:", PlatformName);
 				Assembly app = Phone.Application?.GetType().Assembly ?? Phone.AppAssemblies.FirstOrDefault();
 				if (app == null)
 				{
@@ -207,7 +116,7 @@ namespace Android.Content.Res
 			}
 		}
 
-		/// <summary>The platform's own resource name for a Xamarin field name: IcDialogAlert is ic_dialog_alert.</summary>
+		/// <summary>The platform's own resource name for a Xamarin field name: Home is home.</summary>
 		static string PlatformName(string field)
 		{
 			return Regex.Replace(field, "(?<=[a-z0-9])([A-Z])", "_$1").ToLowerInvariant();
@@ -260,24 +169,11 @@ namespace Android.Content.Res
 						case "string":
 							strings[name] = UnescapeString(element);
 							break;
-						case "string-array":
-						case "array":
-							stringArrays[name] = element.Elements("item").Select(UnescapeString).ToArray();
-							break;
 						case "color":
 							colors[name] = element.Value.Trim();
 							break;
-						case "dimen":
-							dimens[name] = element.Value.Trim();
-							break;
-						case "integer":
-							integers[name] = element.Value.Trim();
-							break;
-						case "bool":
-							bools[name] = element.Value.Trim();
-							break;
 						case "style":
-							var style = new Style { Name = name, Parent = (string)element.Attribute("parent") };
+							var style = new Style { Parent = (string)element.Attribute("parent") };
 							foreach (XElement item in element.Elements("item"))
 							{
 								style.Items[(string)item.Attribute("name")] = item.Value.Trim();
@@ -410,14 +306,6 @@ namespace Android.Content.Res
 			return entry != null && entry.Kind == kind ? entry.Name : null;
 		}
 
-		static readonly Dictionary<string, string> platformStrings = new Dictionary<string, string>
-		{
-			{ "android:ok", "OK" },
-			{ "android:cancel", "Cancel" },
-			{ "android:yes", "Yes" },
-			{ "android:no", "No" },
-		};
-
 		public static string String(int id)
 		{
 			string name = ValueName(id, "string");
@@ -428,26 +316,12 @@ namespace Android.Content.Res
 			string value;
 			lock (sync)
 			{
-				if (strings.TryGetValue(name, out value) || platformStrings.TryGetValue(name, out value))
+				if (strings.TryGetValue(name, out value))
 				{
 					return value.StartsWith("@", StringComparison.Ordinal) ? ResolveText(value) : value;
 				}
 			}
 			return null;
-		}
-
-		public static string[] StringArray(int id)
-		{
-			string name = ValueName(id, "array");
-			string[] value = null;
-			lock (sync)
-			{
-				if (name != null)
-				{
-					stringArrays.TryGetValue(name, out value);
-				}
-			}
-			return value;
 		}
 
 		/// <summary>Text of a layout or menu attribute: "@string/x" resolves, anything else is literal.</summary>
@@ -474,24 +348,12 @@ namespace Android.Content.Res
 			return value;
 		}
 
-		static readonly Dictionary<string, Android.Graphics.Color> platformColors = new Dictionary<string, Android.Graphics.Color>
-		{
-			{ "android:black", Android.Graphics.Color.Black },
-			{ "android:white", Android.Graphics.Color.White },
-			{ "android:transparent", Android.Graphics.Color.Transparent },
-		};
-
 		public static Android.Graphics.Color? Color(int id)
 		{
 			string name = ValueName(id, "color");
 			if (name == null)
 			{
 				return null;
-			}
-			Android.Graphics.Color platform;
-			if (platformColors.TryGetValue(name, out platform))
-			{
-				return platform;
 			}
 			string value;
 			lock (sync)
@@ -520,118 +382,27 @@ namespace Android.Content.Res
 				Android.Graphics.Color? color = Color(id);
 				return color == null ? null : new ColorDrawable(color.Value);
 			}
-			return entry.Kind == "drawable" || entry.Kind == "mipmap" ? new ResourceDrawable(id, entry.Name) : null;
+			return entry.Kind == "drawable" || entry.Kind == "mipmap" ? new ResourceDrawable(entry.Name) : null;
 		}
 
-		public static float? Dimension(int id)
-		{
-			string name = ValueName(id, "dimen");
-			string value = null;
-			lock (sync)
-			{
-				if (name == null || !dimens.TryGetValue(name, out value))
-				{
-					return null;
-				}
-			}
-			Match m = Regex.Match(value, @"^(-?[0-9.]+)\s*(dp|dip|sp|px|pt|mm|in)?$");
-			if (!m.Success)
-			{
-				return null;
-			}
-			float number = float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture);
-			float density = new DisplayMetrics().Density;
-			switch (m.Groups[2].Value)
-			{
-				case "dp":
-				case "dip":
-				case "sp":
-					return number * density;
-				default:
-					return number;
-			}
-		}
-
-		public static int? Integer(int id)
-		{
-			string name = ValueName(id, "integer");
-			string value = null;
-			lock (sync)
-			{
-				if (name == null || !integers.TryGetValue(name, out value))
-				{
-					return null;
-				}
-			}
-			return int.Parse(value, CultureInfo.InvariantCulture);
-		}
-
-		public static bool? Boolean(int id)
-		{
-			string name = ValueName(id, "bool");
-			string value = null;
-			lock (sync)
-			{
-				if (name == null || !bools.TryGetValue(name, out value))
-				{
-					return null;
-				}
-			}
-			return value == "true";
-		}
-
-		/// <summary>A theme attribute along the style's parents (explicit, then by dotted name), or null.</summary>
-		public static string ThemeItem(string theme, params string[] names)
+		/// <summary>
+		/// The theme's chain of style names along the parents (explicit, then by dotted name), each
+		/// with the app's style of that name; it ends with the first name that isn't one of them.
+		/// A platform style "@android:style/x" is named androidPrefix + x.
+		/// </summary>
+		static IEnumerable<KeyValuePair<string, Style>> StyleChain(string theme, string androidPrefix)
 		{
 			EnsureLoaded();
 			string name = theme;
 			for (int depth = 0; name != null && depth < 20; depth++)
 			{
-				name = name.StartsWith("@style/", StringComparison.Ordinal) ? name.Substring(7) : name.StartsWith("@android:style/", StringComparison.Ordinal) ? "android:" + name.Substring(15) : name;
+				name = name.StartsWith("@style/", StringComparison.Ordinal) ? name.Substring(7) : name.StartsWith("@android:style/", StringComparison.Ordinal) ? androidPrefix + name.Substring(15) : name;
 				Style style;
 				lock (sync)
 				{
 					styles.TryGetValue(name, out style);
 				}
-				if (style == null)
-				{
-					return null;
-				}
-				foreach (string item in names)
-				{
-					string value;
-					if (style.Items.TryGetValue(item, out value))
-					{
-						return value;
-					}
-				}
-				if (style.Parent != null)
-				{
-					name = style.Parent;
-				}
-				else
-				{
-					int dot = name.LastIndexOf('.');
-					name = dot > 0 ? name.Substring(0, dot) : null;
-				}
-			}
-			return null;
-		}
-
-		/// <summary>The theme's chain of style names, ending with the first name that isn't one of the app's styles.</summary>
-		public static IEnumerable<string> ThemeChain(string theme)
-		{
-			EnsureLoaded();
-			string name = theme;
-			for (int depth = 0; name != null && depth < 20; depth++)
-			{
-				name = name.StartsWith("@style/", StringComparison.Ordinal) ? name.Substring(7) : name.StartsWith("@android:style/", StringComparison.Ordinal) ? name.Substring(15) : name;
-				yield return name;
-				Style style;
-				lock (sync)
-				{
-					styles.TryGetValue(name, out style);
-				}
+				yield return new KeyValuePair<string, Style>(name, style);
 				if (style == null)
 				{
 					yield break;
@@ -646,6 +417,29 @@ namespace Android.Content.Res
 					name = dot > 0 ? name.Substring(0, dot) : null;
 				}
 			}
+		}
+
+		/// <summary>A theme attribute along the theme's styles, or null.</summary>
+		public static string ThemeItem(string theme, params string[] names)
+		{
+			foreach (Style style in StyleChain(theme, "android:").Select(s => s.Value).TakeWhile(s => s != null))
+			{
+				foreach (string item in names)
+				{
+					string value;
+					if (style.Items.TryGetValue(item, out value))
+					{
+						return value;
+					}
+				}
+			}
+			return null;
+		}
+
+		/// <summary>The theme's chain of style names, ending with the first name that isn't one of the app's styles.</summary>
+		public static IEnumerable<string> ThemeChain(string theme)
+		{
+			return StyleChain(theme, string.Empty).Select(s => s.Key);
 		}
 
 		static string FindFile(string kind, string name)
@@ -671,14 +465,6 @@ namespace Android.Content.Res
 			{
 				throw new Resources.NotFoundException("Resource ID #0x" + id.ToString("x") + " is not a " + kind);
 			}
-			if (entry.Name.StartsWith("android:", StringComparison.Ordinal))
-			{
-				string builtIn;
-				if (PlatformLayouts.TryGetValue(entry.Name.Substring(8), out builtIn))
-				{
-					return XElement.Parse(builtIn, LoadOptions.SetLineInfo);
-				}
-			}
 			string file = FindFile(kind, entry.Name);
 			if (file == null)
 			{
@@ -686,98 +472,17 @@ namespace Android.Content.Res
 			}
 			return XDocument.Load(file, LoadOptions.SetLineInfo).Root;
 		}
-
-		const string A = "xmlns:android=\"" + AndroidNs + "\"";
-
-		static readonly Dictionary<string, string> PlatformLayouts = new Dictionary<string, string>
-		{
-			{ "simple_list_item_1", "<TextView " + A + " android:id=\"@android:id/text1\" />" },
-			{ "simple_list_item_2", "<LinearLayout " + A + "><TextView android:id=\"@android:id/text1\" /><TextView android:id=\"@android:id/text2\" /></LinearLayout>" },
-			{ "simple_spinner_item", "<TextView " + A + " android:id=\"@android:id/text1\" />" },
-			{ "simple_spinner_drop_down_item", "<CheckedTextView " + A + " android:id=\"@android:id/text1\" />" },
-			{ "simple_list_item_checked", "<CheckedTextView " + A + " android:id=\"@android:id/text1\" />" },
-			{ "simple_list_item_single_choice", "<CheckedTextView " + A + " android:id=\"@android:id/text1\" />" },
-			{ "simple_list_item_multiple_choice", "<CheckedTextView " + A + " android:id=\"@android:id/text1\" />" },
-			{ "select_dialog_item", "<TextView " + A + " android:id=\"@android:id/text1\" />" },
-		};
 	}
 
 	/// <summary>A drawable resource: the phone draws nothing, so it only remembers which one it is.</summary>
 	internal sealed class ResourceDrawable : Drawable
 	{
-		public ResourceDrawable(int id, string name)
+		public ResourceDrawable(string name)
 		{
-			ResourceId = id;
 			Name = name;
 		}
 
-		public int ResourceId { get; }
 		public string Name { get; }
-	}
-
-	/// <summary>java.util.Formatter's common conversions (%s %d %f %x %c %b %% %n, argument indexes, width, precision).</summary>
-	internal static class JavaFormat
-	{
-		public static string Format(string format, object[] args)
-		{
-			int next = 0;
-			return Regex.Replace(format, @"%(?:(\d+)\$)?([-#+ 0,(]*)(\d+)?(?:\.(\d+))?([a-zA-Z%])", m =>
-			{
-				char conversion = m.Groups[5].Value[0];
-				if (conversion == '%')
-				{
-					return "%";
-				}
-				if (conversion == 'n')
-				{
-					return "\n";
-				}
-				int index = m.Groups[1].Success ? int.Parse(m.Groups[1].Value) - 1 : next++;
-				object arg = index < args.Length ? args[index] : null;
-				if (arg is Java.Lang.Integer integer)
-				{
-					arg = integer.IntValue();
-				}
-				else if (arg is Java.Lang.Object)
-				{
-					arg = arg.ToString();
-				}
-				string precision = m.Groups[4].Success ? m.Groups[4].Value : null;
-				string text;
-				switch (char.ToLowerInvariant(conversion))
-				{
-					case 'd':
-						text = Convert.ToInt64(arg, CultureInfo.InvariantCulture).ToString(m.Groups[2].Value.Contains(",") ? "N0" : "D", CultureInfo.InvariantCulture);
-						break;
-					case 'f':
-						text = Convert.ToDouble(arg, CultureInfo.InvariantCulture).ToString("F" + (precision ?? "6"), CultureInfo.InvariantCulture);
-						break;
-					case 'x':
-						text = Convert.ToInt64(arg, CultureInfo.InvariantCulture).ToString("x", CultureInfo.InvariantCulture);
-						break;
-					case 'b':
-						text = arg == null ? "false" : arg is bool flag ? (flag ? "true" : "false") : "true";
-						break;
-					default:
-						text = arg == null ? "null" : Convert.ToString(arg, CultureInfo.InvariantCulture);
-						if (precision != null && text.Length > int.Parse(precision))
-						{
-							text = text.Substring(0, int.Parse(precision));
-						}
-						break;
-				}
-				if (char.IsUpper(conversion))
-				{
-					text = text.ToUpperInvariant();
-				}
-				if (m.Groups[3].Success)
-				{
-					int width = int.Parse(m.Groups[3].Value);
-					text = m.Groups[2].Value.Contains("-") ? text.PadRight(width) : text.PadLeft(width, m.Groups[2].Value.Contains("0") ? '0' : ' ');
-				}
-				return text;
-			});
-		}
 	}
 }
 
@@ -785,15 +490,10 @@ namespace Android.Util
 {
 	public interface IAttributeSet : IJavaObject
 	{
-		int AttributeCount { get; }
-		string GetAttributeName(int index);
-		string GetAttributeValue(int index);
 		string GetAttributeValue(string namespaceURI, string name);
 		bool GetAttributeBooleanValue(string namespaceURI, string attribute, bool defaultValue);
 		int GetAttributeIntValue(string namespaceURI, string attribute, int defaultValue);
 		int GetAttributeResourceValue(string namespaceURI, string attribute, int defaultValue);
-		string ClassAttribute { get; }
-		string IdAttribute { get; }
 	}
 
 	/// <summary>The attributes of one layout element.</summary>
@@ -801,32 +501,10 @@ namespace Android.Util
 	{
 		public const string AndroidNs = AppResources.AndroidNs;
 		readonly System.Xml.Linq.XElement element;
-		readonly List<System.Xml.Linq.XAttribute> attributes;
 
 		public AttributeSet(System.Xml.Linq.XElement element)
 		{
 			this.element = element;
-			attributes = element.Attributes().Where(a => !a.IsNamespaceDeclaration).ToList();
-		}
-
-		public System.Xml.Linq.XElement Element
-		{
-			get { return element; }
-		}
-
-		public int AttributeCount
-		{
-			get { return attributes.Count; }
-		}
-
-		public string GetAttributeName(int index)
-		{
-			return attributes[index].Name.LocalName;
-		}
-
-		public string GetAttributeValue(int index)
-		{
-			return attributes[index].Value;
 		}
 
 		public string GetAttributeValue(string namespaceURI, string name)
@@ -858,11 +536,6 @@ namespace Android.Util
 		public string ClassAttribute
 		{
 			get { return (string)element.Attribute("class"); }
-		}
-
-		public string IdAttribute
-		{
-			get { return GetAttributeValue(AndroidNs, "id"); }
 		}
 
 		public string PositionDescription
@@ -1132,62 +805,10 @@ namespace Android
 	{
 		public sealed class Id
 		{
-			public const int Checkbox = 16908289;
 			public const int Content = 16908290;
-			public const int Edit = 16908291;
 			public const int Empty = 16908292;
-			public const int Icon = 16908294;
-			public const int Input = 16908297;
 			public const int List = 16908298;
-			public const int Message = 16908299;
-			public const int Progress = 16908301;
-			public const int Summary = 16908304;
-			public const int Text1 = 16908308;
-			public const int Text2 = 16908309;
-			public const int Title = 16908310;
-			public const int Button1 = 16908313;
-			public const int Button2 = 16908314;
-			public const int Button3 = 16908315;
 			public const int Home = 16908332;
-		}
-
-		public sealed class Layout
-		{
-			public const int SimpleListItem1 = 17367043;
-			public const int SimpleListItem2 = 17367044;
-			public const int SimpleListItemChecked = 17367045;
-			public const int SimpleSpinnerItem = 17367048;
-			public const int SimpleSpinnerDropDownItem = 17367049;
-			public const int SimpleListItemSingleChoice = 17367055;
-			public const int SimpleListItemMultipleChoice = 17367056;
-			public const int SelectDialogItem = 17367057;
-		}
-
-		public sealed class String
-		{
-			public const int Cancel = 17039360;
-			public const int No = 17039369;
-			public const int Ok = 17039370;
-			public const int Yes = 17039379;
-		}
-
-		public sealed class Color
-		{
-			public const int White = 17170443;
-			public const int Black = 17170444;
-			public const int Transparent = 17170445;
-		}
-
-		public sealed class Drawable
-		{
-			public const int IcDialogAlert = 17301543;
-			public const int IcDialogInfo = 17301659;
-			public const int IcMenuSearch = 17301583;
-		}
-
-		public sealed class Style
-		{
-			public const int ThemeDialog = 16973835;
 		}
 	}
 
@@ -1195,41 +816,7 @@ namespace Android
 	{
 		public static class Permission
 		{
-			public const string AccessCoarseLocation = "android.permission.ACCESS_COARSE_LOCATION";
-			public const string AccessFineLocation = "android.permission.ACCESS_FINE_LOCATION";
-			public const string AccessNetworkState = "android.permission.ACCESS_NETWORK_STATE";
-			public const string AccessWifiState = "android.permission.ACCESS_WIFI_STATE";
-			public const string CallPhone = "android.permission.CALL_PHONE";
-			public const string Camera = "android.permission.CAMERA";
-			public const string GetAccounts = "android.permission.GET_ACCOUNTS";
-			public const string Internet = "android.permission.INTERNET";
-			public const string ReadContacts = "android.permission.READ_CONTACTS";
-			public const string ReadExternalStorage = "android.permission.READ_EXTERNAL_STORAGE";
-			public const string ReadPhoneState = "android.permission.READ_PHONE_STATE";
-			public const string ReceiveBootCompleted = "android.permission.RECEIVE_BOOT_COMPLETED";
-			public const string RecordAudio = "android.permission.RECORD_AUDIO";
-			public const string SendSms = "android.permission.SEND_SMS";
-			public const string Vibrate = "android.permission.VIBRATE";
-			public const string WakeLock = "android.permission.WAKE_LOCK";
 			public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
-		}
-	}
-}
-
-namespace Java.Util
-{
-	public sealed class Locale : Java.Lang.Object
-	{
-		public Locale(string language)
-		{
-			Language = language;
-		}
-
-		public string Language { get; }
-
-		public static Locale Default
-		{
-			get { return new Locale(CultureInfo.CurrentCulture.TwoLetterISOLanguageName); }
 		}
 	}
 }

@@ -16,25 +16,16 @@ namespace Android.Content
 	public enum FileCreationMode
 	{
 		Private = 0,
-		WorldReadable = 1,
-		WorldWriteable = 2,
-		MultiProcess = 4,
-		Append = 32768,
 	}
 
 	/// <summary>Everything an app component reaches the system through; the state lives in Phone.</summary>
 	public abstract class Context : Java.Lang.Object
 	{
 		public const string AlarmService = "alarm";
-		public const string AudioService = "audio";
-		public const string ClipboardService = "clipboard";
 		public const string ConnectivityService = "connectivity";
 		public const string InputMethodService = "input_method";
-		public const string LayoutInflaterService = "layout_inflater";
 		public const string NotificationService = "notification";
 		public const string PowerService = "power";
-		public const string VibratorService = "vibrator";
-		public const string WindowService = "window";
 
 		protected Context()
 		{
@@ -64,50 +55,15 @@ namespace Android.Content
 			get { return Resources.App; }
 		}
 
-		public string GetString(int resId)
-		{
-			return Resources.GetString(resId);
-		}
-
-		public string GetString(int resId, params Java.Lang.Object[] formatArgs)
-		{
-			return Resources.GetString(resId, formatArgs);
-		}
-
-		public Java.Lang.ICharSequence GetText(int resId)
-		{
-			return Resources.GetText(resId);
-		}
-
-		public virtual Android.Content.Res.Resources.Theme Theme
-		{
-			get { return new Resources.Theme(); }
-		}
-
-		public virtual Android.Content.Res.AssetManager Assets
-		{
-			get { return null; }
-		}
-
 		/// <summary>Starts an activity; from a context that is not an activity it opens in the app's task.</summary>
 		public virtual void StartActivity(Intent intent)
 		{
-			Phone.StartActivity(intent, null, -1, null);
-		}
-
-		public void StartActivity(Type type)
-		{
-			StartActivity(new Intent(this, type));
+			Phone.StartActivity(intent, null, -1);
 		}
 
 		public Android.Content.PM.Permission CheckSelfPermission(string permission)
 		{
 			return Phone.CheckPermission(permission);
-		}
-
-		public virtual bool StopService(Intent service)
-		{
-			return Phone.StopService(service);
 		}
 
 		public virtual ContentResolver ContentResolver
@@ -118,11 +74,6 @@ namespace Android.Content
 		public virtual Java.IO.File FilesDir
 		{
 			get { return new Java.IO.File(Phone.Folder("files")); }
-		}
-
-		public virtual Java.IO.File CacheDir
-		{
-			get { return new Java.IO.File(Phone.Folder("cache")); }
 		}
 
 		public virtual Java.Lang.Object GetSystemService(string name)
@@ -137,14 +88,8 @@ namespace Android.Content
 					return new NotificationManager();
 				case PowerService:
 					return new PowerManager();
-				case LayoutInflaterService:
-					return Android.Views.LayoutInflater.From(this);
 				case InputMethodService:
 					return new Android.Views.InputMethods.InputMethodManager();
-				case ClipboardService:
-					return ClipboardManager.Instance;
-				case VibratorService:
-					return new Vibrator();
 				default:
 					return null;
 			}
@@ -178,37 +123,12 @@ namespace Android.Content
 		{
 			Phone.Broadcast(intent, true);
 		}
-
-		public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
-		{
-			lock (Phone.Sync)
-			{
-				Phone.Receivers.Add(new Phone.RegisteredReceiver { Receiver = receiver, Filter = filter, Context = this });
-			}
-			return null;
-		}
-
-		public virtual void UnregisterReceiver(BroadcastReceiver receiver)
-		{
-			lock (Phone.Sync)
-			{
-				if (Phone.Receivers.RemoveAll(r => r.Receiver == receiver) == 0)
-				{
-					throw new ArgumentException("Receiver not registered: " + receiver);
-				}
-			}
-		}
 	}
 
 	public class ContextWrapper : Context
 	{
 		public ContextWrapper()
 		{
-		}
-
-		public ContextWrapper(Context baseContext)
-		{
-			BaseContext = baseContext;
 		}
 
 		protected ContextWrapper(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer)
@@ -248,97 +168,23 @@ namespace Android.Content
 	public enum ActivityFlags
 	{
 		ClearTask = 0x8000,
-		NoAnimation = 0x10000,
 		ReorderToFront = 0x20000,
 		ClearWhenTaskReset = 0x80000,
-		NewDocument = 0x80000,
-		ResetTaskIfNeeded = 0x200000,
-		BroughtToFront = 0x400000,
 		ExcludeFromRecents = 0x800000,
-		ForwardResult = 0x2000000,
 		ClearTop = 0x4000000,
-		MultipleTask = 0x8000000,
 		NewTask = 0x10000000,
 		SingleTop = 0x20000000,
 		NoHistory = 0x40000000,
-		GrantReadUriPermission = 1,
-		GrantWriteUriPermission = 2,
-	}
-
-	/// <summary>The phone's clipboard: one clip, kept while the device runs.</summary>
-	public sealed class ClipboardManager : Java.Lang.Object
-	{
-		internal static readonly ClipboardManager Instance = new ClipboardManager();
-
-		ClipboardManager()
-		{
-		}
-
-		public ClipData PrimaryClip { get; set; }
-
-		public bool HasPrimaryClip
-		{
-			get { return PrimaryClip != null; }
-		}
-
-		public string Text
-		{
-			get { return PrimaryClip?.Text; }
-			set { PrimaryClip = ClipData.NewPlainText("text", value); }
-		}
-	}
-
-	public sealed class ClipData : Java.Lang.Object
-	{
-		ClipData(string label, string text)
-		{
-			Label = label;
-			Text = text;
-		}
-
-		public string Label { get; }
-		internal string Text { get; }
-
-		public static ClipData NewPlainText(string label, string text)
-		{
-			return new ClipData(label, text);
-		}
-
-		public int ItemCount
-		{
-			get { return 1; }
-		}
-
-		public Item GetItemAt(int index)
-		{
-			return new Item(Text);
-		}
-
-		public sealed class Item : Java.Lang.Object
-		{
-			internal Item(string text)
-			{
-				Text = text;
-			}
-
-			public string Text { get; }
-		}
 	}
 
 	public sealed class ComponentName : Java.Lang.Object
 	{
-		public ComponentName(string pkg, string cls)
+		public ComponentName(Context pkg, Java.Lang.Class cls)
 		{
-			PackageName = pkg;
-			ClassName = cls;
-		}
-
-		public ComponentName(Context pkg, Java.Lang.Class cls) : this(pkg.PackageName, cls.Name)
-		{
+			ClassName = cls.Name;
 			Type = cls.Type;
 		}
 
-		public string PackageName { get; }
 		public string ClassName { get; }
 		internal Type Type { get; }
 	}
@@ -347,31 +193,10 @@ namespace Android.Content
 	{
 		public const string ActionMain = "android.intent.action.MAIN";
 		public const string ActionView = "android.intent.action.VIEW";
-		public const string ActionEdit = "android.intent.action.EDIT";
-		public const string ActionSend = "android.intent.action.SEND";
-		public const string ActionSendMultiple = "android.intent.action.SEND_MULTIPLE";
-		public const string ActionSendto = "android.intent.action.SENDTO";
-		public const string ActionDial = "android.intent.action.DIAL";
-		public const string ActionCall = "android.intent.action.CALL";
-		public const string ActionPick = "android.intent.action.PICK";
-		public const string ActionGetContent = "android.intent.action.GET_CONTENT";
-		public const string ActionOpenDocument = "android.intent.action.OPEN_DOCUMENT";
-		public const string ActionChooser = "android.intent.action.CHOOSER";
 		public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
 		public const string ActionPackageReplaced = "android.intent.action.PACKAGE_REPLACED";
 		public const string ActionMyPackageReplaced = "android.intent.action.MY_PACKAGE_REPLACED";
-		public const string ActionMediaScannerScanFile = "android.intent.action.MEDIA_SCANNER_SCAN_FILE";
-		public const string CategoryDefault = "android.intent.category.DEFAULT";
 		public const string CategoryLauncher = "android.intent.category.LAUNCHER";
-		public const string CategoryOpenable = "android.intent.category.OPENABLE";
-		public const string CategoryBrowsable = "android.intent.category.BROWSABLE";
-		public const string ExtraText = "android.intent.extra.TEXT";
-		public const string ExtraSubject = "android.intent.extra.SUBJECT";
-		public const string ExtraStream = "android.intent.extra.STREAM";
-		public const string ExtraEmail = "android.intent.extra.EMAIL";
-		public const string ExtraTitle = "android.intent.extra.TITLE";
-		public const string ExtraIntent = "android.intent.extra.INTENT";
-		public const string ExtraAllowMultiple = "android.intent.extra.ALLOW_MULTIPLE";
 
 		Bundle extras;
 		readonly List<string> categories = new List<string>();
@@ -394,11 +219,6 @@ namespace Android.Content
 		public Intent(Context packageContext, System.Type type)
 		{
 			Component = new ComponentName(packageContext, Java.Lang.Class.FromType(type));
-		}
-
-		public Intent(Context packageContext, Java.Lang.Class cls)
-		{
-			Component = new ComponentName(packageContext, cls);
 		}
 
 		public Intent(Intent o)
@@ -426,16 +246,6 @@ namespace Android.Content
 			get { return Data?.ToString(); }
 		}
 
-		public ICollection<string> Categories
-		{
-			get { return categories.Count == 0 ? null : categories.ToList(); }
-		}
-
-		public Bundle Extras
-		{
-			get { return extras == null ? null : new Bundle(extras); }
-		}
-
 		public Intent AddFlags(ActivityFlags flags)
 		{
 			Flags |= flags;
@@ -448,40 +258,9 @@ namespace Android.Content
 			return this;
 		}
 
-		public Intent SetAction(string action)
-		{
-			Action = action;
-			return this;
-		}
-
 		public Intent SetData(Android.Net.Uri data)
 		{
 			Data = data;
-			return this;
-		}
-
-		public Intent SetType(string type)
-		{
-			Type = type;
-			return this;
-		}
-
-		public Intent SetDataAndType(Android.Net.Uri data, string type)
-		{
-			Data = data;
-			Type = type;
-			return this;
-		}
-
-		public Intent SetClass(Context packageContext, System.Type type)
-		{
-			Component = new ComponentName(packageContext, Java.Lang.Class.FromType(type));
-			return this;
-		}
-
-		public Intent SetComponent(ComponentName component)
-		{
-			Component = component;
 			return this;
 		}
 
@@ -492,33 +271,6 @@ namespace Android.Content
 				categories.Add(category);
 			}
 			return this;
-		}
-
-		public bool HasExtra(string name)
-		{
-			return extras != null && extras.Map.ContainsKey(name);
-		}
-
-		public Intent PutExtras(Bundle bundle)
-		{
-			foreach (var entry in bundle.Map)
-			{
-				Put(entry.Key, entry.Value);
-			}
-			return this;
-		}
-
-		public void RemoveExtra(string name)
-		{
-			extras?.Map.Remove(name);
-		}
-
-		public static Intent CreateChooser(Intent target, string title)
-		{
-			var chooser = new Intent(ActionChooser);
-			chooser.PutExtra(ExtraIntent, target);
-			chooser.PutExtra(ExtraTitle, title);
-			return chooser;
 		}
 
 		internal System.Type ComponentType
@@ -562,51 +314,6 @@ namespace Android.Content
 			return Put(name, value);
 		}
 
-		public Intent PutExtra(string name, IParcelable value)
-		{
-			return Put(name, value);
-		}
-
-		public Intent PutExtra(string name, long value)
-		{
-			return Put(name, value);
-		}
-
-		public Intent PutExtra(string name, double value)
-		{
-			return Put(name, value);
-		}
-
-		public Intent PutExtra(string name, string[] value)
-		{
-			return Put(name, value);
-		}
-
-		public Intent PutExtra(string name, Bundle value)
-		{
-			return Put(name, value);
-		}
-
-		public long GetLongExtra(string name, long defaultValue)
-		{
-			return Get(name, defaultValue);
-		}
-
-		public double GetDoubleExtra(string name, double defaultValue)
-		{
-			return Get(name, defaultValue);
-		}
-
-		public string[] GetStringArrayExtra(string name)
-		{
-			return Get<string[]>(name, null);
-		}
-
-		public Bundle GetBundleExtra(string name)
-		{
-			return Get<Bundle>(name, null);
-		}
-
 		public string GetStringExtra(string name)
 		{
 			return Get<string>(name, null);
@@ -635,7 +342,6 @@ namespace Android.Content
 
 	public enum IntentFilterPriority
 	{
-		HighPriority = 1000,
 		LowPriority = -1000,
 	}
 
@@ -643,16 +349,10 @@ namespace Android.Content
 	{
 		readonly List<string> actions = new List<string>();
 
-		public IntentFilter()
-		{
-		}
-
 		public IntentFilter(string action)
 		{
 			AddAction(action);
 		}
-
-		public int Priority { get; set; }
 
 		public void AddAction(string action)
 		{
@@ -674,98 +374,18 @@ namespace Android.Content
 		{
 		}
 
-		protected BroadcastReceiver(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer)
-		{
-		}
-
 		public abstract void OnReceive(Context context, Intent intent);
 
-		/// <summary>The broadcast being delivered; an ordered one carries a result from receiver to receiver.</summary>
-		internal sealed class Delivery
-		{
-			public bool Ordered;
-			public Android.App.Result Code = Android.App.Result.Canceled;
-			public string Data;
-			public Bundle Extras;
-			public bool Aborted;
-		}
+		/// <summary>Whether the receiver's OnReceive runs for an ordered broadcast.</summary>
+		internal bool InOrderedBroadcast;
 
-		internal Delivery Current;
-
-		public bool IsOrderedBroadcast
-		{
-			get { return Current != null && Current.Ordered; }
-		}
-
-		public Android.App.Result ResultCode
-		{
-			get { return Current?.Code ?? Android.App.Result.Canceled; }
-			set
-			{
-				if (Current != null && Current.Ordered)
-				{
-					Current.Code = value;
-				}
-			}
-		}
-
-		public string ResultData
-		{
-			get { return Current?.Data; }
-			set
-			{
-				if (Current != null && Current.Ordered)
-				{
-					Current.Data = value;
-				}
-			}
-		}
-
-		public Bundle GetResultExtras(bool makeMap)
-		{
-			if (Current == null)
-			{
-				return null;
-			}
-			if (Current.Extras == null && makeMap)
-			{
-				Current.Extras = new Bundle();
-			}
-			return Current.Extras;
-		}
-
-		/// <summary>Only an ordered broadcast keeps a result; otherwise the platform just logs the attempt.</summary>
+		/// <summary>Only an ordered broadcast takes a result (which nothing here reads); otherwise the platform logs the attempt.</summary>
 		public void SetResult(Android.App.Result code, string data, Bundle extras)
 		{
-			if (Current == null || !Current.Ordered)
+			if (!InOrderedBroadcast)
 			{
 				Android.Util.Log.Error("BroadcastReceiver", "BroadcastReceiver trying to return result during a non-ordered broadcast");
-				return;
 			}
-			Current.Code = code;
-			Current.Data = data;
-			Current.Extras = extras;
-		}
-
-		public void AbortBroadcast()
-		{
-			if (Current != null && Current.Ordered)
-			{
-				Current.Aborted = true;
-			}
-		}
-
-		public void ClearAbortBroadcast()
-		{
-			if (Current != null)
-			{
-				Current.Aborted = false;
-			}
-		}
-
-		public bool AbortBroadcastFlag
-		{
-			get { return Current != null && Current.Aborted; }
 		}
 	}
 
@@ -790,7 +410,6 @@ namespace Android.Content
 		ISharedPreferencesEditor PutInt(string key, int value);
 		ISharedPreferencesEditor PutBoolean(string key, bool value);
 		bool Commit();
-		void Apply();
 	}
 
 	/// <summary>One preferences file: a JSON object of key → {type: value}, rewritten on each commit.</summary>
@@ -937,11 +556,6 @@ namespace Android.Content
 				changes.Clear();
 				return true;
 			}
-
-			public void Apply()
-			{
-				Commit();
-			}
 		}
 	}
 
@@ -987,21 +601,6 @@ namespace Android.Content.PM
 	[Flags]
 	public enum ConfigChanges
 	{
-		Mcc = 1,
-		Mnc = 2,
-		Locale = 4,
-		Touchscreen = 8,
-		Keyboard = 16,
-		KeyboardHidden = 32,
-		Navigation = 64,
-		Orientation = 128,
-		ScreenLayout = 256,
-		UiMode = 512,
-		ScreenSize = 1024,
-		SmallestScreenSize = 2048,
-		Density = 4096,
-		LayoutDirection = 8192,
-		FontScale = 0x40000000,
 	}
 
 	public enum ComponentEnabledState
@@ -1009,8 +608,6 @@ namespace Android.Content.PM
 		Default = 0,
 		Enabled = 1,
 		Disabled = 2,
-		DisabledUser = 3,
-		DisabledUntilUsed = 4,
 	}
 
 	[Flags]
@@ -1022,26 +619,12 @@ namespace Android.Content.PM
 	[Flags]
 	public enum PackageInfoFlags
 	{
-		Activities = 1,
-		Receivers = 2,
-		Services = 4,
 	}
 
 	public enum ScreenOrientation
 	{
 		Unspecified = -1,
-		Landscape = 0,
 		Portrait = 1,
-		User = 2,
-		Behind = 3,
-		Sensor = 4,
-		Nosensor = 5,
-		SensorLandscape = 6,
-		SensorPortrait = 7,
-		ReverseLandscape = 8,
-		ReversePortrait = 9,
-		FullSensor = 10,
-		Locked = 14,
 	}
 
 	public enum LaunchMode
@@ -1059,7 +642,6 @@ namespace Android.Content.PM
 		}
 
 		public string VersionName { get; internal set; }
-		public int VersionCode { get; internal set; }
 	}
 
 	public sealed class PackageManager : Java.Lang.Object
@@ -1074,7 +656,7 @@ namespace Android.Content.PM
 			{
 				throw new InvalidOperationException("Package not found: " + packageName);
 			}
-			return new PackageInfo { VersionName = Phone.VersionName, VersionCode = Phone.VersionCode };
+			return new PackageInfo { VersionName = Phone.VersionName };
 		}
 
 		public void SetComponentEnabledSetting(ComponentName componentName, ComponentEnabledState newState, ComponentEnableOption flags)

@@ -15,14 +15,9 @@ namespace Android.Graphics
 			this.sk = sk;
 		}
 
-		SKBitmap Sk
+		internal SKBitmap Sk
 		{
 			get { return sk ?? throw new InvalidOperationException("Can't use a recycled bitmap"); }
-		}
-
-		internal SKBitmap SkBitmap
-		{
-			get { return Sk; }
 		}
 
 		public sealed class Config : Java.Lang.Object
@@ -107,11 +102,6 @@ namespace Android.Graphics
 			}
 		}
 
-		public int GetPixel(int x, int y)
-		{
-			return (int)(uint)Sk.GetPixel(x, y);
-		}
-
 		/// <summary>Colors are ARGB ints, row by row with the given stride.</summary>
 		public void SetPixels(int[] pixels, int offset, int stride, int x, int y, int width, int height)
 		{
@@ -187,24 +177,9 @@ namespace Android.Graphics
 			}
 		}
 
-		public static Bitmap DecodeStream(Stream stream)
-		{
-			return Decode(stream, null);
-		}
-
 		public static System.Threading.Tasks.Task<Bitmap> DecodeFileAsync(string pathName)
 		{
 			return System.Threading.Tasks.Task.Run(() => DecodeFile(pathName, null));
-		}
-
-		public static System.Threading.Tasks.Task<Bitmap> DecodeFileAsync(string pathName, Options opts)
-		{
-			return System.Threading.Tasks.Task.Run(() => DecodeFile(pathName, opts));
-		}
-
-		public static Bitmap DecodeResource(Android.Content.Res.Resources res, int id)
-		{
-			return null;
 		}
 
 		static Bitmap Decode(Stream stream, Options opts)
@@ -266,26 +241,6 @@ namespace Android.Graphics
 			argb = ((uint)a << 24) | ((uint)r << 16) | ((uint)g << 8) | b;
 		}
 
-		public byte A
-		{
-			get { return (byte)(argb >> 24); }
-		}
-
-		public byte R
-		{
-			get { return (byte)(argb >> 16); }
-		}
-
-		public byte G
-		{
-			get { return (byte)(argb >> 8); }
-		}
-
-		public byte B
-		{
-			get { return (byte)argb; }
-		}
-
 		public int ToArgb()
 		{
 			return (int)argb;
@@ -294,11 +249,6 @@ namespace Android.Graphics
 		public static Color Rgb(int red, int green, int blue)
 		{
 			return new Color((byte)red, (byte)green, (byte)blue);
-		}
-
-		public static Color Argb(int alpha, int red, int green, int blue)
-		{
-			return new Color((byte)red, (byte)green, (byte)blue, (byte)alpha);
 		}
 
 		/// <summary>#RGB, #ARGB, #RRGGBB or #AARRGGBB (also as resource colors are written).</summary>
@@ -321,11 +271,6 @@ namespace Android.Graphics
 			return new Color((int)value);
 		}
 
-		public static implicit operator int(Color color)
-		{
-			return color.ToArgb();
-		}
-
 		public static Color Black
 		{
 			get { return new Color(unchecked((int)0xff000000)); }
@@ -336,128 +281,14 @@ namespace Android.Graphics
 			get { return new Color(unchecked((int)0xffffffff)); }
 		}
 
-		public static Color Transparent
-		{
-			get { return new Color(0); }
-		}
-
-		public static Color Gray
-		{
-			get { return new Color(unchecked((int)0xff888888)); }
-		}
-
-		public static Color LightGray
-		{
-			get { return new Color(unchecked((int)0xffcccccc)); }
-		}
-
-		public static Color DarkGray
-		{
-			get { return new Color(unchecked((int)0xff444444)); }
-		}
-
-		public static Color Red
-		{
-			get { return new Color(unchecked((int)0xffff0000)); }
-		}
-
-		public static Color Green
-		{
-			get { return new Color(unchecked((int)0xff00ff00)); }
-		}
-
-		public static Color Blue
-		{
-			get { return new Color(unchecked((int)0xff0000ff)); }
-		}
-
-		public static Color Yellow
-		{
-			get { return new Color(unchecked((int)0xffffff00)); }
-		}
-
 		public override string ToString()
 		{
 			return "#" + argb.ToString("x8");
 		}
 	}
 
-	public class Point : Java.Lang.Object
-	{
-		public Point()
-		{
-		}
-
-		public Point(int x, int y)
-		{
-			X = x;
-			Y = y;
-		}
-
-		public int X { get; set; }
-		public int Y { get; set; }
-	}
-
-	public class PointF : Java.Lang.Object
-	{
-		public PointF()
-		{
-		}
-
-		public PointF(float x, float y)
-		{
-			X = x;
-			Y = y;
-		}
-
-		public float X { get; set; }
-		public float Y { get; set; }
-	}
-
-	public class Rect : Java.Lang.Object
-	{
-		public Rect()
-		{
-		}
-
-		public Rect(int left, int top, int right, int bottom)
-		{
-			Left = left;
-			Top = top;
-			Right = right;
-			Bottom = bottom;
-		}
-
-		public int Left { get; set; }
-		public int Top { get; set; }
-		public int Right { get; set; }
-		public int Bottom { get; set; }
-
-		public int Width()
-		{
-			return Right - Left;
-		}
-
-		public int Height()
-		{
-			return Bottom - Top;
-		}
-	}
-
 	public class RectF : Java.Lang.Object
 	{
-		public RectF()
-		{
-		}
-
-		public RectF(float left, float top, float right, float bottom)
-		{
-			Left = left;
-			Top = top;
-			Right = right;
-			Bottom = bottom;
-		}
-
 		public float Left { get; set; }
 		public float Top { get; set; }
 		public float Right { get; set; }
@@ -471,16 +302,6 @@ namespace Android.Graphics
 		public float Height()
 		{
 			return Bottom - Top;
-		}
-
-		public float CenterX()
-		{
-			return (Left + Right) / 2;
-		}
-
-		public float CenterY()
-		{
-			return (Top + Bottom) / 2;
 		}
 	}
 
@@ -507,21 +328,6 @@ namespace Android.Graphics
 		{
 			Sk.QuadTo(x1, y1, x2, y2);
 		}
-
-		public void CubicTo(float x1, float y1, float x2, float y2, float x3, float y3)
-		{
-			Sk.CubicTo(x1, y1, x2, y2, x3, y3);
-		}
-
-		public void Close()
-		{
-			Sk.Close();
-		}
-
-		public bool IsEmpty
-		{
-			get { return Sk.IsEmpty; }
-		}
 	}
 
 	public class Paint : Java.Lang.Object
@@ -530,39 +336,22 @@ namespace Android.Graphics
 		{
 			Fill = 0,
 			Stroke = 1,
-			FillAndStroke = 2,
 		}
 
 		public enum Join
 		{
-			Miter = 0,
 			Round = 1,
 			Bevel = 2,
-		}
-
-		public enum Cap
-		{
-			Butt = 0,
-			Round = 1,
-			Square = 2,
 		}
 
 		public Paint()
 		{
 		}
 
-		public Paint(PaintFlags flags)
-		{
-			AntiAlias = (flags & PaintFlags.AntiAlias) != 0;
-		}
-
 		public bool AntiAlias { get; set; }
 		public Color Color { get; set; } = Color.Black;
 		public float StrokeWidth { get; set; }
 		public Join StrokeJoin { get; set; }
-		public Cap StrokeCap { get; set; }
-		public float TextSize { get; set; } = 12f;
-		public int Alpha { get; set; } = 255;
 		public Style PaintStyle { get; private set; }
 
 		public void SetStyle(Style style)
@@ -583,16 +372,6 @@ namespace Android.Graphics
 		}
 	}
 
-	[Flags]
-	public enum PaintFlags
-	{
-		AntiAlias = 1,
-		FilterBitmap = 2,
-		Dither = 4,
-		UnderlineText = 8,
-		StrikeThruText = 16,
-	}
-
 	/// <summary>Draws into a bitmap through SkiaSharp.</summary>
 	public class Canvas : Java.Lang.Object
 	{
@@ -600,7 +379,7 @@ namespace Android.Graphics
 
 		public Canvas(Bitmap bitmap)
 		{
-			sk = new SKCanvas(bitmap.SkBitmap);
+			sk = new SKCanvas(bitmap.Sk);
 		}
 
 		public void DrawPath(Path path, Paint paint)
@@ -611,61 +390,9 @@ namespace Android.Graphics
 			}
 		}
 
-		public void DrawColor(Color color)
-		{
-			sk.Clear(new SKColor((uint)color.ToArgb()));
-		}
-
-		public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint)
-		{
-			using (SKImage image = SKImage.FromBitmap(bitmap.SkBitmap))
-			{
-				sk.DrawImage(image, left, top);
-			}
-		}
-
-		public void DrawRect(RectF rect, Paint paint)
-		{
-			using (SKPaint skPaint = paint.ToSk())
-			{
-				sk.DrawRect(SKRect.Create(rect.Left, rect.Top, rect.Width(), rect.Height()), skPaint);
-			}
-		}
-
 		protected override void Dispose(bool disposing)
 		{
 			sk.Dispose();
-		}
-	}
-
-	public enum TypefaceStyle
-	{
-		Normal = 0,
-		Bold = 1,
-		Italic = 2,
-		BoldItalic = 3,
-	}
-
-	public class Typeface : Java.Lang.Object
-	{
-		Typeface(TypefaceStyle style)
-		{
-			Style = style;
-		}
-
-		public TypefaceStyle Style { get; }
-
-		public static Typeface Default { get; } = new Typeface(TypefaceStyle.Normal);
-		public static Typeface DefaultBold { get; } = new Typeface(TypefaceStyle.Bold);
-
-		public static Typeface Create(Typeface family, TypefaceStyle style)
-		{
-			return new Typeface(style);
-		}
-
-		public static Typeface CreateFromAsset(Android.Content.Res.AssetManager mgr, string path)
-		{
-			return new Typeface(TypefaceStyle.Normal);
 		}
 	}
 
@@ -697,39 +424,13 @@ namespace Android.Graphics.Drawables
 {
 	public abstract class Drawable : Java.Lang.Object
 	{
-		public virtual int IntrinsicWidth
-		{
-			get { return -1; }
-		}
-
-		public virtual int IntrinsicHeight
-		{
-			get { return -1; }
-		}
-
-		public int Alpha { get; set; } = 255;
-
-		public void SetBounds(int left, int top, int right, int bottom)
-		{
-		}
-
-		public void SetColorFilter(Color color, PorterDuff.Mode mode)
-		{
-		}
 	}
 
 	public class ColorDrawable : Drawable
 	{
-		public ColorDrawable()
-		{
-		}
-
 		public ColorDrawable(Color color)
 		{
-			Color = color;
 		}
-
-		public Color Color { get; set; }
 	}
 
 	public class BitmapDrawable : Drawable
@@ -741,41 +442,14 @@ namespace Android.Graphics.Drawables
 
 		public Bitmap Bitmap { get; }
 
-		public override int IntrinsicWidth
+		public int IntrinsicWidth
 		{
 			get { return Bitmap?.Width ?? -1; }
 		}
 
-		public override int IntrinsicHeight
+		public int IntrinsicHeight
 		{
 			get { return Bitmap?.Height ?? -1; }
-		}
-	}
-}
-
-namespace Android.Graphics
-{
-	public static class PorterDuff
-	{
-		public enum Mode
-		{
-			Clear = 0,
-			Src = 1,
-			Dst = 2,
-			SrcOver = 3,
-			SrcIn = 5,
-			SrcAtop = 9,
-			Multiply = 13,
-		}
-	}
-}
-
-namespace Android.Content.Res
-{
-	public sealed class AssetManager : Java.Lang.Object
-	{
-		internal AssetManager()
-		{
 		}
 	}
 }

@@ -1,7 +1,6 @@
 // Stand-in for the Android platform: Android.OS (message loops, bundles, build info, storage, power).
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading;
 using Android.Content;
 using Android.Runtime;
@@ -25,13 +24,11 @@ namespace Android.OS
 		sealed class Message
 		{
 			public long When;
-			public long Seq;
 			public Action Action;
 			public object Token;
 		}
 
 		readonly List<Message> queue = new List<Message>();
-		long seq;
 		bool quitting;
 		bool running;
 
@@ -61,14 +58,6 @@ namespace Android.OS
 
 		Looper()
 		{
-			Thread = Thread.CurrentThread;
-		}
-
-		public Thread Thread { get; }
-
-		public static Looper MainLooper
-		{
-			get { return Phone.MainLooper; }
 		}
 
 		public static void Prepare()
@@ -153,7 +142,7 @@ namespace Android.OS
 				{
 					return false;
 				}
-				var message = new Message { When = System.Environment.TickCount64 + Math.Max(0, delayMillis), Seq = seq++, Action = action, Token = token };
+				var message = new Message { When = System.Environment.TickCount64 + Math.Max(0, delayMillis), Action = action, Token = token };
 				int index = queue.FindIndex(m => m.When > message.When);
 				queue.Insert(index < 0 ? queue.Count : index, message);
 				Monitor.PulseAll(queue);
@@ -167,30 +156,6 @@ namespace Android.OS
 			{
 				queue.RemoveAll(m => m.Token == token);
 			}
-		}
-	}
-
-	public class Handler : Java.Lang.Object
-	{
-		public Handler() : this(Looper.MyLooper() ?? throw new InvalidOperationException("Can't create handler inside thread that has not called Looper.Prepare()"))
-		{
-		}
-
-		public Handler(Looper looper)
-		{
-			Looper = looper;
-		}
-
-		public Looper Looper { get; }
-
-		public bool Post(Action action)
-		{
-			return Looper.Enqueue(action, 0, action);
-		}
-
-		public bool PostDelayed(Action action, long delayMillis)
-		{
-			return Looper.Enqueue(action, delayMillis, action);
 		}
 	}
 
@@ -225,26 +190,6 @@ namespace Android.OS
 			return Map.TryGetValue(key, out value) && value is T ? (T)value : defaultValue;
 		}
 
-		public bool ContainsKey(string key)
-		{
-			return Map.ContainsKey(key);
-		}
-
-		public ICollection<string> KeySet()
-		{
-			return Map.Keys.ToList();
-		}
-
-		public bool IsEmpty
-		{
-			get { return Map.Count == 0; }
-		}
-
-		public void Remove(string key)
-		{
-			Map.Remove(key);
-		}
-
 		public void PutString(string key, string value)
 		{
 			Map[key] = value;
@@ -255,110 +200,25 @@ namespace Android.OS
 			Map[key] = value;
 		}
 
-		public void PutLong(string key, long value)
-		{
-			Map[key] = value;
-		}
-
-		public void PutBoolean(string key, bool value)
-		{
-			Map[key] = value;
-		}
-
-		public void PutStringArray(string key, string[] value)
-		{
-			Map[key] = value;
-		}
-
-		public void PutBundle(string key, Bundle value)
-		{
-			Map[key] = value;
-		}
-
-		public void PutParcelable(string key, IParcelable value)
-		{
-			Map[key] = value;
-		}
-
 		public string GetString(string key)
 		{
 			return Get<string>(key, null);
-		}
-
-		public string GetString(string key, string defaultValue)
-		{
-			return Get(key, defaultValue);
 		}
 
 		public int GetInt(string key)
 		{
 			return Get(key, 0);
 		}
-
-		public int GetInt(string key, int defaultValue)
-		{
-			return Get(key, defaultValue);
-		}
-
-		public long GetLong(string key)
-		{
-			return Get(key, 0L);
-		}
-
-		public long GetLong(string key, long defaultValue)
-		{
-			return Get(key, defaultValue);
-		}
-
-		public bool GetBoolean(string key)
-		{
-			return Get(key, false);
-		}
-
-		public bool GetBoolean(string key, bool defaultValue)
-		{
-			return Get(key, defaultValue);
-		}
-
-		public string[] GetStringArray(string key)
-		{
-			return Get<string[]>(key, null);
-		}
-
-		public Bundle GetBundle(string key)
-		{
-			return Get<Bundle>(key, null);
-		}
-
-		public IParcelable GetParcelable(string key)
-		{
-			return Get<IParcelable>(key, null);
-		}
 	}
 
 	public enum BuildVersionCodes
 	{
-		Base = 1,
-		Donut = 4,
-		Eclair = 5,
-		Froyo = 8,
-		Gingerbread = 9,
 		Honeycomb = 11,
 		HoneycombMr1 = 12,
-		HoneycombMr2 = 13,
-		IceCreamSandwich = 14,
-		JellyBean = 16,
-		JellyBeanMr1 = 17,
-		JellyBeanMr2 = 18,
 		Kitkat = 19,
-		Lollipop = 21,
-		LollipopMr1 = 22,
 		M = 23,
-		N = 24,
-		NMr1 = 25,
 		O = 26,
 		OMr1 = 27,
-		P = 28,
 	}
 
 	public static class Build
@@ -381,35 +241,11 @@ namespace Android.OS
 		}
 	}
 
-	public sealed class Vibrator : Java.Lang.Object
-	{
-		internal Vibrator()
-		{
-		}
-
-		public bool HasVibrator
-		{
-			get { return false; }
-		}
-
-		public void Vibrate(long milliseconds)
-		{
-		}
-
-		public void Cancel()
-		{
-		}
-	}
-
 	[Flags]
 	public enum WakeLockFlags
 	{
 		Partial = 1,
 		ScreenDim = 6,
-		ScreenBright = 10,
-		Full = 26,
-		AcquireCausesWakeup = 0x10000000,
-		OnAfterRelease = 0x20000000,
 	}
 
 	public sealed class PowerManager : Java.Lang.Object
@@ -428,7 +264,7 @@ namespace Android.OS
 			return new WakeLock(tag);
 		}
 
-		/// <summary>A counted lock; Phone.HeldWakeLocks lists those held.</summary>
+		/// <summary>A counted lock: releasing it more often than it was acquired throws.</summary>
 		public sealed class WakeLock : Java.Lang.Object
 		{
 			int count;
@@ -444,10 +280,7 @@ namespace Android.OS
 			{
 				lock (Phone.Sync)
 				{
-					if (count++ == 0)
-					{
-						Phone.WakeLockList.Add(this);
-					}
+					count++;
 				}
 			}
 
@@ -459,10 +292,7 @@ namespace Android.OS
 					{
 						throw new InvalidOperationException("WakeLock under-locked " + Tag);
 					}
-					if (--count == 0)
-					{
-						Phone.WakeLockList.Remove(this);
-					}
+					count--;
 				}
 			}
 		}

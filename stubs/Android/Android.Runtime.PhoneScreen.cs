@@ -19,7 +19,6 @@ namespace Android.Runtime
 	public static partial class Phone
 	{
 		static readonly HashSet<Notification> shownNotifications = new HashSet<Notification>();
-		internal static readonly Dictionary<string, NotificationChannel> Channels = new Dictionary<string, NotificationChannel>();
 
 		static string Quote(string text)
 		{
@@ -102,10 +101,6 @@ namespace Android.Runtime
 					}
 				}
 				lines.Add(header);
-				if (top.Bar != null && top.Bar.Showing && top.Bar.NavigationMode == 2 && top.Bar.Tabs.Count > 0)
-				{
-					lines.Add("  tabs " + string.Join(" ", top.Bar.Tabs.Cast<Android.Support.V7.App.ActionBar.Tab>().Select(t => (t.Position == top.Bar.SelectedTab ? "*" : string.Empty) + Quote(t.Text))));
-				}
 				foreach (View child in top.Activity.Window.Content.ShownChildren.ToList())
 				{
 					DescribeTree(child, 1, lines);
@@ -118,7 +113,7 @@ namespace Android.Runtime
 			Android.Views.Menu menu = OpenContextMenu;
 			if (menu != null)
 			{
-				lines.Add("menu" + (menu.HeaderTitle != null ? " " + Quote(menu.HeaderTitle) : string.Empty));
+				lines.Add("menu");
 				DescribeMenuItems(menu, lines);
 			}
 			string permission = PermissionPrompt;
@@ -166,13 +161,6 @@ namespace Android.Runtime
 			if (alert?.Message != null)
 			{
 				lines.Add("  message " + Quote(alert.Message));
-			}
-			if (alert?.Items != null)
-			{
-				for (int i = 0; i < alert.Items.Length; i++)
-				{
-					lines.Add("  item " + i + " " + Quote(alert.Items[i]));
-				}
 			}
 			View content = dialog.ContentView;
 			if (content != null)
@@ -282,10 +270,6 @@ namespace Android.Runtime
 			{
 				parts.Add(compound.Checked ? "checked" : "unchecked");
 			}
-			if (view is CheckedTextView checkedText && checkedText.Checked)
-			{
-				parts.Add("checked");
-			}
 			if (view is ProgressBar progress && !progress.Indeterminate && (view is SeekBar || progress.Progress > 0))
 			{
 				parts.Add("progress=" + progress.Progress + "/" + progress.Max);
@@ -305,10 +289,6 @@ namespace Android.Runtime
 			if (view is SwipeRefreshLayout refresh && refresh.Refreshing)
 			{
 				parts.Add("refreshing");
-			}
-			if (view is Android.Support.Design.Widget.TabLayout tabs)
-			{
-				parts.Add("tabs " + string.Join(" ", tabs.Tabs.Select(t => (t.IsSelected ? "*" : string.Empty) + Quote(t.Text))));
 			}
 			if (!view.Enabled)
 			{
@@ -480,49 +460,48 @@ namespace Android.Runtime
 			return null;
 		}
 
-		/// <summary>The list whose row the view is (or is in), with that row.</summary>
-		static AbsListView RowOf(View view, out View row)
-		{
-			row = null;
-			for (View v = view; v != null; v = v.Parent as View)
-			{
-				if (v.Parent is AbsListView list)
-				{
-					row = v;
-					return list;
-				}
-			}
-			return null;
-		}
-
 		#endregion
 
 		#region Input
 
+		sealed class InputCheck
+		{
+			public string Error;
+			public Action Action;
+		}
+
+		/// <summary>
+		/// One input: the check runs on the main thread and gives an error or the action, which
+		/// is then posted to the main thread as the input's effect; returns the error.
+		/// </summary>
+		static string Input(Action<InputCheck> check)
+		{
+			var input = new InputCheck();
+			Run(() => check(input));
+			if (input.Action != null)
+			{
+				Post(input.Action);
+			}
+			return input.Error;
+		}
+
 		/// <summary>A touch on the view: the first clickable view from it up its parents takes it; a list row's touch is an item click.</summary>
 		public static string Tap(string name, int? row = null)
 		{
-			string error = null;
-			Action action = null;
-			Run(() =>
+			return Input(input =>
 			{
-				View view = FindShown(name, row, out error);
+				View view = FindShown(name, row, out input.Error);
 				if (view == null)
 				{
 					return;
 				}
 				if (!view.Enabled)
 				{
-					error = name + " is disabled";
+					input.Error = name + " is disabled";
 					return;
 				}
-				action = () => TouchClick(view);
+				input.Action = () => TouchClick(view);
 			});
-			if (action != null)
-			{
-				Post(action);
-			}
-			return error;
 		}
 
 		static void TouchClick(View view)
@@ -534,7 +513,7 @@ namespace Android.Runtime
 				{
 					return;
 				}
-				if (v.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, 0, 0)) && !(v.Clickable || v.LongClickable))
+				if (v.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down)) && !(v.Clickable || v.LongClickable))
 				{
 					return;
 				}
@@ -559,16 +538,14 @@ namespace Android.Runtime
 		/// <summary>A long press: the first long-clickable view from it up takes it (its listener, else its context menu); a list row's is an item long click.</summary>
 		public static string LongTap(string name, int? row = null)
 		{
-			string error = null;
-			Action action = null;
-			Run(() =>
+			return Input(input =>
 			{
-				View view = FindShown(name, row, out error);
+				View view = FindShown(name, row, out input.Error);
 				if (view == null)
 				{
 					return;
 				}
-				action = () =>
+				input.Action = () =>
 				{
 					for (View v = view; v != null; v = v.Parent as View)
 					{
@@ -586,27 +563,20 @@ namespace Android.Runtime
 					}
 				};
 			});
-			if (action != null)
-			{
-				Post(action);
-			}
-			return error;
 		}
 
-		/// <summary>Typing into a text field (replacing its text), a seek bar's new value, or the query of an action-bar search view.</summary>
+		/// <summary>Typing into a text field (replacing its text), also one an action-bar item shows, or a seek bar's new value.</summary>
 		public static string Type(string name, string text)
 		{
-			string error = null;
-			Action action = null;
-			Run(() =>
+			return Input(input =>
 			{
-				View view = FindShown(name, null, out error);
+				View view = FindShown(name, null, out input.Error);
 				if (view == null)
 				{
 					View actionView = SearchActionView(name);
 					if (actionView != null)
 					{
-						error = null;
+						input.Error = null;
 						view = actionView;
 					}
 					else
@@ -616,42 +586,32 @@ namespace Android.Runtime
 				}
 				if (!view.Enabled)
 				{
-					error = name + " is disabled";
+					input.Error = name + " is disabled";
 					return;
 				}
-				if (view is Android.Support.V7.Widget.SearchView search)
-				{
-					action = () => search.SetQuery(text, false);
-				}
-				else if (view is SeekBar seekBar)
+				if (view is SeekBar seekBar)
 				{
 					int value;
 					if (!int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
 					{
-						error = "a seek bar takes a number";
+						input.Error = "a seek bar takes a number";
 						return;
 					}
-					action = () => seekBar.Drag(value);
+					input.Action = () => seekBar.Drag(value);
 				}
 				else if (view is TextView field && field.Editable)
 				{
-					action = () =>
+					input.Action = () =>
 					{
 						field.RequestFocus();
 						field.Text = text;
-						(field as EditText)?.SetSelection(text.Length);
 					};
 				}
 				else
 				{
-					error = name + " is not editable";
+					input.Error = name + " is not editable";
 				}
 			});
-			if (action != null)
-			{
-				Post(action);
-			}
-			return error;
 		}
 
 		static View SearchActionView(string name)
@@ -664,25 +624,18 @@ namespace Android.Runtime
 		/// <summary>The keyboard's action key on a text field: the given action, or the field's own (imeOptions).</summary>
 		public static string Key(string name, string actionName)
 		{
-			string error = null;
-			Action action = null;
-			Run(() =>
+			return Input(input =>
 			{
-				View view = FindShown(name, null, out error) ?? SearchActionView(name);
+				View view = FindShown(name, null, out input.Error) ?? SearchActionView(name);
 				if (view == null)
 				{
 					return;
 				}
-				error = null;
-				if (view is Android.Support.V7.Widget.SearchView search)
-				{
-					action = () => search.SetQuery(search.Query, true);
-					return;
-				}
+				input.Error = null;
 				var field = view as TextView;
 				if (field == null || !field.Editable)
 				{
-					error = name + " is not a text field";
+					input.Error = name + " is not a text field";
 					return;
 				}
 				ImeAction ime = field.ImeOptions & ImeAction.ImeMaskAction;
@@ -690,7 +643,7 @@ namespace Android.Runtime
 				{
 					if (!Enum.TryParse(actionName, true, out ime))
 					{
-						error = "unknown action " + actionName + " (go, done, next, send, search, previous)";
+						input.Error = "unknown action " + actionName + " (go, done, next, send, search, previous)";
 						return;
 					}
 				}
@@ -698,13 +651,8 @@ namespace Android.Runtime
 				{
 					ime = ImeAction.Done;
 				}
-				action = () => field.OnEditorAction(ime);
+				input.Action = () => field.OnEditorAction(ime);
 			});
-			if (action != null)
-			{
-				Post(action);
-			}
-			return error;
 		}
 
 		/// <summary>A swipe on a pager to the given page.</summary>
@@ -734,11 +682,9 @@ namespace Android.Runtime
 		/// <summary>The pull-down gesture on a swipe-to-refresh layout.</summary>
 		public static string Pull(string name)
 		{
-			string error = null;
-			Action action = null;
-			Run(() =>
+			return Input(input =>
 			{
-				View view = FindShown(name, null, out error);
+				View view = FindShown(name, null, out input.Error);
 				SwipeRefreshLayout layout = null;
 				for (View v = view; v != null && layout == null; v = v.Parent as View)
 				{
@@ -746,65 +692,19 @@ namespace Android.Runtime
 				}
 				if (view != null && layout == null)
 				{
-					error = name + " is not in a swipe-to-refresh layout";
+					input.Error = name + " is not in a swipe-to-refresh layout";
 				}
 				if (layout != null)
 				{
-					action = () => layout.Pull();
+					input.Action = () => layout.Pull();
 				}
 			});
-			if (action != null)
-			{
-				Post(action);
-			}
-			return error;
-		}
-
-		/// <summary>A tap on an action-bar tab (or a tab layout's tab), by position or text.</summary>
-		public static string SelectTab(string which)
-		{
-			string error = null;
-			Action action = null;
-			Run(() =>
-			{
-				ActivityRecord top = TopRecord;
-				int index;
-				bool byIndex = int.TryParse(which, NumberStyles.Integer, CultureInfo.InvariantCulture, out index);
-				if (top?.Bar != null && top.Bar.Tabs.Count > 0)
-				{
-					var tabs = top.Bar.Tabs.Cast<Android.Support.V7.App.ActionBar.Tab>().ToList();
-					Android.Support.V7.App.ActionBar.Tab tab = byIndex ? tabs.ElementAtOrDefault(index) : tabs.FirstOrDefault(t => string.Equals(t.Text, which, StringComparison.OrdinalIgnoreCase));
-					if (tab != null)
-					{
-						action = tab.Select;
-						return;
-					}
-				}
-				View root = TouchRoot();
-				foreach (Android.Support.Design.Widget.TabLayout layout in ShownViews(root).OfType<Android.Support.Design.Widget.TabLayout>())
-				{
-					Android.Support.Design.Widget.TabLayout.Tab tab = byIndex ? layout.GetTabAt(index) : layout.Tabs.FirstOrDefault(t => string.Equals(t.Text, which, StringComparison.OrdinalIgnoreCase));
-					if (tab != null)
-					{
-						action = tab.Select;
-						return;
-					}
-				}
-				error = "no tab " + which;
-			});
-			if (action != null)
-			{
-				Post(action);
-			}
-			return error;
 		}
 
 		/// <summary>Chooses an item of the open context menu, else of the options menu ("home" or "up" is the Up button).</summary>
 		public static string ChooseMenuItem(string name)
 		{
-			string error = null;
-			Action action = null;
-			Run(() =>
+			return Input(input =>
 			{
 				Android.Views.Menu open = OpenContextMenu;
 				if (open != null)
@@ -812,127 +712,107 @@ namespace Android.Runtime
 					Android.Views.MenuItem item = open.Items.FirstOrDefault(i => i.IsVisible && IdName(i.ItemId) == name);
 					if (item == null)
 					{
-						error = "no item " + name + " in the menu";
+						input.Error = "no item " + name + " in the menu";
 						return;
 					}
 					if (!item.IsEnabled)
 					{
-						error = name + " is disabled";
+						input.Error = name + " is disabled";
 						return;
 					}
-					action = () => SelectContextItem(item);
+					input.Action = () => SelectContextItem(item);
 					return;
 				}
 				ActivityRecord top = TopRecord;
 				if (top == null || top.External || top.Activity == null)
 				{
-					error = "no activity";
+					input.Error = "no activity";
 					return;
 				}
 				if (name == "home" || name == "up")
 				{
 					if (top.Bar == null || !top.Bar.Showing || !top.Bar.HomeAsUp)
 					{
-						error = "no Up button";
+						input.Error = "no Up button";
 						return;
 					}
-					var home = new Android.Views.MenuItem(new Android.Views.Menu(), 0, Android.Resource.Id.Home, 0, "Navigate up");
-					action = () => SelectOptionsItem(home);
+					var home = new Android.Views.MenuItem(new Android.Views.Menu(), Android.Resource.Id.Home, 0, "Navigate up");
+					input.Action = () => SelectOptionsItem(home);
 					return;
 				}
 				Android.Views.Menu menu = OptionsMenu();
 				Android.Views.MenuItem chosen = menu?.Items.FirstOrDefault(i => i.IsVisible && IdName(i.ItemId) == name);
 				if (chosen == null)
 				{
-					error = "no item " + name + " in the options menu";
+					input.Error = "no item " + name + " in the options menu";
 					return;
 				}
 				if (!chosen.IsEnabled)
 				{
-					error = name + " is disabled";
+					input.Error = name + " is disabled";
 					return;
 				}
-				action = () => SelectOptionsItem(chosen);
+				input.Action = () => SelectOptionsItem(chosen);
 			});
-			if (action != null)
-			{
-				Post(action);
-			}
-			return error;
 		}
 
-		/// <summary>Presses a button of the dialog in front (positive, negative, neutral) or picks its list item by number.</summary>
+		/// <summary>Presses a button of the dialog in front (positive, negative, neutral); no dialog here has list items to pick by number.</summary>
 		public static string PressDialog(string which)
 		{
-			string error = null;
-			Action action = null;
-			Run(() =>
+			return Input(input =>
 			{
 				Dialog dialog = ScreenDialogs.LastOrDefault();
 				AlertController alert = dialog?.Alert;
 				if (dialog == null)
 				{
-					error = "no dialog on screen";
+					input.Error = "no dialog on screen";
 					return;
 				}
-				int index;
-				if (int.TryParse(which, NumberStyles.Integer, CultureInfo.InvariantCulture, out index))
+				if (int.TryParse(which, NumberStyles.Integer, CultureInfo.InvariantCulture, out _))
 				{
-					if (alert?.Items == null || index < 0 || index >= alert.Items.Length)
-					{
-						error = "the dialog has no item " + which;
-						return;
-					}
-					action = () => alert.ChooseItem(dialog, index);
+					input.Error = "the dialog has no item " + which;
 					return;
 				}
 				DialogButtonType button;
 				if (!Enum.TryParse(which, true, out button) || alert == null || !alert.Buttons.ContainsKey(button))
 				{
-					error = "the dialog has no " + which + " button";
+					input.Error = "the dialog has no " + which + " button";
 					return;
 				}
-				action = () => alert.Press(dialog, button);
+				input.Action = () => alert.Press(dialog, button);
 			});
-			if (action != null)
-			{
-				Post(action);
-			}
-			return error;
 		}
 
 		/// <summary>The back key: closes a menu, answers the permission prompt with deny, cancels a cancelable dialog, leaves another app, else goes to the activity.</summary>
 		public static string Back()
 		{
-			string error = null;
-			Action action = null;
-			Run(() =>
+			return Input(input =>
 			{
 				if (OpenContextMenu != null)
 				{
-					action = () => CloseMenus(null);
+					input.Action = () => CloseMenus(null);
 					return;
 				}
 				if (PermissionPrompt != null)
 				{
-					action = () => AnswerPermission(false);
+					input.Action = () => AnswerPermission(false);
 					return;
 				}
 				Dialog dialog = ScreenDialogs.LastOrDefault();
 				if (dialog != null)
 				{
-					action = dialog.OnBackPressed;
+					input.Action = dialog.OnBackPressed;
 					return;
 				}
 				ActivityRecord top = TopRecord;
 				if (top == null)
 				{
-					error = "no activity";
+					input.Error = "no activity";
 					return;
 				}
 				if (top.External)
 				{
-					action = () =>
+					input.Action = () =>
 					{
 						MarkFinishing(top);
 						ScheduleReconcile();
@@ -940,13 +820,8 @@ namespace Android.Runtime
 					return;
 				}
 				Activity activity = top.Activity;
-				action = () => activity.OnKeyDown(Keycode.Back, new KeyEvent(KeyEventActions.Down, Keycode.Back));
+				input.Action = () => activity.OnKeyDown(Keycode.Back, new KeyEvent());
 			});
-			if (action != null)
-			{
-				Post(action);
-			}
-			return error;
 		}
 
 		/// <summary>Answers the permission prompt.</summary>

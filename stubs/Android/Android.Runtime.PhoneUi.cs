@@ -116,7 +116,6 @@ namespace Android.Runtime
 				Intent = intent,
 				Type = type,
 				Attribute = attribute,
-				Label = label,
 				Floating = floating,
 				NoHistory = attribute?.NoHistory == true || (intent.Flags & ActivityFlags.NoHistory) != 0,
 				Bar = hasBar ? new ActionBarState { Title = label } : null,
@@ -127,21 +126,14 @@ namespace Android.Runtime
 
 		#region Starting activities
 
-		static readonly string[] externalActions =
-		{
-			Intent.ActionView, Intent.ActionSend, Intent.ActionSendto, Intent.ActionDial, Intent.ActionCall,
-			Intent.ActionGetContent, Intent.ActionPick, Intent.ActionChooser, Intent.ActionEdit, Intent.ActionOpenDocument,
-			"android.media.action.IMAGE_CAPTURE", "android.media.action.VIDEO_CAPTURE", "android.settings.SETTINGS",
-		};
-
 		/// <summary>
 		/// Resolves the intent now (an undeclared activity or an intent nothing handles throws, as
 		/// startActivity does) and launches it on the main thread.
 		/// </summary>
-		internal static void StartActivity(Intent intent, Activity caller, int requestCode, object resultWho)
+		internal static void StartActivity(Intent intent, Activity caller, int requestCode)
 		{
 			Intent copy = Resolve(intent);
-			Post(() => Launch(copy, caller?.Record, requestCode, resultWho));
+			Post(() => Launch(copy, caller?.Record, requestCode));
 		}
 
 		static Intent Resolve(Intent intent)
@@ -163,7 +155,7 @@ namespace Android.Runtime
 				copy.Component = new ComponentName(Application ?? (Context)new ContextImpl(), Java.Lang.Class.FromType(filtered));
 				return copy;
 			}
-			if (externalActions.Contains(copy.Action))
+			if (copy.Action == Intent.ActionView)
 			{
 				return copy;
 			}
@@ -183,7 +175,7 @@ namespace Android.Runtime
 				intent.AddCategory(Intent.CategoryLauncher);
 				intent.SetFlags(ActivityFlags.NewTask);
 				intent.Component = new ComponentName(Application, Java.Lang.Class.FromType(activityType));
-				Launch(Resolve(intent), null, -1, null);
+				Launch(Resolve(intent), null, -1);
 			});
 		}
 
@@ -192,7 +184,7 @@ namespace Android.Runtime
 			return (intent.Flags & ActivityFlags.SingleTop) != 0 || (record.Attribute != null && record.Attribute.LaunchMode != LaunchMode.Multiple);
 		}
 
-		static void Launch(Intent intent, ActivityRecord caller, int requestCode, object resultWho)
+		static void Launch(Intent intent, ActivityRecord caller, int requestCode)
 		{
 			ActivityFlags flags = intent.Flags;
 			if ((flags & ActivityFlags.ClearTask) != 0 && (flags & ActivityFlags.NewTask) != 0)
@@ -242,7 +234,6 @@ namespace Android.Runtime
 			{
 				record.ResultTo = caller;
 				record.RequestCode = requestCode;
-				record.ResultWho = resultWho;
 			}
 			Stack.Add(record);
 			ScheduleReconcile();
@@ -265,7 +256,7 @@ namespace Android.Runtime
 				{
 					Stack.Add(NewRecord(resolved[i]));
 				}
-				Launch(resolved[resolved.Length - 1], null, -1, null);
+				Launch(resolved[resolved.Length - 1], null, -1);
 			});
 		}
 
@@ -274,7 +265,7 @@ namespace Android.Runtime
 		{
 			var copy = new Intent(intent);
 			copy.AddFlags(ActivityFlags.NewTask);
-			StartActivity(copy, null, -1, null);
+			StartActivity(copy, null, -1);
 		}
 
 		static void MarkFinishing(ActivityRecord record)
@@ -288,7 +279,7 @@ namespace Android.Runtime
 			{
 				Result code = record.Activity?.ResultCode ?? Result.Canceled;
 				Intent data = record.Activity?.ResultData;
-				record.ResultTo.PendingResults.Add(Tuple.Create(record.ResultWho, record.RequestCode, code, data));
+				record.ResultTo.PendingResults.Add(Tuple.Create(record.RequestCode, code, data));
 			}
 		}
 
@@ -311,18 +302,6 @@ namespace Android.Runtime
 					ScheduleReconcile();
 				});
 			}
-		}
-
-		internal static void FinishAll()
-		{
-			Post(() =>
-			{
-				foreach (ActivityRecord r in Stack)
-				{
-					MarkFinishing(r);
-				}
-				ScheduleReconcile();
-			});
 		}
 
 		#endregion
@@ -491,7 +470,7 @@ namespace Android.Runtime
 			{
 				var result = record.PendingResults[0];
 				record.PendingResults.RemoveAt(0);
-				activity.PerformActivityResult(result.Item1, result.Item2, result.Item3, result.Item4);
+				activity.PerformActivityResult(result.Item1, result.Item2, result.Item3);
 			}
 			if (record.Finishing)
 			{
@@ -570,22 +549,6 @@ namespace Android.Runtime
 				ActivityRecord top = TopRecord;
 				return top == null || top.External ? null : top.Activity;
 			}
-		}
-
-		/// <summary>The intent of another app's activity in front of the app (a browser, the store), or null.</summary>
-		public static Intent ExternalActivity
-		{
-			get
-			{
-				ActivityRecord top = TopRecord;
-				return top != null && top.External ? top.Intent : null;
-			}
-		}
-
-		/// <summary>True when the app has no activity left.</summary>
-		public static bool AppClosed
-		{
-			get { return Stack.Count(r => !r.External) == 0; }
 		}
 
 		#endregion
@@ -730,30 +693,11 @@ namespace Android.Runtime
 			}
 		}
 
-		internal static void InvalidateOptionsMenu(ActivityRecord record)
-		{
-			if (record == null)
-			{
-				return;
-			}
-			record.MenuInvalid = true;
-			if (record.Bar != null)
-			{
-				Post(() =>
-				{
-					if (record.State == ActivityState.Resumed && record.MenuInvalid)
-					{
-						BuildOptionsMenu(record);
-					}
-				});
-			}
-		}
-
 		static void BuildOptionsMenu(ActivityRecord record)
 		{
 			var menu = new Android.Views.Menu();
 			record.MenuInvalid = false;
-			record.OptionsMenu = record.Activity.DispatchCreateOptionsMenu(menu) ? menu : null;
+			record.OptionsMenu = record.Activity.OnCreateOptionsMenu(menu) ? menu : null;
 		}
 
 		/// <summary>The options menu of the activity in front, built (or rebuilt after an invalidate) and prepared as on opening it.</summary>
@@ -768,7 +712,7 @@ namespace Android.Runtime
 			{
 				BuildOptionsMenu(record);
 			}
-			if (record.OptionsMenu != null && !record.Activity.DispatchPrepareOptionsMenu(record.OptionsMenu))
+			if (record.OptionsMenu != null && !record.Activity.OnPrepareOptionsMenu(record.OptionsMenu))
 			{
 				return null;
 			}
@@ -814,7 +758,6 @@ namespace Android.Runtime
 		internal sealed class PermissionRequest
 		{
 			public ActivityRecord Record;
-			public object Fragment;
 			public string[] Permissions;
 			public Permission[] Results;
 			public int RequestCode;
@@ -823,13 +766,10 @@ namespace Android.Runtime
 
 		static PermissionRequest permissionPrompt;
 
+		/// <summary>The runtime ("dangerous") permissions the code asks about.</summary>
 		static readonly string[] dangerousPermissions =
 		{
-			Android.Manifest.Permission.ReadExternalStorage, Android.Manifest.Permission.WriteExternalStorage,
-			Android.Manifest.Permission.Camera, Android.Manifest.Permission.RecordAudio,
-			Android.Manifest.Permission.AccessFineLocation, Android.Manifest.Permission.AccessCoarseLocation,
-			Android.Manifest.Permission.ReadContacts, Android.Manifest.Permission.GetAccounts,
-			Android.Manifest.Permission.ReadPhoneState, Android.Manifest.Permission.CallPhone, Android.Manifest.Permission.SendSms,
+			Android.Manifest.Permission.WriteExternalStorage,
 		};
 
 		static string PermissionsFile
@@ -860,12 +800,12 @@ namespace Android.Runtime
 			}
 		}
 
-		internal static void RequestPermissions(ActivityRecord record, object fragment, string[] permissions, int requestCode)
+		internal static void RequestPermissions(ActivityRecord record, string[] permissions, int requestCode)
 		{
 			string[] copy = permissions.ToArray();
 			Post(() =>
 			{
-				var request = new PermissionRequest { Record = record, Fragment = fragment, Permissions = copy, RequestCode = requestCode, Results = new Permission[copy.Length] };
+				var request = new PermissionRequest { Record = record, Permissions = copy, RequestCode = requestCode, Results = new Permission[copy.Length] };
 				if (permissionPrompt != null)
 				{
 					request.Permissions = new string[0];
@@ -908,14 +848,7 @@ namespace Android.Runtime
 			{
 				return;
 			}
-			if (request.Fragment is Android.Support.V4.App.Fragment fragment)
-			{
-				fragment.OnRequestPermissionsResult(request.RequestCode, request.Permissions, request.Results);
-			}
-			else
-			{
-				request.Record.Activity.OnRequestPermissionsResult(request.RequestCode, request.Permissions, request.Results);
-			}
+			request.Record.Activity.OnRequestPermissionsResult(request.RequestCode, request.Permissions, request.Results);
 		}
 
 		/// <summary>The permission the prompt asks for, or null when no prompt is shown.</summary>

@@ -22,15 +22,12 @@ namespace Android.Runtime
 	public enum JniHandleOwnership
 	{
 		DoNotTransfer = 0,
-		TransferLocalRef = 1,
-		TransferGlobalRef = 2,
 	}
 
 	[AttributeUsage(AttributeTargets.All)]
 	public sealed class PreserveAttribute : Attribute
 	{
 		public bool AllMembers { get; set; }
-		public bool Conditional { get; set; }
 	}
 
 	public static class ResourceIdManager
@@ -43,7 +40,7 @@ namespace Android.Runtime
 	/// <summary>
 	/// The stand-in phone's runtime: data folder, package, the running application, the app
 	/// assemblies whose attributes form the manifest, and everything the system keeps for the app
-	/// (receivers, services, alarms, notifications, wake locks, component states, connectivity)
+	/// (receivers, services, alarms, notifications, component states, connectivity)
 	/// plus the one main thread. A host sets DataDir/PackageName/AppAssemblies, then calls Boot.
 	/// </summary>
 	public static partial class Phone
@@ -54,12 +51,10 @@ namespace Android.Runtime
 		static bool online = true;
 		static List<ManifestReceiver> manifestReceivers;
 		static int manifestAssemblyCount;
-		internal static readonly List<RegisteredReceiver> Receivers = new List<RegisteredReceiver>();
 		internal static readonly Dictionary<Type, Service> Services = new Dictionary<Type, Service>();
 		internal static readonly List<PendingIntent> PendingIntents = new List<PendingIntent>();
 		internal static readonly List<Alarm> AlarmList = new List<Alarm>();
 		internal static readonly Dictionary<int, Notification> NotificationMap = new Dictionary<int, Notification>();
-		internal static readonly List<PowerManager.WakeLock> WakeLockList = new List<PowerManager.WakeLock>();
 		internal static readonly Dictionary<string, ComponentEnabledState> ComponentStates = new Dictionary<string, ComponentEnabledState>();
 		internal static readonly Dictionary<string, SharedPreferences> Preferences = new Dictionary<string, SharedPreferences>();
 
@@ -93,7 +88,6 @@ namespace Android.Runtime
 
 		public static string PackageName { get; set; } = "app.package";
 		public static string VersionName { get; set; } = "1.0";
-		public static int VersionCode { get; set; } = 1;
 		public static BuildVersionCodes SdkInt { get; set; } = BuildVersionCodes.OMr1;
 		public static int ScreenWidth { get; set; } = 1080;
 		public static int ScreenHeight { get; set; } = 1920;
@@ -118,15 +112,7 @@ namespace Android.Runtime
 			lock (Sync)
 			{
 				AppAssemblies.Clear();
-				AppAssemblies.Add(appAssembly);
-				foreach (AssemblyName name in appAssembly.GetReferencedAssemblies())
-				{
-					Assembly referenced = Assembly.Load(name);
-					if (referenced.GetReferencedAssemblies().Any(r => r.Name == "Mono.Android"))
-					{
-						AppAssemblies.Add(referenced);
-					}
-				}
+				AddAppAssemblies(appAssembly);
 			}
 			string dir = Path.GetDirectoryName(appAssembly.Location);
 			string manifest = new[] { Path.Combine(dir, "AndroidManifest.xml"), Path.Combine(dir, "Properties", "AndroidManifest.xml") }.FirstOrDefault(File.Exists);
@@ -138,13 +124,22 @@ namespace Android.Runtime
 			System.Xml.Linq.XElement root = System.Xml.Linq.XDocument.Load(manifest).Root;
 			PackageName = (string)root.Attribute("package") ?? PackageName;
 			VersionName = (string)root.Attribute(android + "versionName") ?? VersionName;
-			int code;
-			if (int.TryParse((string)root.Attribute(android + "versionCode"), out code))
-			{
-				VersionCode = code;
-			}
 			DeclaredPermissions = new HashSet<string>(root.Elements("uses-permission").Select(e => (string)e.Attribute(android + "name")).Where(n => n != null));
 			ManifestLabel = (string)root.Element("application")?.Attribute(android + "label");
+		}
+
+		/// <summary>The app assembly and the assemblies it references that build on Mono.Android.</summary>
+		static void AddAppAssemblies(Assembly appAssembly)
+		{
+			AppAssemblies.Add(appAssembly);
+			foreach (AssemblyName name in appAssembly.GetReferencedAssemblies())
+			{
+				Assembly referenced = Assembly.Load(name);
+				if (referenced.GetReferencedAssemblies().Any(r => r.Name == "Mono.Android"))
+				{
+					AppAssemblies.Add(referenced);
+				}
+			}
 		}
 
 		/// <summary>Folder under the data dir, created on first use.</summary>
@@ -166,16 +161,7 @@ namespace Android.Runtime
 			{
 				if (AppAssemblies.Count == 0)
 				{
-					Assembly appAssembly = applicationType.Assembly;
-					AppAssemblies.Add(appAssembly);
-					foreach (AssemblyName name in appAssembly.GetReferencedAssemblies())
-					{
-						Assembly referenced = Assembly.Load(name);
-						if (referenced.GetReferencedAssemblies().Any(r => r.Name == "Mono.Android"))
-						{
-							AppAssemblies.Add(referenced);
-						}
-					}
+					AddAppAssemblies(applicationType.Assembly);
 				}
 			}
 			PrepareProcess();
@@ -328,17 +314,6 @@ namespace Android.Runtime
 			}
 		}
 
-		public static IList<Alarm> Alarms
-		{
-			get
-			{
-				lock (Sync)
-				{
-					return AlarmList.ToList();
-				}
-			}
-		}
-
 		public static IDictionary<int, Notification> Notifications
 		{
 			get
@@ -346,17 +321,6 @@ namespace Android.Runtime
 				lock (Sync)
 				{
 					return new Dictionary<int, Notification>(NotificationMap);
-				}
-			}
-		}
-
-		public static IList<PowerManager.WakeLock> HeldWakeLocks
-		{
-			get
-			{
-				lock (Sync)
-				{
-					return WakeLockList.ToList();
 				}
 			}
 		}
@@ -373,13 +337,6 @@ namespace Android.Runtime
 		#endregion
 
 		#region Broadcasts
-
-		internal sealed class RegisteredReceiver
-		{
-			public BroadcastReceiver Receiver;
-			public IntentFilter Filter;
-			public Context Context;
-		}
 
 		sealed class ManifestReceiver
 		{
@@ -430,22 +387,14 @@ namespace Android.Runtime
 			}
 		}
 
-		sealed class Delivery
-		{
-			public int Priority;
-			public Func<BroadcastReceiver> Receiver;
-			public Context Context;
-		}
-
 		/// <summary>
 		/// Delivers the intent on the main thread to the enabled manifest receivers whose filters
 		/// name its action (a new receiver object each time; an explicit intent reaches only its
-		/// component) and to the registered receivers, highest priority first. An ordered
-		/// broadcast passes its result along and stops when a receiver aborts it.
+		/// component), highest priority first.
 		/// </summary>
 		internal static void Broadcast(Intent intent, bool ordered = false)
 		{
-			var deliveries = new List<Delivery>();
+			var deliveries = new List<Tuple<int, Type>>();
 			Type component = intent.ComponentType;
 			foreach (ManifestReceiver receiver in ManifestReceivers())
 			{
@@ -453,44 +402,28 @@ namespace Android.Runtime
 				bool matches = component != null ? component == receiver.Type : filter != null;
 				if (matches && IsEnabled(receiver))
 				{
-					Type type = receiver.Type;
-					deliveries.Add(new Delivery { Priority = filter?.Priority ?? 0, Receiver = () => (BroadcastReceiver)Activator.CreateInstance(type), Context = Application });
-				}
-			}
-			if (component == null)
-			{
-				lock (Sync)
-				{
-					foreach (RegisteredReceiver registered in Receivers.Where(r => r.Filter.HasAction(intent.Action)))
-					{
-						BroadcastReceiver receiver = registered.Receiver;
-						deliveries.Add(new Delivery { Priority = registered.Filter.Priority, Receiver = () => receiver, Context = registered.Context });
-					}
+					deliveries.Add(Tuple.Create(filter?.Priority ?? 0, receiver.Type));
 				}
 			}
 			if (deliveries.Count == 0)
 			{
 				return;
 			}
-			List<Delivery> inOrder = deliveries.OrderByDescending(d => d.Priority).ToList();
+			List<Type> inOrder = deliveries.OrderByDescending(d => d.Item1).Select(d => d.Item2).ToList();
+			Context context = Application;
 			Post(() =>
 			{
-				var result = new BroadcastReceiver.Delivery { Ordered = ordered };
-				foreach (Delivery delivery in inOrder)
+				foreach (Type type in inOrder)
 				{
-					BroadcastReceiver receiver = delivery.Receiver();
-					receiver.Current = ordered ? result : new BroadcastReceiver.Delivery();
+					var receiver = (BroadcastReceiver)Activator.CreateInstance(type);
+					receiver.InOrderedBroadcast = ordered;
 					try
 					{
-						receiver.OnReceive(delivery.Context, intent);
+						receiver.OnReceive(context, intent);
 					}
 					finally
 					{
-						receiver.Current = null;
-					}
-					if (ordered && result.Aborted)
-					{
-						break;
+						receiver.InOrderedBroadcast = false;
 					}
 				}
 			});
@@ -530,20 +463,6 @@ namespace Android.Runtime
 				service.OnStartCommand(copy, 0, service.LastStartId);
 			});
 			return intent.Component;
-		}
-
-		internal static bool StopService(Intent intent)
-		{
-			Service running;
-			lock (Sync)
-			{
-				if (intent.ComponentType == null || !Services.TryGetValue(intent.ComponentType, out running))
-				{
-					return false;
-				}
-			}
-			StopService(running, -1);
-			return true;
 		}
 
 		/// <summary>Stops the service unless a later start arrived (startId -1 stops it always).</summary>

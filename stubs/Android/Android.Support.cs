@@ -54,24 +54,6 @@ namespace Android.Support.V4.Content
 			}
 		}
 
-		/// <summary>Delivered later on the main thread; false when no receiver matches.</summary>
-		public bool SendBroadcast(Intent intent)
-		{
-			List<BroadcastReceiver> targets = Matching(intent);
-			if (targets.Count == 0)
-			{
-				return false;
-			}
-			Phone.Post(() =>
-			{
-				foreach (BroadcastReceiver receiver in targets)
-				{
-					receiver.OnReceive(appContext, intent);
-				}
-			});
-			return true;
-		}
-
 		/// <summary>Delivered now, on the calling thread, with this same intent object.</summary>
 		public void SendBroadcastSync(Intent intent)
 		{
@@ -79,24 +61,6 @@ namespace Android.Support.V4.Content
 			{
 				receiver.OnReceive(appContext, intent);
 			}
-		}
-	}
-
-	public static class ContextCompat
-	{
-		public static Android.Content.PM.Permission CheckSelfPermission(Context context, string permission)
-		{
-			return context.CheckSelfPermission(permission);
-		}
-
-		public static Android.Graphics.Color GetColor(Context context, int id)
-		{
-			return context.Resources.GetColor(id);
-		}
-
-		public static Android.Graphics.Drawables.Drawable GetDrawable(Context context, int id)
-		{
-			return context.Resources.GetDrawable(id);
 		}
 	}
 

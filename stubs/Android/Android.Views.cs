@@ -5,7 +5,6 @@ using System.Linq;
 using Android.Content;
 using Android.Content.Res;
 using Android.Graphics;
-using Android.Graphics.Drawables;
 using Android.OS;
 using Android.Runtime;
 using Android.Util;
@@ -39,51 +38,9 @@ namespace Android.Views
 			bool OnLongClick(View v);
 		}
 
-		public interface IOnTouchListener : IJavaObject
-		{
-			bool OnTouch(View v, MotionEvent e);
-		}
-
 		public interface IOnCreateContextMenuListener : IJavaObject
 		{
 			void OnCreateContextMenu(IContextMenu menu, View v, IContextMenuContextMenuInfo menuInfo);
-		}
-
-		public interface IOnFocusChangeListener : IJavaObject
-		{
-			void OnFocusChange(View v, bool hasFocus);
-		}
-
-		public class LongClickEventArgs : EventArgs
-		{
-			public LongClickEventArgs(bool handled)
-			{
-				Handled = handled;
-			}
-
-			public bool Handled { get; set; }
-		}
-
-		public class TouchEventArgs : EventArgs
-		{
-			public TouchEventArgs(bool handled, MotionEvent e)
-			{
-				Handled = handled;
-				Event = e;
-			}
-
-			public bool Handled { get; set; }
-			public MotionEvent Event { get; }
-		}
-
-		public class FocusChangeEventArgs : EventArgs
-		{
-			public FocusChangeEventArgs(bool hasFocus)
-			{
-				HasFocus = hasFocus;
-			}
-
-			public bool HasFocus { get; }
 		}
 
 		sealed class ClickDispatcher : Java.Lang.Object, IOnClickListener
@@ -95,47 +52,12 @@ namespace Android.Views
 			}
 		}
 
-		sealed class LongClickDispatcher : Java.Lang.Object, IOnLongClickListener
-		{
-			public EventHandler<LongClickEventArgs> Handlers;
-			public bool OnLongClick(View v)
-			{
-				var args = new LongClickEventArgs(true);
-				Handlers?.Invoke(v, args);
-				return args.Handled;
-			}
-		}
-
-		sealed class TouchDispatcher : Java.Lang.Object, IOnTouchListener
-		{
-			public EventHandler<TouchEventArgs> Handlers;
-			public bool OnTouch(View v, MotionEvent e)
-			{
-				var args = new TouchEventArgs(true, e);
-				Handlers?.Invoke(v, args);
-				return args.Handled;
-			}
-		}
-
-		sealed class FocusDispatcher : Java.Lang.Object, IOnFocusChangeListener
-		{
-			public EventHandler<FocusChangeEventArgs> Handlers;
-			public void OnFocusChange(View v, bool hasFocus)
-			{
-				Handlers?.Invoke(v, new FocusChangeEventArgs(hasFocus));
-			}
-		}
-
 		ViewStates visibility;
 		bool enabled = true;
 		IOnClickListener clickListener;
 		IOnLongClickListener longClickListener;
-		IOnTouchListener touchListener;
-		IOnFocusChangeListener focusListener;
 		ViewTreeObserver observer;
-		Dictionary<int, Java.Lang.Object> keyedTags;
 		internal IOnCreateContextMenuListener ContextMenuListener;
-		internal Drawable BackgroundDrawable;
 
 		public View(Context context)
 		{
@@ -171,15 +93,6 @@ namespace Android.Views
 			{
 				Tag = AppResources.ResolveText(tag);
 			}
-			string description = attrs.GetAttributeValue(AttributeSet.AndroidNs, "contentDescription");
-			if (description != null)
-			{
-				ContentDescription = AppResources.ResolveText(description);
-			}
-		}
-
-		public View(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs)
-		{
 		}
 
 		protected View(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
@@ -196,24 +109,6 @@ namespace Android.Views
 		public int Id { get; set; } = -1;
 
 		public Java.Lang.Object Tag { get; set; }
-
-		public Java.Lang.Object GetTag(int key)
-		{
-			Java.Lang.Object value = null;
-			keyedTags?.TryGetValue(key, out value);
-			return value;
-		}
-
-		public void SetTag(int key, Java.Lang.Object tag)
-		{
-			if (keyedTags == null)
-			{
-				keyedTags = new Dictionary<int, Java.Lang.Object>();
-			}
-			keyedTags[key] = tag;
-		}
-
-		public string ContentDescription { get; set; }
 
 		public IViewParent Parent { get; internal set; }
 
@@ -243,24 +138,6 @@ namespace Android.Views
 			}
 		}
 
-		/// <summary>True when this view and all its ancestors are visible.</summary>
-		public bool IsShown
-		{
-			get
-			{
-				View view = this;
-				while (view != null)
-				{
-					if (view.visibility != ViewStates.Visible)
-					{
-						return false;
-					}
-					view = view.Parent as View;
-				}
-				return true;
-			}
-		}
-
 		public virtual bool Enabled
 		{
 			get { return enabled; }
@@ -270,65 +147,27 @@ namespace Android.Views
 		public bool Clickable { get; set; }
 		public bool LongClickable { get; set; }
 		public bool Focusable { get; set; }
-		public bool FocusableInTouchMode { get; set; }
-		public virtual bool Selected { get; set; }
-		public bool Activated { get; set; }
-		public bool Pressed { get; set; }
-		public bool SoundEffectsEnabled { get; set; } = true;
-		public bool HapticFeedbackEnabled { get; set; } = true;
-		public bool KeepScreenOn { get; set; }
 
 		public int Width { get; protected set; }
 		public int Height { get; protected set; }
 		public int Left { get; protected set; }
 		public int Top { get; protected set; }
-		public int Right { get; protected set; }
-		public int Bottom { get; protected set; }
-		public int MeasuredWidth { get; protected set; }
-		public int MeasuredHeight { get; protected set; }
-		public int PaddingLeft { get; private set; }
-		public int PaddingTop { get; private set; }
-		public int PaddingRight { get; private set; }
-		public int PaddingBottom { get; private set; }
 		public float Alpha { get; set; } = 1f;
 		public float TranslationX { get; set; }
-		public float TranslationY { get; set; }
 		public float ScaleX { get; set; } = 1f;
 		public float ScaleY { get; set; } = 1f;
-		public float Rotation { get; set; }
-		public float X { get; set; }
-		public float Y { get; set; }
-		public int ScrollX { get; set; }
-		public int ScrollY { get; set; }
-		public ViewGroup.LayoutParams LayoutParameters { get; set; }
 
-		public void SetPadding(int left, int top, int right, int bottom)
-		{
-			PaddingLeft = left;
-			PaddingTop = top;
-			PaddingRight = right;
-			PaddingBottom = bottom;
-		}
-
-		public Drawable Background
-		{
-			get { return BackgroundDrawable; }
-			set { BackgroundDrawable = value; }
-		}
-
+		/// <summary>The phone draws no background, but the resource must exist, as on a device.</summary>
 		public void SetBackgroundResource(int resid)
 		{
-			BackgroundDrawable = resid == 0 ? null : Resources.GetDrawable(resid);
+			if (resid != 0)
+			{
+				Resources.GetDrawable(resid);
+			}
 		}
 
 		public virtual void SetBackgroundColor(Color color)
 		{
-			BackgroundDrawable = new ColorDrawable(color);
-		}
-
-		public void SetBackgroundDrawable(Drawable background)
-		{
-			BackgroundDrawable = background;
 		}
 
 		public ViewTreeObserver ViewTreeObserver
@@ -359,19 +198,9 @@ namespace Android.Views
 			get { return AttachedWindow?.Token; }
 		}
 
-		public IBinder ApplicationWindowToken
-		{
-			get { return WindowToken; }
-		}
-
 		public bool IsAttachedToWindow
 		{
 			get { return AttachedWindow != null; }
-		}
-
-		public Handler Handler
-		{
-			get { return IsAttachedToWindow ? new Handler(Looper.MainLooper) : null; }
 		}
 
 		#region Listeners and events
@@ -388,31 +217,10 @@ namespace Android.Views
 			longClickListener = l;
 		}
 
-		public void SetOnTouchListener(IOnTouchListener l)
-		{
-			touchListener = l;
-		}
-
-		public void SetOnFocusChangeListener(IOnFocusChangeListener l)
-		{
-			focusListener = l;
-		}
-
 		public void SetOnCreateContextMenuListener(IOnCreateContextMenuListener l)
 		{
 			LongClickable = true;
 			ContextMenuListener = l;
-		}
-
-		public IOnFocusChangeListener OnFocusChangeListener
-		{
-			get { return focusListener; }
-			set { focusListener = value; }
-		}
-
-		public bool HasOnClickListeners
-		{
-			get { return clickListener != null; }
 		}
 
 		public event EventHandler Click
@@ -436,69 +244,6 @@ namespace Android.Views
 			}
 		}
 
-		public event EventHandler<LongClickEventArgs> LongClick
-		{
-			add
-			{
-				var dispatcher = longClickListener as LongClickDispatcher;
-				if (dispatcher == null)
-				{
-					dispatcher = new LongClickDispatcher();
-					SetOnLongClickListener(dispatcher);
-				}
-				dispatcher.Handlers += value;
-			}
-			remove
-			{
-				if (longClickListener is LongClickDispatcher dispatcher)
-				{
-					dispatcher.Handlers -= value;
-				}
-			}
-		}
-
-		public event EventHandler<TouchEventArgs> Touch
-		{
-			add
-			{
-				var dispatcher = touchListener as TouchDispatcher;
-				if (dispatcher == null)
-				{
-					dispatcher = new TouchDispatcher();
-					SetOnTouchListener(dispatcher);
-				}
-				dispatcher.Handlers += value;
-			}
-			remove
-			{
-				if (touchListener is TouchDispatcher dispatcher)
-				{
-					dispatcher.Handlers -= value;
-				}
-			}
-		}
-
-		public event EventHandler<FocusChangeEventArgs> FocusChange
-		{
-			add
-			{
-				var dispatcher = focusListener as FocusDispatcher;
-				if (dispatcher == null)
-				{
-					dispatcher = new FocusDispatcher();
-					focusListener = dispatcher;
-				}
-				dispatcher.Handlers += value;
-			}
-			remove
-			{
-				if (focusListener is FocusDispatcher dispatcher)
-				{
-					dispatcher.Handlers -= value;
-				}
-			}
-		}
-
 		/// <summary>Calls the click listener; true if there was one.</summary>
 		public virtual bool PerformClick()
 		{
@@ -508,11 +253,6 @@ namespace Android.Views
 			}
 			clickListener.OnClick(this);
 			return true;
-		}
-
-		internal bool HasClickListener
-		{
-			get { return clickListener != null; }
 		}
 
 		internal bool HasLongClickListener
@@ -559,10 +299,6 @@ namespace Android.Views
 
 		public virtual bool DispatchTouchEvent(MotionEvent e)
 		{
-			if (touchListener != null && Enabled && touchListener.OnTouch(this, e))
-			{
-				return true;
-			}
 			return OnTouchEvent(e);
 		}
 
@@ -574,11 +310,6 @@ namespace Android.Views
 		#endregion
 
 		#region Focus
-
-		public bool IsFocused
-		{
-			get { return AttachedWindow?.FocusedView == this; }
-		}
 
 		public bool HasFocus
 		{
@@ -605,20 +336,6 @@ namespace Android.Views
 			}
 			window.SetFocus(this);
 			return true;
-		}
-
-		public void ClearFocus()
-		{
-			Window window = AttachedWindow;
-			if (window != null && window.FocusedView == this)
-			{
-				window.SetFocus(null);
-			}
-		}
-
-		internal void DispatchFocusChange(bool hasFocus)
-		{
-			focusListener?.OnFocusChange(this, hasFocus);
 		}
 
 		#endregion
@@ -649,16 +366,6 @@ namespace Android.Views
 			return id == Id ? this : null;
 		}
 
-		public View FindViewWithTag(Java.Lang.Object tag)
-		{
-			return FindViewWithTagTraversal(tag);
-		}
-
-		internal virtual View FindViewWithTagTraversal(Java.Lang.Object tag)
-		{
-			return tag != null && tag.Equals(Tag) ? this : null;
-		}
-
 		#endregion
 
 		#region Drawing and layout
@@ -673,25 +380,12 @@ namespace Android.Views
 		{
 		}
 
-		public void PostInvalidate()
-		{
-		}
-
 		public void RefreshDrawableState()
-		{
-		}
-
-		public void ForceLayout()
 		{
 		}
 
 		protected virtual void OnDraw(Canvas canvas)
 		{
-		}
-
-		public virtual void Draw(Canvas canvas)
-		{
-			OnDraw(canvas);
 		}
 
 		protected virtual void OnAttachedToWindow()
@@ -719,127 +413,18 @@ namespace Android.Views
 		{
 		}
 
-		public bool Post(Action action)
-		{
-			return new Handler(Looper.MainLooper).Post(action);
-		}
-
-		public bool PostDelayed(Action action, long delayMillis)
-		{
-			return new Handler(Looper.MainLooper).PostDelayed(action, delayMillis);
-		}
-
-		public void StartAnimation(Android.Views.Animations.Animation animation)
-		{
-		}
-
-		public void ClearAnimation()
-		{
-		}
-
-		public void GetLocationOnScreen(int[] location)
-		{
-			location[0] = Left;
-			location[1] = Top;
-		}
-
-		public void GetLocationInWindow(int[] location)
-		{
-			location[0] = Left;
-			location[1] = Top;
-		}
-
-		public void PerformHapticFeedback(FeedbackConstants feedbackConstant)
-		{
-		}
-
 		#endregion
-
-		public static class MeasureSpec
-		{
-			public static int GetSize(int measureSpec)
-			{
-				return measureSpec & 0x3fffffff;
-			}
-
-			public static int MakeMeasureSpec(int size, MeasureSpecMode mode)
-			{
-				return size | (int)mode;
-			}
-		}
-	}
-
-	public enum MeasureSpecMode
-	{
-		Unspecified = 0,
-		Exactly = 0x40000000,
-		AtMost = unchecked((int)0x80000000),
-	}
-
-	public enum FeedbackConstants
-	{
-		LongPress = 0,
-		VirtualKey = 1,
-		KeyboardTap = 3,
 	}
 
 	public class ViewGroup : View, IViewParent
 	{
 		readonly List<View> children = new List<View>();
 
-		public class LayoutParams : Java.Lang.Object
-		{
-			public const int MatchParent = -1;
-			public const int FillParent = -1;
-			public const int WrapContent = -2;
-
-			public LayoutParams(int width, int height)
-			{
-				Width = width;
-				Height = height;
-			}
-
-			public LayoutParams(LayoutParams source) : this(source.Width, source.Height)
-			{
-			}
-
-			public int Width { get; set; }
-			public int Height { get; set; }
-		}
-
-		public class MarginLayoutParams : LayoutParams
-		{
-			public MarginLayoutParams(int width, int height) : base(width, height)
-			{
-			}
-
-			public MarginLayoutParams(LayoutParams source) : base(source)
-			{
-			}
-
-			public int LeftMargin { get; set; }
-			public int TopMargin { get; set; }
-			public int RightMargin { get; set; }
-			public int BottomMargin { get; set; }
-
-			public void SetMargins(int left, int top, int right, int bottom)
-			{
-				LeftMargin = left;
-				TopMargin = top;
-				RightMargin = right;
-				BottomMargin = bottom;
-			}
-		}
-
 		public ViewGroup(Context context) : base(context)
 		{
 		}
 
 		public ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs)
-		{
-		}
-
-		public ViewGroup(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs)
 		{
 		}
 
@@ -891,23 +476,6 @@ namespace Android.Views
 			RequestLayout();
 		}
 
-		public virtual void AddView(View child, LayoutParams layoutParams)
-		{
-			child.LayoutParameters = layoutParams;
-			AddView(child, -1);
-		}
-
-		public virtual void AddView(View child, int index, LayoutParams layoutParams)
-		{
-			child.LayoutParameters = layoutParams;
-			AddView(child, index);
-		}
-
-		public virtual void AddView(View child, int width, int height)
-		{
-			AddView(child, new LayoutParams(width, height));
-		}
-
 		public virtual void RemoveView(View view)
 		{
 			int index = children.IndexOf(view);
@@ -943,17 +511,10 @@ namespace Android.Views
 			}
 		}
 
-		public void RemoveAllViewsInLayout()
-		{
-			RemoveAllViews();
-		}
-
 		public virtual bool OnInterceptTouchEvent(MotionEvent ev)
 		{
 			return false;
 		}
-
-		public bool DescendantFocusability { get; set; }
 
 		internal override View FindViewTraversal(int id)
 		{
@@ -964,24 +525,6 @@ namespace Android.Views
 			foreach (View child in children.ToList())
 			{
 				View found = child.FindViewTraversal(id);
-				if (found != null)
-				{
-					return found;
-				}
-			}
-			return null;
-		}
-
-		internal override View FindViewWithTagTraversal(Java.Lang.Object tag)
-		{
-			View self = base.FindViewWithTagTraversal(tag);
-			if (self != null)
-			{
-				return self;
-			}
-			foreach (View child in children.ToList())
-			{
-				View found = child.FindViewWithTagTraversal(tag);
 				if (found != null)
 				{
 					return found;
@@ -1013,25 +556,10 @@ namespace Android.Views
 			void OnGlobalLayout();
 		}
 
-		sealed class GlobalLayoutDispatcher : Java.Lang.Object, IOnGlobalLayoutListener
-		{
-			public EventHandler Handlers;
-			public void OnGlobalLayout()
-			{
-				Handlers?.Invoke(this, EventArgs.Empty);
-			}
-		}
-
 		readonly List<IOnGlobalLayoutListener> listeners = new List<IOnGlobalLayoutListener>();
-		GlobalLayoutDispatcher dispatcher;
 
 		internal ViewTreeObserver()
 		{
-		}
-
-		public bool IsAlive
-		{
-			get { return true; }
 		}
 
 		public void AddOnGlobalLayoutListener(IOnGlobalLayoutListener listener)
@@ -1039,34 +567,9 @@ namespace Android.Views
 			listeners.Add(listener);
 		}
 
-		public void RemoveOnGlobalLayoutListener(IOnGlobalLayoutListener victim)
-		{
-			listeners.Remove(victim);
-		}
-
 		public void RemoveGlobalOnLayoutListener(IOnGlobalLayoutListener victim)
 		{
 			listeners.Remove(victim);
-		}
-
-		public event EventHandler GlobalLayout
-		{
-			add
-			{
-				if (dispatcher == null)
-				{
-					dispatcher = new GlobalLayoutDispatcher();
-					listeners.Add(dispatcher);
-				}
-				dispatcher.Handlers += value;
-			}
-			remove
-			{
-				if (dispatcher != null)
-				{
-					dispatcher.Handlers -= value;
-				}
-			}
 		}
 
 		internal void DispatchOnGlobalLayout()
@@ -1105,144 +608,54 @@ namespace Android.Views
 		{
 			return LayoutXml.Inflate(Context, resource, root, attachToRoot);
 		}
-
-		public LayoutInflater CloneInContext(Context newContext)
-		{
-			return new LayoutInflater(newContext);
-		}
 	}
 
 	public enum MotionEventActions
 	{
 		Down = 0,
-		Up = 1,
-		Move = 2,
-		Cancel = 3,
 		Outside = 4,
-		Mask = 255,
 	}
 
 	public class MotionEvent : Java.Lang.Object
 	{
-		internal MotionEvent(MotionEventActions action, float x, float y)
+		internal MotionEvent(MotionEventActions action)
 		{
 			Action = action;
-			RawX = x;
-			RawY = y;
 		}
 
 		public MotionEventActions Action { get; }
-		public MotionEventActions ActionMasked
-		{
-			get { return Action & MotionEventActions.Mask; }
-		}
-		public float RawX { get; }
-		public float RawY { get; }
-		public int PointerCount
-		{
-			get { return 1; }
-		}
-
-		public float GetX()
-		{
-			return RawX;
-		}
-
-		public float GetY()
-		{
-			return RawY;
-		}
 
 		public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState)
 		{
-			return new MotionEvent(action, x, y);
-		}
-
-		public void Recycle()
-		{
+			return new MotionEvent(action);
 		}
 	}
 
 	public enum Keycode
 	{
-		Unknown = 0,
 		Back = 4,
-		Enter = 66,
-		Menu = 82,
-		Search = 84,
-	}
-
-	public enum KeyEventActions
-	{
-		Down = 0,
-		Up = 1,
 	}
 
 	public class KeyEvent : Java.Lang.Object
 	{
-		public KeyEvent(KeyEventActions action, Keycode code)
-		{
-			Action = action;
-			KeyCode = code;
-		}
-
-		public KeyEventActions Action { get; }
-		public Keycode KeyCode { get; }
 	}
 
 	[Flags]
 	public enum WindowManagerFlags
 	{
-		DimBehind = 0x2,
-		NotFocusable = 0x8,
 		NotTouchModal = 0x20,
-		KeepScreenOn = 0x80,
-		Fullscreen = 0x400,
-		Secure = 0x2000,
-		ShowWhenLocked = 0x80000,
 		WatchOutsideTouch = 0x40000,
-		TurnScreenOn = 0x200000,
-		TranslucentStatus = 0x4000000,
 	}
 
 	[Flags]
 	public enum SoftInput
 	{
-		StateUnspecified = 0,
-		StateUnchanged = 1,
-		StateHidden = 2,
-		StateAlwaysHidden = 3,
 		StateVisible = 4,
-		StateAlwaysVisible = 5,
-		AdjustResize = 0x10,
-		AdjustPan = 0x20,
-		AdjustNothing = 0x30,
-	}
-
-	public enum WindowFeatures
-	{
-		OptionsPanel = 0,
-		NoTitle = 1,
-		ContextMenu = 6,
-		ActionBar = 8,
-		IndeterminateProgress = 5,
-	}
-
-	public class WindowManagerLayoutParams : ViewGroup.LayoutParams
-	{
-		public WindowManagerLayoutParams() : base(MatchParent, MatchParent)
-		{
-		}
-
-		public WindowManagerFlags Flags { get; set; }
-		public SoftInput SoftInputMode { get; set; }
-		public float DimAmount { get; set; }
-		public float ScreenBrightness { get; set; } = -1f;
 	}
 
 	/// <summary>
-	/// One window: an activity's or a dialog's. It holds the decor view (the root of the view tree),
-	/// the focused view, flags, and schedules layout passes on the main thread.
+	/// One window: an activity's or a dialog's. It holds the decor view (the root of the view tree)
+	/// and the focused view, and schedules layout passes on the main thread.
 	/// </summary>
 	public class Window : Java.Lang.Object
 	{
@@ -1264,79 +677,27 @@ namespace Android.Views
 
 		internal Window(Context context)
 		{
-			Context = context;
 			Decor = new DecorFrame(context, this);
 			Content = new Android.Widget.FrameLayout(context) { Id = Android.Resource.Id.Content };
 			Decor.AddView(Content);
 		}
 
-		public Context Context { get; }
 		internal DecorFrame Decor { get; }
 		internal Android.Widget.FrameLayout Content { get; }
 		internal IBinder Token { get; } = new WindowToken();
 		internal View FocusedView { get; private set; }
-		public WindowManagerLayoutParams Attributes { get; set; } = new WindowManagerLayoutParams();
-		public string Title { get; private set; }
 
 		/// <summary>Set while the window is on screen; layout passes run only then.</summary>
 		internal bool Showing { get; set; }
 
-		public View DecorView
-		{
-			get { return Decor; }
-		}
-
-		public View CurrentFocus
-		{
-			get { return FocusedView; }
-		}
-
+		/// <summary>Window flags change nothing the phone shows.</summary>
 		public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask)
 		{
-			Attributes.Flags = (Attributes.Flags & ~mask) | (flags & mask);
 		}
 
-		public void AddFlags(WindowManagerFlags flags)
-		{
-			SetFlags(flags, flags);
-		}
-
-		public void ClearFlags(WindowManagerFlags flags)
-		{
-			SetFlags(0, flags);
-		}
-
+		/// <summary>The phone has no on-screen keyboard to adjust for.</summary>
 		public void SetSoftInputMode(SoftInput mode)
 		{
-			Attributes.SoftInputMode = mode;
-		}
-
-		public bool RequestFeature(WindowFeatures featureId)
-		{
-			return true;
-		}
-
-		public void SetLayout(int width, int height)
-		{
-			Attributes.Width = width;
-			Attributes.Height = height;
-		}
-
-		public void SetGravity(GravityFlags gravity)
-		{
-		}
-
-		public void SetBackgroundDrawable(Drawable drawable)
-		{
-		}
-
-		public void SetBackgroundDrawableResource(int resId)
-		{
-		}
-
-		public void SetTitle(string title)
-		{
-			Title = title;
 		}
 
 		public View FindViewById(int id)
@@ -1357,14 +718,7 @@ namespace Android.Views
 
 		internal void SetFocus(View view)
 		{
-			View old = FocusedView;
-			if (old == view)
-			{
-				return;
-			}
 			FocusedView = view;
-			old?.DispatchFocusChange(false);
-			view?.DispatchFocusChange(true);
 		}
 
 		internal void ScheduleTraversal()
@@ -1416,83 +770,7 @@ namespace Android.Views
 		}
 	}
 
-	[Flags]
-	public enum GravityFlags
-	{
-		NoGravity = 0,
-		Center = 17,
-		CenterHorizontal = 1,
-		CenterVertical = 16,
-		Left = 3,
-		Right = 5,
-		Top = 48,
-		Bottom = 80,
-		Start = 0x800003,
-		End = 0x800005,
-	}
-
-	public interface IWindowManager : IJavaObject
-	{
-		Display DefaultDisplay { get; }
-	}
-
-	public class Display : Java.Lang.Object
-	{
-		internal Display()
-		{
-		}
-
-		public int Width
-		{
-			get { return Phone.ScreenWidth; }
-		}
-
-		public int Height
-		{
-			get { return Phone.ScreenHeight; }
-		}
-
-		public SurfaceOrientation Rotation
-		{
-			get { return SurfaceOrientation.Rotation0; }
-		}
-
-		public void GetSize(Point outSize)
-		{
-			outSize.X = Phone.ScreenWidth;
-			outSize.Y = Phone.ScreenHeight;
-		}
-
-		public void GetMetrics(DisplayMetrics outMetrics)
-		{
-			outMetrics.WidthPixels = Phone.ScreenWidth;
-			outMetrics.HeightPixels = Phone.ScreenHeight;
-		}
-	}
-
-	public enum SurfaceOrientation
-	{
-		Rotation0 = 0,
-		Rotation90 = 1,
-		Rotation180 = 2,
-		Rotation270 = 3,
-	}
-
-	internal sealed class WindowManagerImpl : Java.Lang.Object, IWindowManager
-	{
-		public Display DefaultDisplay { get; } = new Display();
-	}
-
 	#region Menus
-
-	public enum ShowAsAction
-	{
-		Never = 0,
-		IfRoom = 1,
-		Always = 2,
-		WithText = 4,
-		CollapseActionView = 8,
-	}
 
 	public interface IContextMenuContextMenuInfo : IJavaObject
 	{
@@ -1501,72 +779,36 @@ namespace Android.Views
 	public interface IMenuItem : IJavaObject
 	{
 		int ItemId { get; }
-		int GroupId { get; }
-		int Order { get; }
-		Java.Lang.ICharSequence TitleFormatted { get; }
-		bool IsVisible { get; }
-		bool IsEnabled { get; }
-		bool IsChecked { get; }
-		bool IsCheckable { get; }
-		bool HasSubMenu { get; }
-		ISubMenu SubMenu { get; }
 		IContextMenuContextMenuInfo MenuInfo { get; }
 		View ActionView { get; }
-		Android.Content.Intent Intent { get; }
-		IMenuItem SetTitle(string title);
-		IMenuItem SetTitle(int title);
 		IMenuItem SetVisible(bool visible);
 		IMenuItem SetEnabled(bool enabled);
 		IMenuItem SetChecked(bool @checked);
 		IMenuItem SetCheckable(bool checkable);
-		IMenuItem SetIcon(int iconRes);
-		IMenuItem SetIcon(Drawable icon);
 		IMenuItem SetActionView(View view);
 		IMenuItem SetActionView(int resId);
-		IMenuItem SetIntent(Android.Content.Intent intent);
-		void SetShowAsAction(ShowAsAction actionEnum);
-		IMenuItem SetShowAsActionFlags(ShowAsAction actionEnum);
 	}
 
 	public interface IMenu : IJavaObject
 	{
-		IMenuItem Add(string title);
-		IMenuItem Add(int titleRes);
 		IMenuItem Add(int groupId, int itemId, int order, string title);
-		IMenuItem Add(int groupId, int itemId, int order, int titleRes);
-		ISubMenu AddSubMenu(string title);
 		ISubMenu AddSubMenu(int groupId, int itemId, int order, string title);
 		IMenuItem FindItem(int id);
-		IMenuItem GetItem(int index);
-		int Size();
-		bool HasVisibleItems { get; }
-		void Clear();
-		void RemoveItem(int id);
-		void RemoveGroup(int groupId);
-		void SetGroupVisible(int group, bool visible);
-		void SetGroupEnabled(int group, bool enabled);
-		void Close();
 	}
 
 	public interface ISubMenu : IMenu
 	{
 		IMenuItem Item { get; }
-		ISubMenu SetHeaderTitle(string title);
 	}
 
 	public interface IContextMenu : IMenu
 	{
-		IContextMenu SetHeaderTitle(string title);
-		IContextMenu SetHeaderTitle(int titleRes);
-		IContextMenu SetHeaderIcon(int iconRes);
-		void ClearHeader();
 	}
 
 	/// <summary>Options, context and sub menus: ordered items with state.</summary>
 	internal class Menu : Java.Lang.Object, IContextMenu, ISubMenu
 	{
 		internal readonly List<MenuItem> Items = new List<MenuItem>();
-		internal string HeaderTitle;
 		internal IContextMenuContextMenuInfo Info;
 		internal MenuItem Owner;
 
@@ -1575,32 +817,12 @@ namespace Android.Views
 			get { return Owner; }
 		}
 
-		public IMenuItem Add(string title)
-		{
-			return Add(0, 0, 0, title);
-		}
-
-		public IMenuItem Add(int titleRes)
-		{
-			return Add(0, 0, 0, titleRes);
-		}
-
-		public IMenuItem Add(int groupId, int itemId, int order, int titleRes)
-		{
-			return Add(groupId, itemId, order, Resources.App.GetString(titleRes));
-		}
-
 		public IMenuItem Add(int groupId, int itemId, int order, string title)
 		{
-			var item = new MenuItem(this, groupId, itemId, order, title);
+			var item = new MenuItem(this, itemId, order, title);
 			int index = Items.FindIndex(i => i.Order > order);
 			Items.Insert(index < 0 ? Items.Count : index, item);
 			return item;
-		}
-
-		public ISubMenu AddSubMenu(string title)
-		{
-			return AddSubMenu(0, 0, 0, title);
 		}
 
 		public ISubMenu AddSubMenu(int groupId, int itemId, int order, string title)
@@ -1627,82 +849,9 @@ namespace Android.Views
 			return null;
 		}
 
-		public IMenuItem GetItem(int index)
-		{
-			return Items[index];
-		}
-
-		public int Size()
-		{
-			return Items.Count;
-		}
-
 		public bool HasVisibleItems
 		{
 			get { return Items.Any(i => i.IsVisible); }
-		}
-
-		public void Clear()
-		{
-			Items.Clear();
-		}
-
-		public void RemoveItem(int id)
-		{
-			Items.RemoveAll(i => i.ItemId == id);
-		}
-
-		public void RemoveGroup(int groupId)
-		{
-			Items.RemoveAll(i => i.GroupId == groupId);
-		}
-
-		public void SetGroupVisible(int group, bool visible)
-		{
-			foreach (MenuItem item in Items.Where(i => i.GroupId == group))
-			{
-				item.SetVisible(visible);
-			}
-		}
-
-		public void SetGroupEnabled(int group, bool enabled)
-		{
-			foreach (MenuItem item in Items.Where(i => i.GroupId == group))
-			{
-				item.SetEnabled(enabled);
-			}
-		}
-
-		public void Close()
-		{
-			Phone.CloseMenus(this);
-		}
-
-		public IContextMenu SetHeaderTitle(string title)
-		{
-			HeaderTitle = title;
-			return this;
-		}
-
-		public IContextMenu SetHeaderTitle(int titleRes)
-		{
-			return SetHeaderTitle(Resources.App.GetString(titleRes));
-		}
-
-		ISubMenu ISubMenu.SetHeaderTitle(string title)
-		{
-			HeaderTitle = title;
-			return this;
-		}
-
-		public IContextMenu SetHeaderIcon(int iconRes)
-		{
-			return this;
-		}
-
-		public void ClearHeader()
-		{
-			HeaderTitle = null;
 		}
 	}
 
@@ -1711,36 +860,27 @@ namespace Android.Views
 		readonly Menu menu;
 		string title;
 
-		public MenuItem(Menu menu, int groupId, int itemId, int order, string title)
+		public MenuItem(Menu menu, int itemId, int order, string title)
 		{
 			this.menu = menu;
-			GroupId = groupId;
 			ItemId = itemId;
 			Order = order;
 			this.title = title;
 		}
 
 		internal Menu Sub;
-		internal ShowAsAction ShowAs;
 
 		public int ItemId { get; }
-		public int GroupId { get; }
 		public int Order { get; }
 		public bool IsVisible { get; private set; } = true;
 		public bool IsEnabled { get; private set; } = true;
 		public bool IsChecked { get; private set; }
 		public bool IsCheckable { get; private set; }
 		public View ActionView { get; private set; }
-		public Android.Content.Intent Intent { get; private set; }
 
 		public string Title
 		{
 			get { return title; }
-		}
-
-		public Java.Lang.ICharSequence TitleFormatted
-		{
-			get { return title == null ? null : new Java.Lang.String(title); }
 		}
 
 		public bool HasSubMenu
@@ -1748,25 +888,9 @@ namespace Android.Views
 			get { return Sub != null; }
 		}
 
-		public ISubMenu SubMenu
-		{
-			get { return Sub; }
-		}
-
 		public IContextMenuContextMenuInfo MenuInfo
 		{
 			get { return menu.Info; }
-		}
-
-		public IMenuItem SetTitle(string title)
-		{
-			this.title = title;
-			return this;
-		}
-
-		public IMenuItem SetTitle(int title)
-		{
-			return SetTitle(Resources.App.GetString(title));
 		}
 
 		public IMenuItem SetVisible(bool visible)
@@ -1793,16 +917,6 @@ namespace Android.Views
 			return this;
 		}
 
-		public IMenuItem SetIcon(int iconRes)
-		{
-			return this;
-		}
-
-		public IMenuItem SetIcon(Drawable icon)
-		{
-			return this;
-		}
-
 		public IMenuItem SetActionView(View view)
 		{
 			ActionView = view;
@@ -1812,23 +926,6 @@ namespace Android.Views
 		public IMenuItem SetActionView(int resId)
 		{
 			ActionView = LayoutInflater.From(Phone.MenuContext).Inflate(resId, null);
-			return this;
-		}
-
-		public IMenuItem SetIntent(Android.Content.Intent intent)
-		{
-			Intent = intent;
-			return this;
-		}
-
-		public void SetShowAsAction(ShowAsAction actionEnum)
-		{
-			ShowAs = actionEnum;
-		}
-
-		public IMenuItem SetShowAsActionFlags(ShowAsAction actionEnum)
-		{
-			ShowAs = actionEnum;
 			return this;
 		}
 	}
@@ -1874,24 +971,6 @@ namespace Android.Views.InputMethods
 	public enum HideSoftInputFlags
 	{
 		None = 0,
-		ImplicitOnly = 1,
-		NotAlways = 2,
-	}
-
-	[Flags]
-	public enum ShowFlags
-	{
-		None = 0,
-		Implicit = 1,
-		Forced = 2,
-	}
-
-	[Flags]
-	public enum ShowSoftInputFlags
-	{
-		None = 0,
-		Implicit = 1,
-		Forced = 2,
 	}
 
 	/// <summary>The phone has no on-screen keyboard; these calls only report success.</summary>
@@ -1905,36 +984,12 @@ namespace Android.Views.InputMethods
 		{
 			return windowToken != null;
 		}
-
-		public bool ShowSoftInput(View view, ShowFlags flags)
-		{
-			return true;
-		}
-
-		public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags)
-		{
-		}
-
-		public bool IsActive
-		{
-			get { return false; }
-		}
 	}
 }
 
 namespace Android.Views.Animations
 {
-	public class Animation : Java.Lang.Object
+	internal static class NamespaceMarker
 	{
-		public long Duration { get; set; }
-		public bool FillAfter { get; set; }
-	}
-
-	public static class AnimationUtils
-	{
-		public static Animation LoadAnimation(Context context, int id)
-		{
-			return new Animation();
-		}
 	}
 }

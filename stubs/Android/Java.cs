@@ -40,26 +40,14 @@ namespace Java.Lang
 			return value == null ? null : new String(value);
 		}
 
-		public static implicit operator Object(int value)
-		{
-			return new Integer(value);
-		}
-
 		public static explicit operator string(Object value)
 		{
 			return value?.ToString();
-		}
-
-		public static explicit operator int(Object value)
-		{
-			return ((Integer)value).IntValue();
 		}
 	}
 
 	public interface ICharSequence : Android.Runtime.IJavaObject
 	{
-		int Length();
-		char CharAt(int index);
 	}
 
 	public sealed class String : Object, ICharSequence
@@ -69,16 +57,6 @@ namespace Java.Lang
 		public String(string value)
 		{
 			this.value = value ?? string.Empty;
-		}
-
-		public int Length()
-		{
-			return value.Length;
-		}
-
-		public char CharAt(int index)
-		{
-			return value[index];
 		}
 
 		public override string ToString()
@@ -94,36 +72,6 @@ namespace Java.Lang
 		public override int GetHashCode()
 		{
 			return value.GetHashCode();
-		}
-	}
-
-	public sealed class Integer : Object
-	{
-		readonly int value;
-
-		public Integer(int value)
-		{
-			this.value = value;
-		}
-
-		public int IntValue()
-		{
-			return value;
-		}
-
-		public override string ToString()
-		{
-			return value.ToString(System.Globalization.CultureInfo.InvariantCulture);
-		}
-
-		public override bool Equals(object obj)
-		{
-			return obj is Integer other && other.value == value;
-		}
-
-		public override int GetHashCode()
-		{
-			return value;
 		}
 	}
 

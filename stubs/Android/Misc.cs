@@ -48,11 +48,6 @@ namespace Android.Net
 			return new Uri(uriString);
 		}
 
-		public static Uri FromFile(Java.IO.File file)
-		{
-			return new Uri("file://" + string.Join("/", file.AbsolutePath.Split('/').Select(System.Uri.EscapeDataString)));
-		}
-
 		public override string ToString()
 		{
 			return text;
@@ -61,10 +56,8 @@ namespace Android.Net
 
 	public enum ConnectivityType
 	{
-		Mobile = 0,
 		Wifi = 1,
 		Wimax = 6,
-		Ethernet = 9,
 	}
 
 	public sealed class NetworkInfo : Java.Lang.Object
@@ -107,24 +100,12 @@ namespace Android.Util
 		public int WidthPixels { get; set; } = Phone.ScreenWidth;
 		public int HeightPixels { get; set; } = Phone.ScreenHeight;
 		public float Density { get; set; } = 3f;
-		public DisplayMetricsDensity DensityDpi { get; set; } = DisplayMetricsDensity.Xxhigh;
 		public float ScaledDensity { get; set; } = 3f;
 		public float Xdpi { get; set; } = 480f;
-		public float Ydpi { get; set; } = 480f;
-	}
-
-	public enum DisplayMetricsDensity
-	{
-		Low = 120,
-		Medium = 160,
-		High = 240,
-		Xhigh = 320,
-		Xxhigh = 480,
 	}
 
 	public enum ComplexUnitType
 	{
-		Px = 0,
 		Dip = 1,
 		Sp = 2,
 		Pt = 3,
@@ -162,16 +143,6 @@ namespace Android.Util
 			return 0;
 		}
 
-		public static int Debug(string tag, string msg)
-		{
-			return Write("D", tag, msg);
-		}
-
-		public static int Info(string tag, string msg)
-		{
-			return Write("I", tag, msg);
-		}
-
 		public static int Warn(string tag, string msg)
 		{
 			return Write("W", tag, msg);
@@ -186,26 +157,9 @@ namespace Android.Util
 
 namespace Android.Media
 {
-	public sealed class AudioAttributes : Java.Lang.Object
-	{
-		AudioAttributes()
-		{
-		}
-
-		public sealed class Builder : Java.Lang.Object
-		{
-			public AudioAttributes Build()
-			{
-				return new AudioAttributes();
-			}
-		}
-	}
-
 	/// <summary>The stand-in reads no EXIF data: every tag is absent, so callers get their default.</summary>
 	public sealed class ExifInterface : Java.Lang.Object
 	{
-		public const string TagOrientation = "Orientation";
-
 		public ExifInterface(string filename)
 		{
 			if (!File.Exists(filename))

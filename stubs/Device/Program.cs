@@ -19,16 +19,15 @@ namespace Device
   tap <id> [row]              touch a view; with a row: that row of the list <id>, or the view <id> in that row
   longtap <id> [row]          long-press (a list row's long press opens its context menu)
   type <id> <text>            replace the text of a field (""quoted"" keeps spaces, \n is a new line);
-                              a seek bar takes a number, an action-bar search item its query
+                              a seek bar takes a number
   key <id> [action]           the keyboard's action key on a field: go, done, next, send, search,
                               previous; without an action, the field's own (imeOptions)
   menu                        list the options menu (home = the Up button)
   choose <item id>            choose an item of the open context menu, else of the options menu;
                               home or up presses the Up button
-  dialog <button>             press a dialog button: positive, negative, neutral, or a list item number
+  dialog <button>             press a dialog button: positive, negative or neutral
   back                        the back key
   allow | deny                answer the permission prompt
-  tab <n|text>                select an action-bar tab (or a tab layout's tab)
   page <pager id> <n>         swipe a pager to page n
   pull <id>                   pull down to refresh (the swipe-refresh layout around <id>)
   network on|off              switch the phone's network
@@ -149,8 +148,14 @@ lines starting with # are ignored.";
 
 		static void PrintScreen()
 		{
+			Print(Phone.DescribeScreen);
+		}
+
+		/// <summary>Once the phone is idle, what it shows, then the empty line that ends an answer.</summary>
+		static void Print(Func<string> describe)
+		{
 			Phone.WaitForIdle(settleMillis);
-			Console.WriteLine(Phone.DescribeScreen());
+			Console.WriteLine(describe());
 			Console.WriteLine();
 		}
 
@@ -236,15 +241,13 @@ lines starting with # are ignored.";
 						Answer(Arg(1) == null ? "usage: key <id> [go|done|next|send|search|previous]" : Phone.Key(Arg(1), Arg(2)));
 						break;
 					case "menu":
-						Phone.WaitForIdle(settleMillis);
-						Console.WriteLine(Phone.DescribeOptionsMenu());
-						Console.WriteLine();
+						Print(Phone.DescribeOptionsMenu);
 						break;
 					case "choose":
 						Answer(Arg(1) == null ? "usage: choose <menu item id>" : Phone.ChooseMenuItem(Arg(1)));
 						break;
 					case "dialog":
-						Answer(Arg(1) == null ? "usage: dialog <positive|negative|neutral|item number>" : Phone.PressDialog(Arg(1)));
+						Answer(Arg(1) == null ? "usage: dialog <positive|negative|neutral>" : Phone.PressDialog(Arg(1)));
 						break;
 					case "back":
 						Answer(Phone.Back());
@@ -252,9 +255,6 @@ lines starting with # are ignored.";
 					case "allow":
 					case "deny":
 						Answer(Phone.AnswerPermissionPrompt(command == "allow"));
-						break;
-					case "tab":
-						Answer(Arg(1) == null ? "usage: tab <number|text>" : Phone.SelectTab(string.Join(" ", words.Skip(1))));
 						break;
 					case "page":
 						Answer(Arg(1) == null || Number(Arg(2) ?? "x") == null ? "usage: page <pager id> <number>" : Phone.SwipePager(Arg(1), Number(Arg(2)).Value));
@@ -272,9 +272,7 @@ lines starting with # are ignored.";
 						PrintScreen();
 						break;
 					case "notifications":
-						Phone.WaitForIdle(settleMillis);
-						Console.WriteLine(Phone.DescribeNotifications());
-						Console.WriteLine();
+						Print(Phone.DescribeNotifications);
 						break;
 					case "launch":
 						Phone.Launch(Phone.MainLauncherActivity);

@@ -265,9 +265,9 @@ namespace SeldeMex
         // Local api
         public const string LocalApiDeletePosts = "DeleteLocalPosts";
 
-        // Extras of the completion broadcasts
-        public const string ExtraCode = "code";
-        public const string ExtraKey = "key";
+        // Extras of the completion broadcasts, under the names AppService's own result intents use
+        public static readonly string ExtraCode = StringTable.Get(2494);
+        public static readonly string ExtraKey = StringTable.Get(2506);
         public const string ExtraParam = "param";
         public const string ExtraParamSuppressRetry = "suppressRetry";
 

@@ -66,6 +66,15 @@ namespace net.syronix.globalboard
 		}
 
 		/// <summary>
+		/// Adds the result broadcasts of AppService's commands to a screen's filter.
+		/// </summary>
+		public static void InitAppIntentFilter(IntentFilter filter)
+		{
+			foreach (int action in new[] { 3142, 3378, 3774, 1058, 14494, 14520, 14546, 1638, 15096, 15614, 2968, 2446, 16124, 16394, 3156 })
+				filter.AddAction(SeldeMex.StringTable.Get(action));
+		}
+
+		/// <summary>
 		/// The notification sound chosen in the settings; null keeps the default sound.
 		/// </summary>
 		public static Android.Net.Uri GetNotificationSoundUri(Context context)

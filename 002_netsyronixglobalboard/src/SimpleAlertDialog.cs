@@ -63,15 +63,17 @@ namespace net.syronix.globalboard
             SetIcon(resId);
         }
 
-        public void Display(bool isCancelable = true, View view = null)
+        public void Display(bool dismissable = true, OnDialogDismissed onDismissed = null, View view = null)
         {
             // Each call creates a new dialog and replaces the reference, so Dismiss only closes
             // the latest one.
             alert = Create();
             alert.SetOnCancelListener(this);
-            // Outside touches never close it; isCancelable false also blocks the back key.
+            if (onDismissed != null)
+                alert.DismissEvent += (s, e) => onDismissed();
+            // Outside touches never close it; dismissable false also blocks the back key.
             alert.SetCanceledOnTouchOutside(false);
-            if (!isCancelable)
+            if (!dismissable)
                 alert.SetCancelable(false);
 
             if (view != null)

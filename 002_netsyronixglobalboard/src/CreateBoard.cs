@@ -135,18 +135,18 @@ namespace net.syronix.globalboard
             BoardProfileDoc doc = new BoardProfileDoc();
             doc.dn = displayname;
             Intent intent = new Intent(this, typeof(AppService));
-            intent.PutExtra("cmd", "CreateBoard");
-            intent.PutExtra("boardId", requestedBoardId);
-			intent.PutExtra("dn", displayname);
-            intent.PutExtra("profile", doc.GetJsonString());
+            intent.PutExtra(StarterService.ServiceCmdKey, StringTable.Get(1058));
+            intent.PutExtra(StringTable.Get(722), requestedBoardId);
+			intent.PutExtra(StringTable.Get(786), displayname);
+            intent.PutExtra(StringTable.Get(1092), doc.GetJsonString());
             if (rb.Checked)
             {
-                intent.PutExtra("type", "pr");
+                intent.PutExtra(StringTable.Get(14), "pr");
                 this.requestedBoardType = "pr";
             }
             else
             {
-                intent.PutExtra("type", "pu");
+                intent.PutExtra(StringTable.Get(14), "pu");
                 this.requestedBoardType = "pu";
             }
             // The service answers through a local broadcast, which is handled by
@@ -186,7 +186,7 @@ namespace net.syronix.globalboard
             {
                 Intent intent = new Intent();
                 intent.PutExtra("source", "resume");
-                OnCreateBoardCallCompleted("CreateBoard", apiResultCode);
+                OnCreateBoardCallCompleted(StringTable.Get(1058), apiResultCode);
                 return;
             }
             if (!string.IsNullOrEmpty(requestedBoardId))
@@ -201,9 +201,9 @@ namespace net.syronix.globalboard
                 else if ((Application as MainApp).ApiCreateBoardKey == requestedBoardId)
                 {
                     Intent intent = new Intent();
-                    intent.PutExtra("key",requestedBoardId);
+                    intent.PutExtra(SeldeMex.Global.ExtraKey,requestedBoardId);
                     intent.PutExtra("source", "resume");
-                    OnCreateBoardCallCompleted("CreateBoard", (Application as MainApp).ApiCreateBoardResultCode, intent);
+                    OnCreateBoardCallCompleted(StringTable.Get(1058), (Application as MainApp).ApiCreateBoardResultCode, intent);
                 }
             }
             else
@@ -291,11 +291,11 @@ namespace net.syronix.globalboard
         /// </summary>
         private bool OnCreateBoardCallCompleted(string identifier, int code, Intent intent = null)
         {
-            if (identifier == "CreateBoard")
+            if (identifier == StringTable.Get(1058))
             {
                 // When apiResultCode is -1, an intent is required, because its "key" is read to
                 // match the request.
-                if (apiResultCode != -1 || (intent.GetStringExtra("key") == requestedBoardId))
+                if (apiResultCode != -1 || (intent.GetStringExtra(SeldeMex.Global.ExtraKey) == requestedBoardId))
                 {
                     apiResultCode = code;
                     switch (code)
@@ -339,7 +339,7 @@ namespace net.syronix.globalboard
                             {
                                 // The limit text is kept in saved state, so a replay without an
                                 // intent still shows the message received earlier.
-                                limitError = intent.GetStringExtra("limitErr");
+                                limitError = intent.GetStringExtra(StringTable.Get(14000));
                             }
                             if (string.IsNullOrEmpty(limitError))
                             {

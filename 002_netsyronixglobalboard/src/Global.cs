@@ -24,6 +24,51 @@ namespace net.syronix.globalboard
 			SeldeMex.Global.SetBoolPreference(SeldeMex.Global.PNGeneral, SeldeMex.Global.PKNotLoggedinYet, false);
 		}
 
+		/// <summary>
+		/// Ends the session on the server and on this device, then shows LoginOptions alone.
+		/// </summary>
+		public static async void Logout(Activity act)
+		{
+			await new SeldeMex.ApiLogout(MainApp.INST).ExecuteAsync(MainApp.INST.WebRequestUI);
+			MainApp.INST.EndTheSession();
+			ShowLoginOptions(act);
+		}
+
+		public static void LogoutIfSessionIsExpired(Activity act)
+		{
+			if (!IsUserLoggedIn())
+				ShowLoginOptions(act);
+		}
+
+		static void ShowLoginOptions(Activity act)
+		{
+			Intent intent = new Intent(act, typeof(LoginOptions));
+			intent.AddFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask);
+			act.StartActivity(intent);
+			act.Finish();
+		}
+
+		/// <summary>
+		/// Deletes a board's posts and their files from this device and refreshes its summary.
+		/// </summary>
+		public static void DeletePosts(Context context, string boardId)
+		{
+			try
+			{
+				SeldeMex.DAL dal = new SeldeMex.DAL(MainApp.INST.LoggedInUserId, MainApp.INST.DbLock);
+				SeldeMex.AppService.DeleteBoardPostsFromLocalDb(dal, boardId, MainApp.INST.SPBoardPostImagesPath, MainApp.INST.SPBoardPostImagesThumbnailsPath);
+				SeldeMex.Global.ResetBoardUnreadCount(boardId, dal);
+				SeldeMex.Global.UpdateBoardPostSummary(boardId, dal);
+			}
+			catch (Exception)
+			{
+			}
+			Intent intent = new Intent(SeldeMex.StringTable.Get(14494));
+			intent.PutExtra(SeldeMex.Global.ExtraCode, 200);
+			intent.PutExtra(SeldeMex.Global.ExtraKey, boardId);
+			Android.Support.V4.Content.LocalBroadcastManager.GetInstance(context).SendBroadcastSync(intent);
+		}
+
 		public static void RemoveLogoutNotification(Context context)
 		{
 			((NotificationManager)context.GetSystemService(Context.NotificationService)).Cancel(GlobalBroadcastReceiver.NIdLogout);

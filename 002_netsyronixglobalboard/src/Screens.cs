@@ -13,8 +13,23 @@ namespace net.syronix.globalboard
 
 	// Screens and services that later work fills in; for now each only exists.
 
-	[Activity(Label = "Global Board")]
-	public class HomeTab : Activity
+	[Activity(Label = "Feedback")]
+	public class Feedback : Activity
+	{
+	}
+
+	[Activity(Label = "Image")]
+	public class ImageViewer : Activity
+	{
+	}
+
+	[Activity(Label = "Owner settings")]
+	public class OwnerPreferences : Activity
+	{
+	}
+
+	[Activity(Label = "Add members")]
+	public class AddMemebers : Activity
 	{
 	}
 

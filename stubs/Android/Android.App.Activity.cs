@@ -429,6 +429,10 @@ namespace Android.App
 		public string Title;
 		public bool HomeAsUp;
 		public bool Showing = true;
+		/// <summary>The texts of the navigation tabs (tab mode only), the selected one and how a touch selects one.</summary>
+		public List<string> Tabs;
+		public int SelectedTab;
+		public Action<int> SelectTab;
 	}
 
 	/// <summary>

@@ -101,6 +101,10 @@ namespace Android.Runtime
 					}
 				}
 				lines.Add(header);
+				if (top.Bar != null && top.Bar.Showing && top.Bar.Tabs != null)
+				{
+					lines.Add("  tabs " + string.Join(" ", top.Bar.Tabs.Select((t, i) => i == top.Bar.SelectedTab ? "[" + t + "]" : t)));
+				}
 				foreach (View child in top.Activity.Window.Content.ShownChildren.ToList())
 				{
 					DescribeTree(child, 1, lines);
@@ -677,6 +681,21 @@ namespace Android.Runtime
 				pager?.SwipeTo(page);
 			});
 			return null;
+		}
+
+		/// <summary>A touch on a tab of the action bar (counted from 0).</summary>
+		public static string SelectTab(int tab)
+		{
+			return Input(input =>
+			{
+				ActivityRecord top = TopRecord;
+				if (top?.Bar?.Tabs == null || !top.Bar.Showing || tab < 0 || tab >= top.Bar.Tabs.Count)
+				{
+					input.Error = "no tab " + tab;
+					return;
+				}
+				input.Action = () => top.Bar.SelectTab(tab);
+			});
 		}
 
 		/// <summary>The pull-down gesture on a swipe-to-refresh layout.</summary>

@@ -77,7 +77,12 @@ namespace Android.Support.V4.View
 			void TransformPage(View page, float position);
 		}
 
-		public class SimpleOnPageChangeListener : Java.Lang.Object
+		public interface IOnPageChangeListener : IJavaObject
+		{
+			void OnPageSelected(int position);
+		}
+
+		public class SimpleOnPageChangeListener : Java.Lang.Object, IOnPageChangeListener
 		{
 			public virtual void OnPageSelected(int position)
 			{
@@ -108,7 +113,8 @@ namespace Android.Support.V4.View
 		PagerAdapter adapter;
 		Observer observer;
 		int current;
-		const int OffscreenLimit = 1;
+		int OffscreenLimit = 1;
+		readonly List<IOnPageChangeListener> pageListeners = new List<IOnPageChangeListener>();
 		bool populateNeeded;
 		readonly List<Item> items = new List<Item>();
 
@@ -153,6 +159,23 @@ namespace Android.Support.V4.View
 			}
 		}
 
+		/// <summary>How many pages on each side of the current one stay instantiated.</summary>
+		public int OffscreenPageLimit
+		{
+			get { return OffscreenLimit; }
+			set
+			{
+				OffscreenLimit = Math.Max(1, value);
+				populateNeeded = true;
+				RequestLayout();
+			}
+		}
+
+		public void AddOnPageChangeListener(IOnPageChangeListener listener)
+		{
+			pageListeners.Add(listener);
+		}
+
 		public int CurrentItem
 		{
 			get { return current; }
@@ -172,6 +195,10 @@ namespace Android.Support.V4.View
 			}
 			current = item;
 			Populate();
+			foreach (IOnPageChangeListener listener in pageListeners.ToList())
+			{
+				listener.OnPageSelected(item);
+			}
 		}
 
 		/// <summary>A user's swipe to a page, if the pager takes the touch.</summary>
@@ -397,10 +424,100 @@ namespace Android.Support.V7.App
 		{
 		}
 
-		/// <summary>The bar is in standard navigation mode (no tabs, no list), where no item can be selected.</summary>
+		public const int NavigationModeStandard = 0;
+		public const int NavigationModeTabs = 2;
+
+		readonly List<Tab> tabs = new List<Tab>();
+		Tab selected;
+		int navigationMode;
+
+		/// <summary>Standard (no tabs) or tabs; the tabs show only in tab mode.</summary>
+		public int NavigationMode
+		{
+			get { return navigationMode; }
+			set
+			{
+				navigationMode = value;
+				state.Tabs = value == NavigationModeTabs ? new List<string>() : null;
+				state.SelectTab = value == NavigationModeTabs ? (Action<int>)(position => SelectTab(tabs[position])) : null;
+				if (value == NavigationModeTabs)
+				{
+					state.Tabs.AddRange(tabs.Select(t => t.Text));
+				}
+			}
+		}
+
+		public Tab NewTab()
+		{
+			return new Tab(this);
+		}
+
+		/// <summary>Adds a tab at the end; the first tab added is selected.</summary>
+		public void AddTab(Tab tab)
+		{
+			tab.Position = tabs.Count;
+			tabs.Add(tab);
+			state.Tabs?.Add(tab.Text);
+			if (selected == null)
+			{
+				SelectTab(tab);
+			}
+		}
+
+		public void SelectTab(Tab tab)
+		{
+			if (selected == tab)
+			{
+				return;
+			}
+			selected = tab;
+			state.SelectedTab = tab.Position;
+			tab.Selected();
+		}
+
 		public void SetSelectedNavigationItem(int position)
 		{
-			throw new InvalidOperationException("setSelectedNavigationIndex not valid for current navigation mode");
+			if (navigationMode != NavigationModeTabs)
+			{
+				throw new InvalidOperationException("setSelectedNavigationIndex not valid for current navigation mode");
+			}
+			SelectTab(tabs[position]);
+		}
+
+		public int SelectedNavigationIndex
+		{
+			get { return selected == null ? -1 : selected.Position; }
+		}
+
+		public class TabEventArgs : EventArgs
+		{
+		}
+
+		public class Tab : Java.Lang.Object
+		{
+			readonly ActionBar bar;
+
+			internal Tab(ActionBar bar)
+			{
+				this.bar = bar;
+			}
+
+			public int Position { get; internal set; } = -1;
+
+			public string Text { get; private set; }
+
+			public Tab SetText(string text)
+			{
+				Text = text;
+				return this;
+			}
+
+			public event EventHandler<TabEventArgs> TabSelected;
+
+			internal void Selected()
+			{
+				TabSelected?.Invoke(this, new TabEventArgs());
+			}
 		}
 	}
 

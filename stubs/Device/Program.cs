@@ -29,6 +29,7 @@ namespace Device
   back                        the back key
   allow | deny                answer the permission prompt
   page <pager id> <n>         swipe a pager to page n
+  tab <n>                     touch tab n (from 0) of the action bar
   pull <id>                   pull down to refresh (the swipe-refresh layout around <id>)
   network on|off              switch the phone's network
   notifications               list the notifications
@@ -258,6 +259,9 @@ lines starting with # are ignored.";
 						break;
 					case "page":
 						Answer(Arg(1) == null || Number(Arg(2) ?? "x") == null ? "usage: page <pager id> <number>" : Phone.SwipePager(Arg(1), Number(Arg(2)).Value));
+						break;
+					case "tab":
+						Answer(Number(Arg(1) ?? "x") == null ? "usage: tab <number>" : Phone.SelectTab(Number(Arg(1)).Value));
 						break;
 					case "pull":
 						Answer(Arg(1) == null ? "usage: pull <id>" : Phone.Pull(Arg(1)));

@@ -30,6 +30,8 @@ namespace Tests
 				RedirectStandardOutput = true,
 				UseShellExecute = false
 			};
+			// The web host logs each request it starts, so a test can see which calls were made.
+			psi.Environment["Logging__LogLevel__Microsoft.AspNetCore.Hosting.Diagnostics"] = "Information";
 			process = Process.Start(psi);
 			foreach (string part in process.StandardOutput.ReadLine().Split(' '))
 			{
@@ -61,6 +63,15 @@ namespace Tests
 				Thread.Sleep(50);
 			}
 			throw new TimeoutException(text);
+		}
+
+		/// <summary>
+		/// How many requests to the API route have been made so far.
+		/// </summary>
+		public int Requests(string route)
+		{
+			lock (lines)
+				return lines.Count(l => l.Contains("Request starting") && l.Contains(" " + ApiRoot + route + " "));
 		}
 
 		public void Dispose()

@@ -210,41 +210,41 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0028
 			public const int authorTextView = 2131361832;
 			
-			// aapt resource value: 0x7f0a0058
-			public const int btn_got_it = 2131361880;
+			// aapt resource value: 0x7f0a0059
+			public const int btn_got_it = 2131361881;
 			
 			// aapt resource value: 0x7f0a004f
 			public const int btn_login = 2131361871;
 			
+			// aapt resource value: 0x7f0a0069
+			public const int btn_register = 2131361897;
+			
 			// aapt resource value: 0x7f0a0068
-			public const int btn_register = 2131361896;
+			public const int btn_signin_email = 2131361896;
 			
-			// aapt resource value: 0x7f0a0067
-			public const int btn_signin_email = 2131361895;
+			// aapt resource value: 0x7f0a0079
+			public const int btnImageBoard = 2131361913;
 			
-			// aapt resource value: 0x7f0a0078
-			public const int btnImageBoard = 2131361912;
+			// aapt resource value: 0x7f0a0073
+			public const int btnLinkMobilell = 2131361907;
 			
-			// aapt resource value: 0x7f0a0072
-			public const int btnLinkMobilell = 2131361906;
-			
-			// aapt resource value: 0x7f0a006d
-			public const int btnMemberDelete = 2131361901;
-			
-			// aapt resource value: 0x7f0a0076
-			public const int btnRecentlyBoard = 2131361910;
+			// aapt resource value: 0x7f0a006e
+			public const int btnMemberDelete = 2131361902;
 			
 			// aapt resource value: 0x7f0a0077
-			public const int btnTextBoard = 2131361911;
+			public const int btnRecentlyBoard = 2131361911;
 			
-			// aapt resource value: 0x7f0a0075
-			public const int btnUnpublishedBoar = 2131361909;
+			// aapt resource value: 0x7f0a0078
+			public const int btnTextBoard = 2131361912;
 			
-			// aapt resource value: 0x7f0a007e
-			public const int bubbleRetryButton = 2131361918;
+			// aapt resource value: 0x7f0a0076
+			public const int btnUnpublishedBoar = 2131361910;
 			
-			// aapt resource value: 0x7f0a0064
-			public const int cancelbtn = 2131361892;
+			// aapt resource value: 0x7f0a007f
+			public const int bubbleRetryButton = 2131361919;
+			
+			// aapt resource value: 0x7f0a0065
+			public const int cancelbtn = 2131361893;
 			
 			// aapt resource value: 0x7f0a0034
 			public const int cancelImageButton = 2131361844;
@@ -252,8 +252,8 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0016
 			public const int cardInnerLayout = 2131361814;
 			
-			// aapt resource value: 0x7f0a0073
-			public const int changeMob = 2131361907;
+			// aapt resource value: 0x7f0a0074
+			public const int changeMob = 2131361908;
 			
 			// aapt resource value: 0x7f0a002c
 			public const int chatWindowLinearLayout = 2131361836;
@@ -294,14 +294,14 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0024
 			public const int edit_profile_field_value = 2131361828;
 			
-			// aapt resource value: 0x7f0a005b
-			public const int editTextMobilenum = 2131361883;
-			
-			// aapt resource value: 0x7f0a0060
-			public const int editTextOtp = 2131361888;
+			// aapt resource value: 0x7f0a005c
+			public const int editTextMobilenum = 2131361884;
 			
 			// aapt resource value: 0x7f0a0061
-			public const int errtext = 2131361889;
+			public const int editTextOtp = 2131361889;
+			
+			// aapt resource value: 0x7f0a0062
+			public const int errtext = 2131361890;
 			
 			// aapt resource value: 0x7f0a001a
 			public const int etNewPassword = 2131361818;
@@ -309,8 +309,8 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0019
 			public const int etOldPassword = 2131361817;
 			
-			// aapt resource value: 0x7f0a007c
-			public const int etPromptText = 2131361916;
+			// aapt resource value: 0x7f0a007d
+			public const int etPromptText = 2131361917;
 			
 			// aapt resource value: 0x7f0a0015
 			public const int fbutton = 2131361813;
@@ -345,8 +345,8 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0037
 			public const int fileSizeTextView = 2131361847;
 			
-			// aapt resource value: 0x7f0a0079
-			public const int g_photo_view = 2131361913;
+			// aapt resource value: 0x7f0a007a
+			public const int g_photo_view = 2131361914;
 			
 			// aapt resource value: 0x7f0a003f
 			public const int happyImageButton = 2131361855;
@@ -369,8 +369,8 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a000c
 			public const int imgEdit = 2131361804;
 			
-			// aapt resource value: 0x7f0a006c
-			public const int imgFollow = 2131361900;
+			// aapt resource value: 0x7f0a006d
+			public const int imgFollow = 2131361901;
 			
 			// aapt resource value: 0x7f0a0011
 			public const int infoscroll = 2131361809;
@@ -378,14 +378,17 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0012
 			public const int ivBoardIcon = 2131361810;
 			
-			// aapt resource value: 0x7f0a0071
-			public const int linkedMob = 2131361905;
+			// aapt resource value: 0x7f0a0058
+			public const int ivImage = 2131361880;
 			
-			// aapt resource value: 0x7f0a006f
-			public const int linkMobBtn = 2131361903;
+			// aapt resource value: 0x7f0a0072
+			public const int linkedMob = 2131361906;
 			
-			// aapt resource value: 0x7f0a0069
-			public const int listCellLayout = 2131361897;
+			// aapt resource value: 0x7f0a0070
+			public const int linkMobBtn = 2131361904;
+			
+			// aapt resource value: 0x7f0a006a
+			public const int listCellLayout = 2131361898;
 			
 			// aapt resource value: 0x7f0a0009
 			public const int llDetail1 = 2131361801;
@@ -396,14 +399,14 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a000e
 			public const int llDetail3 = 2131361806;
 			
-			// aapt resource value: 0x7f0a005a
-			public const int llMobile = 2131361882;
+			// aapt resource value: 0x7f0a005b
+			public const int llMobile = 2131361883;
 			
-			// aapt resource value: 0x7f0a005c
-			public const int llMobNo = 2131361884;
+			// aapt resource value: 0x7f0a005d
+			public const int llMobNo = 2131361885;
 			
-			// aapt resource value: 0x7f0a005e
-			public const int llOtp = 2131361886;
+			// aapt resource value: 0x7f0a005f
+			public const int llOtp = 2131361887;
 			
 			// aapt resource value: 0x7f0a0055
 			public const int lookup1 = 2131361877;
@@ -414,47 +417,47 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a002b
 			public const int messageStatusImageView = 2131361835;
 			
-			// aapt resource value: 0x7f0a0080
-			public const int mnuAddMembers = 2131361920;
-			
-			// aapt resource value: 0x7f0a008a
-			public const int mnuChangePassword = 2131361930;
-			
-			// aapt resource value: 0x7f0a0083
-			public const int mnuDeleteBoard = 2131361923;
-			
-			// aapt resource value: 0x7f0a0085
-			public const int mnuDeleteCache = 2131361925;
-			
-			// aapt resource value: 0x7f0a0086
-			public const int mnuDeleteFollowing = 2131361926;
-			
-			// aapt resource value: 0x7f0a0082
-			public const int mnuEditBoard = 2131361922;
-			
-			// aapt resource value: 0x7f0a0089
-			public const int mnuFollowBoard = 2131361929;
+			// aapt resource value: 0x7f0a0081
+			public const int mnuAddMembers = 2131361921;
 			
 			// aapt resource value: 0x7f0a008b
-			public const int mnuLogout = 2131361931;
-			
-			// aapt resource value: 0x7f0a0088
-			public const int mnuNewBoard = 2131361928;
-			
-			// aapt resource value: 0x7f0a0087
-			public const int mnuSearch = 2131361927;
-			
-			// aapt resource value: 0x7f0a0081
-			public const int mnuShowQRCode = 2131361921;
+			public const int mnuChangePassword = 2131361931;
 			
 			// aapt resource value: 0x7f0a0084
-			public const int mnuUnfollow = 2131361924;
+			public const int mnuDeleteBoard = 2131361924;
 			
-			// aapt resource value: 0x7f0a007f
-			public const int mnuViewMembers = 2131361919;
+			// aapt resource value: 0x7f0a0086
+			public const int mnuDeleteCache = 2131361926;
 			
-			// aapt resource value: 0x7f0a0070
-			public const int mobNoView = 2131361904;
+			// aapt resource value: 0x7f0a0087
+			public const int mnuDeleteFollowing = 2131361927;
+			
+			// aapt resource value: 0x7f0a0083
+			public const int mnuEditBoard = 2131361923;
+			
+			// aapt resource value: 0x7f0a008a
+			public const int mnuFollowBoard = 2131361930;
+			
+			// aapt resource value: 0x7f0a008c
+			public const int mnuLogout = 2131361932;
+			
+			// aapt resource value: 0x7f0a0089
+			public const int mnuNewBoard = 2131361929;
+			
+			// aapt resource value: 0x7f0a0088
+			public const int mnuSearch = 2131361928;
+			
+			// aapt resource value: 0x7f0a0082
+			public const int mnuShowQRCode = 2131361922;
+			
+			// aapt resource value: 0x7f0a0085
+			public const int mnuUnfollow = 2131361925;
+			
+			// aapt resource value: 0x7f0a0080
+			public const int mnuViewMembers = 2131361920;
+			
+			// aapt resource value: 0x7f0a0071
+			public const int mobNoView = 2131361905;
 			
 			// aapt resource value: 0x7f0a0047
 			public const int msgImageView = 2131361863;
@@ -465,11 +468,11 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a003e
 			public const int neutralImageButton = 2131361854;
 			
-			// aapt resource value: 0x7f0a0065
-			public const int nextbtn = 2131361893;
+			// aapt resource value: 0x7f0a0066
+			public const int nextbtn = 2131361894;
 			
-			// aapt resource value: 0x7f0a006e
-			public const int noMobView = 2131361902;
+			// aapt resource value: 0x7f0a006f
+			public const int noMobView = 2131361903;
 			
 			// aapt resource value: 0x7f0a0025
 			public const int notag_button = 2131361829;
@@ -480,11 +483,11 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0000
 			public const int path = 2131361792;
 			
-			// aapt resource value: 0x7f0a007a
-			public const int pb_photo_view = 2131361914;
+			// aapt resource value: 0x7f0a007b
+			public const int pb_photo_view = 2131361915;
 			
-			// aapt resource value: 0x7f0a0063
-			public const int pbGenOtp = 2131361891;
+			// aapt resource value: 0x7f0a0064
+			public const int pbGenOtp = 2131361892;
 			
 			// aapt resource value: 0x7f0a0001
 			public const int picker_fragment = 2131361793;
@@ -501,8 +504,8 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0045
 			public const int progressBar = 2131361861;
 			
-			// aapt resource value: 0x7f0a007b
-			public const int pvf_txtDetails = 2131361915;
+			// aapt resource value: 0x7f0a007c
+			public const int pvf_txtDetails = 2131361916;
 			
 			// aapt resource value: 0x7f0a003b
 			public const int rateingLinearLayout = 2131361851;
@@ -510,8 +513,8 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0039
 			public const int ratingButtonRow = 2131361849;
 			
-			// aapt resource value: 0x7f0a0062
-			public const int resendtext = 2131361890;
+			// aapt resource value: 0x7f0a0063
+			public const int resendtext = 2131361891;
 			
 			// aapt resource value: 0x7f0a003a
 			public const int showRatingImageButton = 2131361850;
@@ -525,14 +528,14 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0026
 			public const int submit_button = 2131361830;
 			
-			// aapt resource value: 0x7f0a0066
-			public const int submitbtn = 2131361894;
+			// aapt resource value: 0x7f0a0067
+			public const int submitbtn = 2131361895;
 			
 			// aapt resource value: 0x7f0a0057
 			public const int textBoardRole = 2131361879;
 			
-			// aapt resource value: 0x7f0a007d
-			public const int textBodyTextView = 2131361917;
+			// aapt resource value: 0x7f0a007e
+			public const int textBodyTextView = 2131361918;
 			
 			// aapt resource value: 0x7f0a004d
 			public const int tv_email = 2131361869;
@@ -540,8 +543,8 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0050
 			public const int tv_forgot = 2131361872;
 			
-			// aapt resource value: 0x7f0a0059
-			public const int tv_legal_info = 2131361881;
+			// aapt resource value: 0x7f0a005a
+			public const int tv_legal_info = 2131361882;
 			
 			// aapt resource value: 0x7f0a004e
 			public const int tv_password = 2131361870;
@@ -555,8 +558,8 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a000b
 			public const int tvDetail = 2131361803;
 			
-			// aapt resource value: 0x7f0a006b
-			public const int tvEmail = 2131361899;
+			// aapt resource value: 0x7f0a006c
+			public const int tvEmail = 2131361900;
 			
 			// aapt resource value: 0x7f0a000f
 			public const int tvEmptyBoards = 2131361807;
@@ -567,11 +570,11 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0053
 			public const int tvLatestPostLine = 2131361875;
 			
-			// aapt resource value: 0x7f0a005d
-			public const int tvMobileNo = 2131361885;
+			// aapt resource value: 0x7f0a005e
+			public const int tvMobileNo = 2131361886;
 			
-			// aapt resource value: 0x7f0a006a
-			public const int tvName = 2131361898;
+			// aapt resource value: 0x7f0a006b
+			public const int tvName = 2131361899;
 			
 			// aapt resource value: 0x7f0a0054
 			public const int tvNotificationState = 2131361876;
@@ -585,14 +588,14 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0056
 			public const int tvUnreadCount = 2131361878;
 			
-			// aapt resource value: 0x7f0a005f
-			public const int txtWarning = 2131361887;
+			// aapt resource value: 0x7f0a0060
+			public const int txtWarning = 2131361888;
 			
 			// aapt resource value: 0x7f0a003d
 			public const int unhappyImageButton = 2131361853;
 			
-			// aapt resource value: 0x7f0a0074
-			public const int unlinkMob = 2131361908;
+			// aapt resource value: 0x7f0a0075
+			public const int unlinkMob = 2131361909;
 			
 			static Id()
 			{
@@ -656,34 +659,37 @@ namespace net.syronix.globalboard
 			public const int HomeListCell = 2130968591;
 			
 			// aapt resource value: 0x7f040010
-			public const int introduction = 2130968592;
+			public const int image_viewer = 2130968592;
 			
 			// aapt resource value: 0x7f040011
-			public const int LinkUnlinkMobile = 2130968593;
+			public const int introduction = 2130968593;
 			
 			// aapt resource value: 0x7f040012
-			public const int login_options = 2130968594;
+			public const int LinkUnlinkMobile = 2130968594;
 			
 			// aapt resource value: 0x7f040013
-			public const int MemberListCell = 2130968595;
+			public const int login_options = 2130968595;
 			
 			// aapt resource value: 0x7f040014
-			public const int MobileLink = 2130968596;
+			public const int MemberListCell = 2130968596;
 			
 			// aapt resource value: 0x7f040015
-			public const int NewBoard = 2130968597;
+			public const int MobileLink = 2130968597;
 			
 			// aapt resource value: 0x7f040016
-			public const int ph_gallery_pg_content_item = 2130968598;
+			public const int NewBoard = 2130968598;
 			
 			// aapt resource value: 0x7f040017
-			public const int ShowMoreRow = 2130968599;
+			public const int ph_gallery_pg_content_item = 2130968599;
 			
 			// aapt resource value: 0x7f040018
-			public const int text_prompt = 2130968600;
+			public const int ShowMoreRow = 2130968600;
 			
 			// aapt resource value: 0x7f040019
-			public const int TextMessageRow = 2130968601;
+			public const int text_prompt = 2130968601;
+			
+			// aapt resource value: 0x7f04001a
+			public const int TextMessageRow = 2130968602;
 			
 			static Layout()
 			{

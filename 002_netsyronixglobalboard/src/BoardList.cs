@@ -564,9 +564,9 @@ namespace net.syronix.globalboard
                                 string dn0 = tv0.Text;
 
                                 Intent intnt = new Intent(HomeActivity, typeof(AppService));
-                                intnt.PutExtra("cmd", "UnfollowBoard");
-                                intnt.PutExtra("boardId", boardId);
-                                intnt.PutExtra("dn", dn0);
+                                intnt.PutExtra(StarterService.ServiceCmdKey, StringTable.Get(5886));
+                                intnt.PutExtra(StringTable.Get(722), boardId);
+                                intnt.PutExtra(StringTable.Get(786), dn0);
 
                                 MainApp.INST.InitService(intnt);
                             }
@@ -622,8 +622,8 @@ namespace net.syronix.globalboard
                         HomeActivity.opi.Show("Deleting board from device...");
 
                         Intent intnt = new Intent(HomeActivity, typeof(AppService));
-                        intnt.PutExtra("cmd", "DeleteBoardFromLocalDb");
-                        intnt.PutExtra("boardId", boardId);
+                        intnt.PutExtra(StarterService.ServiceCmdKey, StringTable.Get(1492));
+                        intnt.PutExtra(StringTable.Get(722), boardId);
 
                         MainApp.INST.InitService(intnt);
                         break;

@@ -257,18 +257,17 @@ namespace net.syronix.globalboard
         {
             Post post = new Post();
             post.Content = this.Resources.GetString(Resource.String.first_post_content);
-            post.ContentEncoding = "b64";
+            post.ContentEncoding = "base64";
             post.Type = 1;
             post.Direction = 2;
             post.State = -5;
             post.IsRead = true;
             post.BoardId = boardId;
-            post.BoardType = 1;
+            post.BoardType = SeldeMex.Global.ConvertToLocalBoardType(requestedBoardType);
             post.PostedBy = MainApp.INST.LoggedInUserId;
             post.PostedAt = DateTime.UtcNow;
-            // The key is built from the UTC posting time down to the second, using a 12-hour hour
-            // field.
-            post.Key = post.PostedAt.ToString("yyyyMMddhhmmss");
+            // The key is built from the UTC posting time down to the second.
+            post.Key = post.PostedAt.ToString("yyyyMMddHHmmss");
             CreateBoard thisActivity = this;
             Task.Run(
                 () =>

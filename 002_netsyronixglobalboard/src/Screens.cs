@@ -18,11 +18,6 @@ namespace net.syronix.globalboard
 	{
 	}
 
-	[Activity(Label = "Image")]
-	public class ImageViewer : Activity
-	{
-	}
-
 	[Activity(Label = "Owner settings")]
 	public class OwnerPreferences : Activity
 	{

@@ -259,6 +259,12 @@ namespace Android.App
 			}
 		}
 
+		/// <summary>What the pending intent starts.</summary>
+		internal Intent Intent
+		{
+			get { return intent; }
+		}
+
 		public void Cancel()
 		{
 			lock (Phone.Sync)

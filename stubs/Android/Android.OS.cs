@@ -32,7 +32,7 @@ namespace Android.OS
 		bool quitting;
 		bool running;
 
-		/// <summary>When the next message is due (TickCount64), or long.MaxValue.</summary>
+		/// <summary>When the next message is due (Phone.Uptime), or long.MaxValue.</summary>
 		internal long NextDue
 		{
 			get
@@ -51,7 +51,7 @@ namespace Android.OS
 			{
 				lock (queue)
 				{
-					return !running && (queue.Count == 0 || queue[0].When > System.Environment.TickCount64);
+					return !running && (queue.Count == 0 || queue[0].When > Phone.Uptime);
 				}
 			}
 		}
@@ -88,7 +88,7 @@ namespace Android.OS
 						{
 							return;
 						}
-						long now = System.Environment.TickCount64;
+						long now = Phone.Uptime;
 						if (looper.queue.Count > 0 && looper.queue[0].When <= now)
 						{
 							next = looper.queue[0];
@@ -124,6 +124,15 @@ namespace Android.OS
 			}
 		}
 
+		/// <summary>The phone's clock moved: due messages run now.</summary>
+		internal void Wake()
+		{
+			lock (queue)
+			{
+				Monitor.PulseAll(queue);
+			}
+		}
+
 		public void Quit()
 		{
 			lock (queue)
@@ -142,7 +151,7 @@ namespace Android.OS
 				{
 					return false;
 				}
-				var message = new Message { When = System.Environment.TickCount64 + Math.Max(0, delayMillis), Action = action, Token = token };
+				var message = new Message { When = Phone.Uptime + Math.Max(0, delayMillis), Action = action, Token = token };
 				int index = queue.FindIndex(m => m.When > message.When);
 				queue.Insert(index < 0 ? queue.Count : index, message);
 				Monitor.PulseAll(queue);
@@ -163,7 +172,7 @@ namespace Android.OS
 	{
 		public static long ElapsedRealtime()
 		{
-			return System.Environment.TickCount64;
+			return Phone.Uptime;
 		}
 	}
 

@@ -919,7 +919,7 @@ namespace Android.Runtime
 
 		static bool MainDueBefore(long time)
 		{
-			return MainLooper.NextDue <= time;
+			return MainLooper.NextDue <= time + Interlocked.Read(ref clockOffset);
 		}
 
 		static bool WorkersIdle()

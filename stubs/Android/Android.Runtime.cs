@@ -228,6 +228,21 @@ namespace Android.Runtime
 			get { return Looper.MyLooper() == MainLooper; }
 		}
 
+		static long clockOffset;
+
+		/// <summary>Milliseconds since the phone started (SystemClock's clock); PassTime moves it on.</summary>
+		public static long Uptime
+		{
+			get { return System.Environment.TickCount64 + Interlocked.Read(ref clockOffset); }
+		}
+
+		/// <summary>Lets phone time pass at once: the timers and alarms due in it run.</summary>
+		public static void PassTime(long millis)
+		{
+			Interlocked.Add(ref clockOffset, millis);
+			MainLooper.Wake();
+		}
+
 		public static void Post(Action action)
 		{
 			MainLooper.Enqueue(action, 0, null);
@@ -392,6 +407,12 @@ namespace Android.Runtime
 		/// name its action (a new receiver object each time; an explicit intent reaches only its
 		/// component), highest priority first.
 		/// </summary>
+		/// <summary>The system's broadcast once the phone has started.</summary>
+		public static void BootCompleted()
+		{
+			Broadcast(new Intent(Intent.ActionBootCompleted), true);
+		}
+
 		internal static void Broadcast(Intent intent, bool ordered = false)
 		{
 			var deliveries = new List<Tuple<int, Type>>();
@@ -542,6 +563,16 @@ namespace Android.Runtime
 				}
 				alarm.Operation.Send();
 			}, delay, alarm);
+		}
+
+		/// <summary>The alarms set, one line each: when each fires next, how often, and what it starts.</summary>
+		public static string DescribeAlarms()
+		{
+			lock (Sync)
+			{
+				return AlarmList.Count == 0 ? "no alarms" : string.Join("\n", AlarmList.Select(a => "alarm in " + Math.Max(0, (a.TriggerAtMillis - Now(a.Type)) / 1000) + " s"
+					+ (a.IntervalMillis > 0 ? " every " + a.IntervalMillis / 1000 + " s" : string.Empty) + " starts " + a.Operation.Intent.ComponentType?.Name));
+			}
 		}
 
 		internal static void CancelAlarm(PendingIntent operation)

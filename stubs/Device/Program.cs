@@ -33,9 +33,11 @@ namespace Device
   pull <id>                   pull down to refresh (the swipe-refresh layout around <id>)
   network on|off              switch the phone's network
   notifications               list the notifications
+  alarms                      list the alarms set
   open <id>                   tap notification <id>
   launch                      tap the app's launcher icon (starts it again once it closed)
-  wait <seconds>              let background work run, then print the screen
+  wait <seconds>              let that much phone time pass (timers and alarms due in it run),
+                              then print the screen once background work is done
   help                        this text
   quit                        switch off (also at the end of the input)
 lines starting with # are ignored.";
@@ -76,8 +78,14 @@ lines starting with # are ignored.";
 				Console.Error.WriteLine("no app package ([Application] class) found");
 				return 2;
 			}
+			// A phone that already holds the app's data is being switched on again: the app is told the boot completed.
+			bool installed = Directory.Exists(Path.Combine(Phone.DataDir, "shared_prefs"));
 			Phone.Install(app);
 			Phone.Boot(applicationType);
+			if (installed)
+			{
+				Phone.BootCompleted();
+			}
 			Type launcher = Phone.MainLauncherActivity;
 			if (launcher == null)
 			{
@@ -275,6 +283,9 @@ lines starting with # are ignored.";
 						Phone.Online = Arg(1) == "on";
 						PrintScreen();
 						break;
+					case "alarms":
+						Print(Phone.DescribeAlarms);
+						break;
 					case "notifications":
 						Print(Phone.DescribeNotifications);
 						break;
@@ -292,7 +303,7 @@ lines starting with # are ignored.";
 							Answer("usage: wait <seconds>");
 							break;
 						}
-						Thread.Sleep(TimeSpan.FromSeconds(seconds));
+						Phone.PassTime((long)(seconds * 1000));
 						PrintScreen();
 						break;
 					default:

@@ -210,41 +210,47 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f07002a
 			public const int authorTextView = 2131165226;
 			
-			// aapt resource value: 0x7f070054
-			public const int btn_got_it = 2131165268;
+			// aapt resource value: 0x7f070059
+			public const int btn_got_it = 2131165273;
 			
-			// aapt resource value: 0x7f070051
-			public const int btn_login = 2131165265;
+			// aapt resource value: 0x7f070052
+			public const int btn_login = 2131165266;
 			
-			// aapt resource value: 0x7f070064
-			public const int btn_register = 2131165284;
+			// aapt resource value: 0x7f070055
+			public const int btn_register = 2131165269;
 			
-			// aapt resource value: 0x7f070063
-			public const int btn_signin_email = 2131165283;
+			// aapt resource value: 0x7f070050
+			public const int btn_send = 2131165264;
 			
-			// aapt resource value: 0x7f070074
-			public const int btnImageBoard = 2131165300;
+			// aapt resource value: 0x7f070068
+			public const int btn_signin_email = 2131165288;
 			
-			// aapt resource value: 0x7f07006e
-			public const int btnLinkMobilell = 2131165294;
+			// aapt resource value: 0x7f070057
+			public const int btn_verify = 2131165271;
 			
-			// aapt resource value: 0x7f070069
-			public const int btnMemberDelete = 2131165289;
+			// aapt resource value: 0x7f070078
+			public const int btnImageBoard = 2131165304;
 			
 			// aapt resource value: 0x7f070072
-			public const int btnRecentlyBoard = 2131165298;
+			public const int btnLinkMobilell = 2131165298;
 			
-			// aapt resource value: 0x7f070073
-			public const int btnTextBoard = 2131165299;
+			// aapt resource value: 0x7f07006d
+			public const int btnMemberDelete = 2131165293;
 			
-			// aapt resource value: 0x7f070071
-			public const int btnUnpublishedBoar = 2131165297;
+			// aapt resource value: 0x7f070076
+			public const int btnRecentlyBoard = 2131165302;
 			
-			// aapt resource value: 0x7f070079
-			public const int bubbleRetryButton = 2131165305;
+			// aapt resource value: 0x7f070077
+			public const int btnTextBoard = 2131165303;
 			
-			// aapt resource value: 0x7f070060
-			public const int cancelbtn = 2131165280;
+			// aapt resource value: 0x7f070075
+			public const int btnUnpublishedBoar = 2131165301;
+			
+			// aapt resource value: 0x7f07007d
+			public const int bubbleRetryButton = 2131165309;
+			
+			// aapt resource value: 0x7f070065
+			public const int cancelbtn = 2131165285;
 			
 			// aapt resource value: 0x7f070036
 			public const int cancelImageButton = 2131165238;
@@ -252,8 +258,8 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f07001a
 			public const int cardInnerLayout = 2131165210;
 			
-			// aapt resource value: 0x7f07006f
-			public const int changeMob = 2131165295;
+			// aapt resource value: 0x7f070073
+			public const int changeMob = 2131165299;
 			
 			// aapt resource value: 0x7f07002e
 			public const int chatWindowLinearLayout = 2131165230;
@@ -294,14 +300,14 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f070026
 			public const int edit_profile_field_value = 2131165222;
 			
-			// aapt resource value: 0x7f070057
-			public const int editTextMobilenum = 2131165271;
-			
 			// aapt resource value: 0x7f07005c
-			public const int editTextOtp = 2131165276;
+			public const int editTextMobilenum = 2131165276;
 			
-			// aapt resource value: 0x7f07005d
-			public const int errtext = 2131165277;
+			// aapt resource value: 0x7f070061
+			public const int editTextOtp = 2131165281;
+			
+			// aapt resource value: 0x7f070062
+			public const int errtext = 2131165282;
 			
 			// aapt resource value: 0x7f070019
 			public const int fbutton = 2131165209;
@@ -336,8 +342,8 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f070039
 			public const int fileSizeTextView = 2131165241;
 			
-			// aapt resource value: 0x7f070075
-			public const int g_photo_view = 2131165301;
+			// aapt resource value: 0x7f070079
+			public const int g_photo_view = 2131165305;
 			
 			// aapt resource value: 0x7f070041
 			public const int happyImageButton = 2131165249;
@@ -357,8 +363,8 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f070010
 			public const int imgEdit = 2131165200;
 			
-			// aapt resource value: 0x7f070068
-			public const int imgFollow = 2131165288;
+			// aapt resource value: 0x7f07006c
+			public const int imgFollow = 2131165292;
 			
 			// aapt resource value: 0x7f070015
 			public const int infoscroll = 2131165205;
@@ -366,14 +372,14 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f070016
 			public const int ivBoardIcon = 2131165206;
 			
-			// aapt resource value: 0x7f07006d
-			public const int linkedMob = 2131165293;
+			// aapt resource value: 0x7f070071
+			public const int linkedMob = 2131165297;
 			
-			// aapt resource value: 0x7f07006b
-			public const int linkMobBtn = 2131165291;
+			// aapt resource value: 0x7f07006f
+			public const int linkMobBtn = 2131165295;
 			
-			// aapt resource value: 0x7f070065
-			public const int listCellLayout = 2131165285;
+			// aapt resource value: 0x7f070069
+			public const int listCellLayout = 2131165289;
 			
 			// aapt resource value: 0x7f07000d
 			public const int llDetail1 = 2131165197;
@@ -384,14 +390,14 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f070012
 			public const int llDetail3 = 2131165202;
 			
-			// aapt resource value: 0x7f070056
-			public const int llMobile = 2131165270;
+			// aapt resource value: 0x7f07005b
+			public const int llMobile = 2131165275;
 			
-			// aapt resource value: 0x7f070058
-			public const int llMobNo = 2131165272;
+			// aapt resource value: 0x7f07005d
+			public const int llMobNo = 2131165277;
 			
-			// aapt resource value: 0x7f07005a
-			public const int llOtp = 2131165274;
+			// aapt resource value: 0x7f07005f
+			public const int llOtp = 2131165279;
 			
 			// aapt resource value: 0x7f070000
 			public const int lookup1 = 2131165184;
@@ -402,32 +408,32 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f07002d
 			public const int messageStatusImageView = 2131165229;
 			
-			// aapt resource value: 0x7f07007b
-			public const int mnuAddMembers = 2131165307;
+			// aapt resource value: 0x7f07007f
+			public const int mnuAddMembers = 2131165311;
 			
-			// aapt resource value: 0x7f07007e
-			public const int mnuDeleteBoard = 2131165310;
+			// aapt resource value: 0x7f070082
+			public const int mnuDeleteBoard = 2131165314;
 			
-			// aapt resource value: 0x7f070080
-			public const int mnuDeleteCache = 2131165312;
+			// aapt resource value: 0x7f070084
+			public const int mnuDeleteCache = 2131165316;
+			
+			// aapt resource value: 0x7f070085
+			public const int mnuDeleteFollowing = 2131165317;
 			
 			// aapt resource value: 0x7f070081
-			public const int mnuDeleteFollowing = 2131165313;
+			public const int mnuEditBoard = 2131165313;
 			
-			// aapt resource value: 0x7f07007d
-			public const int mnuEditBoard = 2131165309;
+			// aapt resource value: 0x7f070080
+			public const int mnuShowQRCode = 2131165312;
 			
-			// aapt resource value: 0x7f07007c
-			public const int mnuShowQRCode = 2131165308;
+			// aapt resource value: 0x7f070083
+			public const int mnuUnfollow = 2131165315;
 			
-			// aapt resource value: 0x7f07007f
-			public const int mnuUnfollow = 2131165311;
+			// aapt resource value: 0x7f07007e
+			public const int mnuViewMembers = 2131165310;
 			
-			// aapt resource value: 0x7f07007a
-			public const int mnuViewMembers = 2131165306;
-			
-			// aapt resource value: 0x7f07006c
-			public const int mobNoView = 2131165292;
+			// aapt resource value: 0x7f070070
+			public const int mobNoView = 2131165296;
 			
 			// aapt resource value: 0x7f070049
 			public const int msgImageView = 2131165257;
@@ -438,11 +444,11 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f070040
 			public const int neutralImageButton = 2131165248;
 			
-			// aapt resource value: 0x7f070061
-			public const int nextbtn = 2131165281;
+			// aapt resource value: 0x7f070066
+			public const int nextbtn = 2131165286;
 			
-			// aapt resource value: 0x7f07006a
-			public const int noMobView = 2131165290;
+			// aapt resource value: 0x7f07006e
+			public const int noMobView = 2131165294;
 			
 			// aapt resource value: 0x7f070027
 			public const int notag_button = 2131165223;
@@ -453,11 +459,11 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f070004
 			public const int path = 2131165188;
 			
-			// aapt resource value: 0x7f070076
-			public const int pb_photo_view = 2131165302;
+			// aapt resource value: 0x7f07007a
+			public const int pb_photo_view = 2131165306;
 			
-			// aapt resource value: 0x7f07005f
-			public const int pbGenOtp = 2131165279;
+			// aapt resource value: 0x7f070064
+			public const int pbGenOtp = 2131165284;
 			
 			// aapt resource value: 0x7f070005
 			public const int picker_fragment = 2131165189;
@@ -474,8 +480,8 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f070047
 			public const int progressBar = 2131165255;
 			
-			// aapt resource value: 0x7f070077
-			public const int pvf_txtDetails = 2131165303;
+			// aapt resource value: 0x7f07007b
+			public const int pvf_txtDetails = 2131165307;
 			
 			// aapt resource value: 0x7f07003d
 			public const int rateingLinearLayout = 2131165245;
@@ -483,8 +489,8 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f07003b
 			public const int ratingButtonRow = 2131165243;
 			
-			// aapt resource value: 0x7f07005e
-			public const int resendtext = 2131165278;
+			// aapt resource value: 0x7f070063
+			public const int resendtext = 2131165283;
 			
 			// aapt resource value: 0x7f07003c
 			public const int showRatingImageButton = 2131165244;
@@ -498,29 +504,35 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f070028
 			public const int submit_button = 2131165224;
 			
-			// aapt resource value: 0x7f070062
-			public const int submitbtn = 2131165282;
+			// aapt resource value: 0x7f070067
+			public const int submitbtn = 2131165287;
 			
 			// aapt resource value: 0x7f070002
 			public const int textBoardRole = 2131165186;
 			
-			// aapt resource value: 0x7f070078
-			public const int textBodyTextView = 2131165304;
+			// aapt resource value: 0x7f07007c
+			public const int textBodyTextView = 2131165308;
+			
+			// aapt resource value: 0x7f070056
+			public const int tv_code = 2131165270;
 			
 			// aapt resource value: 0x7f07004f
 			public const int tv_email = 2131165263;
 			
-			// aapt resource value: 0x7f070052
-			public const int tv_forgot = 2131165266;
-			
-			// aapt resource value: 0x7f070055
-			public const int tv_legal_info = 2131165269;
-			
-			// aapt resource value: 0x7f070050
-			public const int tv_password = 2131165264;
-			
 			// aapt resource value: 0x7f070053
-			public const int tv_register = 2131165267;
+			public const int tv_forgot = 2131165267;
+			
+			// aapt resource value: 0x7f07005a
+			public const int tv_legal_info = 2131165274;
+			
+			// aapt resource value: 0x7f070051
+			public const int tv_password = 2131165265;
+			
+			// aapt resource value: 0x7f070054
+			public const int tv_register = 2131165268;
+			
+			// aapt resource value: 0x7f070058
+			public const int tv_resend = 2131165272;
 			
 			// aapt resource value: 0x7f07001c
 			public const int tvBoardName = 2131165212;
@@ -528,8 +540,8 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f07000f
 			public const int tvDetail = 2131165199;
 			
-			// aapt resource value: 0x7f070067
-			public const int tvEmail = 2131165287;
+			// aapt resource value: 0x7f07006b
+			public const int tvEmail = 2131165291;
 			
 			// aapt resource value: 0x7f070013
 			public const int tvEmptyBoards = 2131165203;
@@ -537,11 +549,11 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f070014
 			public const int tvEmptyMessage = 2131165204;
 			
-			// aapt resource value: 0x7f070059
-			public const int tvMobileNo = 2131165273;
+			// aapt resource value: 0x7f07005e
+			public const int tvMobileNo = 2131165278;
 			
-			// aapt resource value: 0x7f070066
-			public const int tvName = 2131165286;
+			// aapt resource value: 0x7f07006a
+			public const int tvName = 2131165290;
 			
 			// aapt resource value: 0x7f070003
 			public const int tvNotificationState = 2131165187;
@@ -555,14 +567,14 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f070001
 			public const int tvUnreadCount = 2131165185;
 			
-			// aapt resource value: 0x7f07005b
-			public const int txtWarning = 2131165275;
+			// aapt resource value: 0x7f070060
+			public const int txtWarning = 2131165280;
 			
 			// aapt resource value: 0x7f07003f
 			public const int unhappyImageButton = 2131165247;
 			
-			// aapt resource value: 0x7f070070
-			public const int unlinkMob = 2131165296;
+			// aapt resource value: 0x7f070074
+			public const int unlinkMob = 2131165300;
 			
 			static Id()
 			{
@@ -614,34 +626,43 @@ namespace net.syronix.globalboard
 			public const int FileListCell = 2130968587;
 			
 			// aapt resource value: 0x7f04000c
-			public const int form_login = 2130968588;
+			public const int form_forgot_password = 2130968588;
 			
 			// aapt resource value: 0x7f04000d
-			public const int introduction = 2130968589;
+			public const int form_login = 2130968589;
 			
 			// aapt resource value: 0x7f04000e
-			public const int LinkUnlinkMobile = 2130968590;
+			public const int form_register = 2130968590;
 			
 			// aapt resource value: 0x7f04000f
-			public const int login_options = 2130968591;
+			public const int form_verification = 2130968591;
 			
 			// aapt resource value: 0x7f040010
-			public const int MemberListCell = 2130968592;
+			public const int introduction = 2130968592;
 			
 			// aapt resource value: 0x7f040011
-			public const int MobileLink = 2130968593;
+			public const int LinkUnlinkMobile = 2130968593;
 			
 			// aapt resource value: 0x7f040012
-			public const int NewBoard = 2130968594;
+			public const int login_options = 2130968594;
 			
 			// aapt resource value: 0x7f040013
-			public const int ph_gallery_pg_content_item = 2130968595;
+			public const int MemberListCell = 2130968595;
 			
 			// aapt resource value: 0x7f040014
-			public const int ShowMoreRow = 2130968596;
+			public const int MobileLink = 2130968596;
 			
 			// aapt resource value: 0x7f040015
-			public const int TextMessageRow = 2130968597;
+			public const int NewBoard = 2130968597;
+			
+			// aapt resource value: 0x7f040016
+			public const int ph_gallery_pg_content_item = 2130968598;
+			
+			// aapt resource value: 0x7f040017
+			public const int ShowMoreRow = 2130968599;
+			
+			// aapt resource value: 0x7f040018
+			public const int TextMessageRow = 2130968600;
 			
 			static Layout()
 			{

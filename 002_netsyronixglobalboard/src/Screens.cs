@@ -18,21 +18,6 @@ namespace net.syronix.globalboard
 	{
 	}
 
-	[Activity(Label = "Verification")]
-	public class Verification : Activity
-	{
-	}
-
-	[Activity(Label = "Register")]
-	public class Register : Activity
-	{
-	}
-
-	[Activity(Label = "Forgot password")]
-	public class ForgotPassword : Activity
-	{
-	}
-
 	[Activity(Label = "Confirmation")]
 	public class Confirmation : Activity
 	{
@@ -51,12 +36,5 @@ namespace net.syronix.globalboard
 	[Activity(Label = "Posting right", ParentActivity = typeof(HomeTab))]
 	public class PostingRightName : Activity
 	{
-	}
-
-	public static class AppNotificationService
-	{
-		public static void Register(Context context)
-		{
-		}
 	}
 }

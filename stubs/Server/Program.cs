@@ -126,6 +126,7 @@ namespace BackendReplacement
 			RoutesPosts.Map(routes);
 
 			app.MapGet("/verify", (HttpContext ctx) => Verify(store, ctx));
+			app.MapGet("/expire", (HttpContext ctx) => Expire(store, ctx));
 			app.MapGet("/storage/{**path}", (HttpContext ctx, string path) => GetBlob(store, ctx, path));
 			app.MapPut("/storage/{**path}", (HttpContext ctx, string path) => PutBlob(store, ctx, path));
 			app.MapPost("/{**name}", (HttpContext ctx, string name) => Api(store, routes, ctx, name));
@@ -213,6 +214,17 @@ namespace BackendReplacement
 				ok = store.VerifyAccount(ctx.Request.Query["email"].ToString(), ctx.Request.Query["code"].ToString());
 			}
 			await SendBytes(ctx, ok ? 200 : 404, "text/plain", Encoding.UTF8.GetBytes(ok ? "Account verified." : "Unknown email or code."));
+		}
+
+		/// <summary>Ends a user's sessions (expire?email=...): the app's next call gets 401 and logs in again.</summary>
+		static async Task Expire(Store store, HttpContext ctx)
+		{
+			bool ok;
+			lock (store)
+			{
+				ok = store.ExpireSessions(ctx.Request.Query["email"].ToString());
+			}
+			await SendBytes(ctx, ok ? 200 : 404, "text/plain", Encoding.UTF8.GetBytes(ok ? "Sessions ended." : "Unknown email."));
 		}
 
 		static async Task GetBlob(Store store, HttpContext ctx, string path)

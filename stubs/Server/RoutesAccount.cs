@@ -114,7 +114,11 @@ namespace BackendReplacement
 			return SessionReply(q, q.User);
 		}
 
-		/// <summary>Creates the account (or finishes one begun by initRegistration) and opens a session; the account stays unverified until its mailed link is opened.</summary>
+		/// <summary>
+		/// Finishes a registration begun by initRegistration, the mailed code coming as the password
+		/// (273 for a wrong one), or creates the account, which stays unverified until its mailed
+		/// link is opened; both open a session.
+		/// </summary>
 		static Reply Register(Req q)
 		{
 			if (OldApp(q.Num("av")))
@@ -123,17 +127,24 @@ namespace BackendReplacement
 			}
 			string email = q.Str("login_id")?.Trim().ToLowerInvariant();
 			string password = q.Str("password");
-			if (!ValidEmail(email) || !ValidPassword(password))
-			{
-				return Reply.Code(271);
-			}
 			var u = q.S.UserByEmail(email);
-			if (u != null && (u.Verified || u.Password != password))
+			if (u != null && !u.Verified)
 			{
-				return Reply.Code(274);
+				if (!q.S.VerifyAccount(email, password))
+				{
+					return Reply.Code(273);
+				}
 			}
-			if (u == null)
+			else
 			{
+				if (!ValidEmail(email) || !ValidPassword(password))
+				{
+					return Reply.Code(271);
+				}
+				if (u != null)
+				{
+					return Reply.Code(274);
+				}
 				u = q.S.AddUser(email, password);
 				q.S.SendVerificationCode(u);
 			}

@@ -238,12 +238,29 @@ namespace BackendReplacement
 			return session;
 		}
 
+		/// <summary>Remembers the installation's push token; a new one is printed, as pushes would go to it.</summary>
 		public void SetPushToken(User u, string inst, string token)
 		{
-			if (!string.IsNullOrEmpty(inst) && !string.IsNullOrEmpty(token))
+			if (!string.IsNullOrEmpty(inst) && !string.IsNullOrEmpty(token) && (!u.PushTokens.TryGetValue(inst, out var known) || known != token))
 			{
 				u.PushTokens[inst] = token;
+				Print("Push token for " + u.Email + ": " + token);
 			}
+		}
+
+		/// <summary>Ends all sessions of a user, as if they had timed out; false for an unknown email.</summary>
+		public bool ExpireSessions(string email)
+		{
+			var u = UserByEmail(email);
+			if (u == null)
+			{
+				return false;
+			}
+			foreach (var s in Sessions.Values.Where(s => s.UserId == u.Id).ToList())
+			{
+				Sessions.Remove(s.Token);
+			}
+			return true;
 		}
 
 		/// <summary>Checks a request signature made with the library's helper; a missing one is accepted.</summary>

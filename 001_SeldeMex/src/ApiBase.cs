@@ -512,7 +512,7 @@ namespace SeldeMex
                         catch (Exception)
                         {
                         }
-                        return DownloadFile(url, filePath, postId, boardId, progressHandler, cwr, false);
+                        return DownloadFile(url, filePath, postId, boardId, progressHandler, cwr, false, fileChksm);
                     }
                     else if (webResponse.StatusCode == HttpStatusCode.NotFound)
                     {
@@ -532,7 +532,7 @@ namespace SeldeMex
                     catch (Exception)
                     {
                     }
-                    return DownloadFile(url, filePath, postId, boardId, progressHandler, cwr, false);
+                    return DownloadFile(url, filePath, postId, boardId, progressHandler, cwr, false, fileChksm);
                 }
             }
             catch (Exception)

@@ -97,11 +97,11 @@ namespace SeldeMex
                     }                    
                 }
 
-                // This starts even for an empty array, with an empty "infos" extra.
+                // This starts even for an empty array, with an empty id list.
                 var downloadPostIntent = new Android.Content.Intent(Android.App.Application.Context, inst.TypeSyncService);
-                downloadPostIntent.PutExtra("intentType", "downloadPosts");
+                downloadPostIntent.PutExtra(StarterService.ServiceCmdKey, "syncLatestPosts");
                 downloadPostIntent.PutExtra("boardId", boardId);
-                downloadPostIntent.PutExtra("infos", postIds);
+                downloadPostIntent.PutExtra("latestPostIds", postIds);
                 inst.InitService(downloadPostIntent);
             }
 

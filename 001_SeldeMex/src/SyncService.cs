@@ -405,16 +405,16 @@ namespace SeldeMex
                         string boardId = intent.GetStringExtra("boardId");
 
                         // Expects a comma-separated list of post ids. An empty extra yields one
-                        // empty id, which turns into an "M" key with an empty post id.
+                        // empty id, which turns into an "A" key with an empty post id.
                         string[] latestPostIdArray = intent.GetStringExtra("latestPostIds").Split(',');
 
                         for (int i = 0; i < latestPostIdArray.Length; i++)
                         {
                             SyncUpdate item2 = new SyncUpdate();
                             // Builds a key in the server update format "user;id;type;board", with
-                            // type M. ProcessUpdate splits on ';', so ids must not contain ';' or
-                            // ','.
-                            item2.Key = userId + ";" + latestPostIdArray[i] + ";" + "M;" + boardId;
+                            // type A (new post). ProcessUpdate splits on ';', so ids must not
+                            // contain ';' or ','.
+                            item2.Key = userId + ";" + latestPostIdArray[i] + ";" + "A;" + boardId;
                             // Saved before processing so any key that fails below is still retried
                             // by SyncUpdates on a later pass.
                             dal.SaveItem<SyncUpdate>(item2);
@@ -432,14 +432,14 @@ namespace SeldeMex
 
                             // The key is rebuilt exactly as saved above, so ProcessUpdate sees the
                             // same layout.
-                            int retVal = ProcessUpdate(userId + ";" + latestPostIdArray[i] + ";" + "M;" + boardId);
+                            int retVal = ProcessUpdate(userId + ";" + latestPostIdArray[i] + ";" + "A;" + boardId);
 
                             // Results 0 and 2 both count toward the refresh and trigger a delete;
                             // result 1 leaves the row for a retry.
                             if (retVal == 0 || retVal == 2)
                             {
                                 repairCounter = repairCounter + 1;
-                                dal.ExecuteScalerValue<int>("DELETE FROM SyncUpdate WHERE key = ?", latestPostIdArray[i]);
+                                dal.ExecuteScalerValue<int>("DELETE FROM SyncUpdate WHERE key = ?", userId + ";" + latestPostIdArray[i] + ";" + "A;" + boardId);
                             }
                         }
 
@@ -1796,7 +1796,7 @@ namespace SeldeMex
 
                         // need to download message from server. So download it quick
 
-                        PostDownloadQuickDetail quickDetail1 = dal.QueryRecord<PostDownloadQuickDetail>("SELECT b.accessType, p.storageNameSuf FROM Board AS b INNER JOIN BoardPost AS p ON b.key = p.boardId WHERE b.key = ?", updateMetadata[3]);
+                        PostDownloadQuickDetail quickDetail1 = dal.QueryRecord<PostDownloadQuickDetail>("SELECT b.accessType, b.StorageNameSuffix FROM Board AS b WHERE b.key = ?", updateMetadata[3]);
 
                         if (string.IsNullOrEmpty(quickDetail1.AccessType) || string.IsNullOrEmpty(quickDetail1.StorageNameSuffix))
                         {

@@ -7,6 +7,7 @@ using SeldeMex;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Path = System.IO.Path;
 
 namespace net.syronix.globalboard
 {

@@ -257,7 +257,7 @@ namespace net.syronix.globalboard
         {
             Post post = new Post();
             post.Content = this.Resources.GetString(Resource.String.first_post_content);
-            post.ContentEncoding = "b64";
+            post.ContentEncoding = "base64";
             post.Type = 1;
             post.Direction = 2;
             post.State = -5;

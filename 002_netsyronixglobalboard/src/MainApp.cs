@@ -21,6 +21,11 @@ namespace net.syronix.globalboard
 		public Activity ActivityIntroduction { get; set; }
 		public Activity ActivityLogin { get; set; }
 
+		/// <summary>
+		/// The posts screen while it is in front; the services' progress on posts reaches it.
+		/// </summary>
+		public BoardPosts ActivityBoardPosts { get; set; }
+
 		public MainApp(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer)
 		{
 		}
@@ -34,6 +39,13 @@ namespace net.syronix.globalboard
 			INST.TypeSyncService = typeof(SyncService);
 			INST.TypeFileSyncService = typeof(FileSyncService);
 			CoreINST = INST;
+		}
+
+		public override void UpdatePostProgress(string postId, string boardId, int percentageCompleted)
+		{
+			BoardPosts screen = ActivityBoardPosts;
+			if (screen != null)
+				screen.RunOnUiThread(() => screen.OnPostProgress(postId, boardId, percentageCompleted));
 		}
 	}
 }

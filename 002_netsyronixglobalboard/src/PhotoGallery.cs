@@ -139,9 +139,9 @@ namespace net.syronix.globalboard
 
 
         /// <summary>
-        /// Loads the photo for this page from the viewer's image folder. A missing file name or a
-        /// failed decode shows the removed placeholder and marks the page inactive, which also
-        /// disables zoom and the menu.
+        /// Loads the photo for this page from the viewer's image folder. A missing file name or
+        /// file, or a failed decode, shows the removed placeholder and marks the page inactive,
+        /// which also disables zoom and the menu.
         /// </summary>
         public async System.Threading.Tasks.Task<bool> ResetImage(bool fromCreate = false)
         {
@@ -187,6 +187,12 @@ namespace net.syronix.globalboard
                                 }
                             }
                         }
+                    }
+                    else
+                    {
+                        fragData.IsActive = false;
+                        imgView.SetImageResource(Resource.Drawable.item_removed);
+                        imgView.Enabled = false;
                     }
                 }
 

@@ -53,11 +53,6 @@ namespace net.syronix.globalboard
 	{
 	}
 
-	[Activity(Label = "Board posts", ParentActivity = typeof(HomeTab))]
-	public class BoardPosts : Activity
-	{
-	}
-
 	[Activity(Label = "Board profile", ParentActivity = typeof(HomeTab))]
 	public class BoardProfile : Activity
 	{

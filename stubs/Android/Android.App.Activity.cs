@@ -196,6 +196,12 @@ namespace Android.App
 			return true;
 		}
 
+		/// <summary>The options menu is created again before it next shows.</summary>
+		public void InvalidateOptionsMenu()
+		{
+			Record.MenuInvalid = true;
+		}
+
 		public virtual bool OnOptionsItemSelected(IMenuItem item)
 		{
 			return false;

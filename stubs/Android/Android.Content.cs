@@ -167,6 +167,7 @@ namespace Android.Content
 	[Flags]
 	public enum ActivityFlags
 	{
+		GrantReadUriPermission = 0x1,
 		ClearTask = 0x8000,
 		ReorderToFront = 0x20000,
 		ClearWhenTaskReset = 0x80000,

@@ -83,11 +83,6 @@ namespace Android.Graphics
 			sk = null;
 		}
 
-		protected override void Dispose(bool disposing)
-		{
-			Recycle();
-		}
-
 		public bool Compress(CompressFormat format, int quality, Stream stream)
 		{
 			using (SKImage image = SKImage.FromBitmap(Sk))

@@ -424,6 +424,12 @@ namespace Android.Support.V7.App
 		{
 		}
 
+		public string Title
+		{
+			get { return state.Title; }
+			set { state.Title = value; }
+		}
+
 		public const int NavigationModeStandard = 0;
 		public const int NavigationModeTabs = 2;
 

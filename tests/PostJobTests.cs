@@ -1,0 +1,345 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Text.RegularExpressions;
+using Android.Runtime;
+using Microsoft.WindowsAzure.MobileServices;
+using SeldeMex;
+using Windows.Data.Json;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// A board's posts on the phone: reading, sending text and files, receiving, rating and the
+	/// photo gallery, against the replacement server.
+	/// </summary>
+	[Collection("phone")]
+	public class PostJobTests
+	{
+		readonly PhoneFixture phone;
+
+		public PostJobTests(PhoneFixture phone)
+		{
+			this.phone = phone;
+		}
+
+		static string NewId(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 10);
+
+		/// <summary>A registered, confirmed user, signed in on an Instance of this process.</summary>
+		Instance NewUser(out string email, bool signIn = true)
+		{
+			var inst = new Instance((MainApplication)Phone.Application);
+			email = NewId("u") + "@mail.com";
+			Assert.Equal(200, new ApiRegister(inst) { loginId = email, password = "pass1234" }.Execute(null));
+			ServerApiTests.OpenConfirmLink(phone.Server, email);
+			if (signIn)
+				Assert.Equal(200, new ApiCustomLogin(inst) { loginId = email, password = "pass1234", av = 22 }.Execute(inst.WebRequestUI));
+			return inst;
+		}
+
+		Device SignedInPhone() => SignedInPhone(out _);
+
+		/// <summary>A phone on the home screen, signed in as a new user.</summary>
+		Device SignedInPhone(out string dataDir)
+		{
+			NewUser(out string email, false);
+			dataDir = Path.Combine(Path.GetTempPath(), "gb-device-" + Guid.NewGuid().ToString("N"));
+			var device = new Device(dataDir, phone.Server);
+			device.Send("allow");
+			device.Send("tap btn_got_it");
+			device.Send("tap btn_signin_email");
+			device.Send("type tv_email " + email);
+			device.Send("type tv_password pass1234");
+			device.Send("tap btn_login");
+			Assert.Contains("activity HomeTab", WaitFor(device, s => s.Contains("activity HomeTab")));
+			return device;
+		}
+
+		/// <summary>Creates a board on the phone and opens its posts.</summary>
+		static string OpenNewBoard(Device device)
+		{
+			string boardId = NewId("b");
+			device.Send("choose mnuNewBoard");
+			device.Send("type create_board_tvBoardId " + boardId);
+			device.Send("tap create_button");
+			device.Send("dialog negative");
+			Assert.Contains("activity BoardPosts \"" + boardId + "\"", device.Send("tap lvBoards " + RowOf(device.Send("screen"), "\"" + boardId + "\"")));
+			return boardId;
+		}
+
+		/// <summary>The row of the list line that holds text, -1 if none.</summary>
+		static int RowOf(string screen, string text)
+		{
+			int row = -1;
+			foreach (string line in screen.Split('\n'))
+			{
+				Match m = Regex.Match(line, @"^\s+row (\d+)$");
+				if (m.Success)
+					row = int.Parse(m.Groups[1].Value);
+				else if (line.Contains(text))
+					return row;
+			}
+			return -1;
+		}
+
+		/// <summary>The lines of one list row.</summary>
+		static string Row(string screen, int row)
+		{
+			string[] lines = screen.Split('\n');
+			int start = Array.FindIndex(lines, l => Regex.IsMatch(l, @"^\s+row " + row + "$"));
+			if (start < 0)
+				return string.Empty;
+			int indent = lines[start].Length - lines[start].TrimStart().Length;
+			return string.Join("\n", lines.Skip(start + 1).TakeWhile(l => l.Length - l.TrimStart().Length > indent));
+		}
+
+		static string WaitFor(Device device, Func<string, bool> shown, int seconds = 20)
+		{
+			string screen = device.Send("screen");
+			for (int i = 0; i < seconds && !shown(screen); i++)
+				screen = device.Send("wait 1");
+			return screen;
+		}
+
+		/// <summary>Goes from the picker's root folder by folder down to the given one.</summary>
+		static string Browse(Device device, string folder)
+		{
+			string screen = device.Send("screen");
+			foreach (string name in folder.Split('/', StringSplitOptions.RemoveEmptyEntries))
+				screen = device.Send("tap list " + RowOf(screen, "fileName TextView \"" + name + "\""));
+			return screen;
+		}
+
+		static string Pick(Device device, string screen, string name)
+		{
+			return device.Send("tap list " + RowOf(screen, "fileName TextView \"" + name + "\""));
+		}
+
+		static void WritePng(string path, int width, int height)
+		{
+			using (var bmp = Android.Graphics.Bitmap.CreateBitmap(width, height, Android.Graphics.Bitmap.Config.Argb8888))
+			using (var file = File.Create(path))
+				bmp.Compress(Android.Graphics.Bitmap.CompressFormat.Png, 100, file);
+		}
+
+		string[] ServerPostIds(Instance reader, string boardId)
+		{
+			var api = new ApiGetLatestPostIdsForBoard(reader) { boardId = boardId };
+			Assert.Equal(200, api.Execute(null));
+			return api.Result.Get("ids").AsArray().Select(v => v.AsString()).ToArray();
+		}
+
+		/// <summary>The post as the server stores it for readers.</summary>
+		IJsonValue ServerPost(Instance reader, string boardId, string postId)
+		{
+			var board = new ApiGetBoardDetails(reader) { boardId = boardId };
+			Assert.Equal(200, board.Execute(null));
+			using (var http = new HttpClient())
+				return JsonValue.Parse(http.GetStringAsync(phone.Server.StorageRoot + board.AccessType + "/BoardProfile/" + boardId + "/BoardPostItem/" + board.StorageNameSuffix + "/" + postId).Result);
+		}
+
+		static byte[] Download(string url)
+		{
+			using (var http = new HttpClient())
+				return http.GetByteArrayAsync(url).Result;
+		}
+
+		static string Text(IJsonValue item) => Encoding.UTF8.GetString(Convert.FromBase64String(item.Get("cnt").AsString()));
+
+		/// <summary>An image post made the way PostServiceEx makes it; returns the upload URL with its signature.</summary>
+		static string PostImage(Instance owner, string boardId, string file)
+		{
+			var init = new ApiInitImageMessage(owner) { boardId = boardId, right = "pu", fileId = DateTime.UtcNow.ToString("yyMMddHHmmssffffff") };
+			Assert.Equal(200, init.Execute(owner.WebRequestUI));
+			string url = init.Result.Get("blockBlobUrl").AsString();
+			string signed = url + "?" + init.Result.Get("sharedAccessSignature").AsString();
+			Assert.True(ApiBase.UploadBlockBlob(owner.SPTempStoragePath, "img/png", signed, file, "p", boardId, null, null));
+			var post = new ApiPostMessage(owner) { boardId = boardId, right = "pu", msgUrl = url, ce = Path.GetFileName(file), fSize = "1 KB", fileChksm = FileSyncService.GetFileChecksum(file) };
+			Assert.Equal(200, post.Execute(owner.WebRequestUI));
+			return signed;
+		}
+
+		[Fact]
+		public void PostsShowOldestFirstAndShowMoreLoadsTheOlderOnes()
+		{
+			using (Device device = SignedInPhone())
+			{
+				OpenNewBoard(device);
+				for (int i = 1; i <= 10; i++)
+				{
+					device.Send("type etPost post" + i);
+					device.Send("tap btnSend");
+				}
+				device.Send("back");
+				string posts = device.Send("tap lvBoards 0");
+				Assert.Contains("lvPosts ListView rows=11", posts);
+				Assert.Contains("\"Show more\"", Row(posts, 0));
+				Assert.DoesNotContain("Welcome to the board!", posts);
+				Assert.True(RowOf(posts, "\"post1\"") == 1 && RowOf(posts, "\"post10\"") == 10);
+
+				string all = device.Send("tap lvPosts 0");
+				Assert.DoesNotContain("Show more", all);
+				Assert.Contains("\"Welcome to the board!\"", Row(all, 0));
+				Assert.Contains("\"post10\"", Row(all, 10));
+			}
+		}
+
+		[Fact]
+		public void TextPostIsSentAndHeldByTheServerButAnEmptyOneIsNot()
+		{
+			Instance reader = NewUser(out _);
+			using (Device device = SignedInPhone())
+			{
+				string boardId = OpenNewBoard(device);
+				device.Send("type etPost \"   \"");
+				Assert.Contains("lvPosts ListView rows=1", device.Send("tap btnSend"));
+
+				device.Send("type etPost \"Hello board\\nsecond line\"");
+				device.Send("tap btnSend");
+				string sent = Row(WaitFor(device, s => Row(s, 1).Contains("messageStatusImageView")), 1);
+				Assert.Contains("textBodyTextView TextView \"Hello board\\nsecond line\"", sent);
+				Assert.Contains("messageStatusImageView", sent);
+
+				string[] ids = ServerPostIds(reader, boardId);
+				Assert.Equal(2, ids.Length);
+				Assert.Equal("Hello board\nsecond line", Text(ServerPost(reader, boardId, ids[0])));
+				Assert.Equal("Welcome to the board!", Text(ServerPost(reader, boardId, ids[1])));
+			}
+		}
+
+		[Fact]
+		public void FilesChosenWithTheSelectorAreUploadedAndACancelledUploadIsRetried()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), NewId("gbfiles"));
+			Directory.CreateDirectory(Path.Combine(folder, "pics"));
+			WritePng(Path.Combine(folder, "pics", "photo.png"), 64, 48);
+			File.WriteAllText(Path.Combine(folder, "notes.txt"), "Bring the plans.");
+			byte[] big = new byte[100 * 1024];
+			new Random().NextBytes(big);
+			File.WriteAllBytes(Path.Combine(folder, "big.pdf"), big);
+			Instance reader = NewUser(out _);
+			using (Device device = SignedInPhone())
+			{
+				string boardId = OpenNewBoard(device);
+				device.Send("tap btnAttach");
+				string screen = Browse(device, Path.Combine(folder, "pics"));
+				Assert.Contains("path TextView \"" + Path.Combine(folder, "pics") + "\"", screen);
+				Assert.Contains("path TextView \"" + folder + "\"", device.Send("back"));
+				screen = device.Send("tap list " + RowOf(device.Send("screen"), "\"pics\""));
+				Assert.Contains("activity BoardPosts", Pick(device, screen, "photo.png"));
+				Assert.Contains("msgImageView ImageView bitmap=", Row(WaitFor(device, s => Row(s, 1).Contains("messageStatusImageView")), 1));
+
+				device.Send("tap btnAttach");
+				Pick(device, Browse(device, folder), "notes.txt");
+				Assert.Contains("filenameShortTextView TextView \"notes.txt\"", Row(WaitFor(device, s => Row(s, 2).Contains("messageStatusImageView")), 2));
+
+				device.Send("tap btnAttach");
+				Assert.Contains("cancelImageButton", Row(Pick(device, Browse(device, folder), "big.pdf"), 3));
+				device.Send("tap cancelImageButton 3");
+				Assert.Contains("statusBarLinearLayout", Row(WaitFor(device, s => Row(s, 3).Contains("statusBarLinearLayout")), 3));
+				device.Send("tap statusBarLinearLayout 3");
+				Assert.Contains("messageStatusImageView", Row(WaitFor(device, s => Row(s, 3).Contains("messageStatusImageView"), 30), 3));
+
+				string[] ids = ServerPostIds(reader, boardId);
+				Assert.Equal(4, ids.Length);
+				IJsonValue file = ServerPost(reader, boardId, ids[0]);
+				Assert.Equal("file2", file.Get("type").AsString());
+				Assert.Equal(big, Download(file.Get("cnt").AsString()));
+				Assert.Equal("file", ServerPost(reader, boardId, ids[2]).Get("type").AsString());
+			}
+		}
+
+		[Fact]
+		public void PostsOfAFollowedBoardArriveAndACorruptedImageIsNotShownComplete()
+		{
+			Instance owner = NewUser(out _);
+			string boardId = NewId("b");
+			Assert.Equal(200, new ApiCreateBoard(owner) { boardId = boardId, dn = boardId, type = "pu", profile = "{}" }.Execute(owner.WebRequestUI));
+			Assert.Equal(200, new ApiPostMessage(owner) { boardId = boardId, right = "pu", msgText = "News for followers" }.Execute(owner.WebRequestUI));
+			string image = Path.Combine(Path.GetTempPath(), NewId("img") + ".png");
+			WritePng(image, 30, 20);
+			PostImage(owner, boardId, image);
+			string signed = PostImage(owner, boardId, image);
+			// The second photo's stored bytes change after it was posted.
+			WritePng(image, 31, 20);
+			Assert.True(ApiBase.UploadBlockBlob(owner.SPTempStoragePath, "img/png", signed, image, "p", boardId, null, null));
+
+			using (Device device = SignedInPhone())
+			{
+				device.Send("choose mnuFollowBoard");
+				device.Send("type etPromptText " + boardId);
+				device.Send("dialog positive");
+				WaitFor(device, s => s.Contains("tvUnreadCount TextView \"3\""));
+				device.Send("tap lvBoards 0");
+				string posts = WaitFor(device, s => Row(s, 1).Contains("bitmap=") && Row(s, 2).Contains("statusBarLinearLayout"));
+				Assert.Contains("textBodyTextView TextView \"News for followers\"", Row(posts, 0));
+				Assert.Contains("msgImageView ImageView bitmap=", Row(posts, 1));
+				Assert.DoesNotContain("msgImageView", Row(posts, 2));
+				Assert.Contains("fileBarImageView ImageView src=@drawable/baseline_file_download_black_18", Row(posts, 2));
+			}
+		}
+
+		[Fact]
+		public void RatingFromThePadIsCountedByTheServer()
+		{
+			Instance owner = NewUser(out _);
+			string boardId = NewId("b");
+			Assert.Equal(200, new ApiCreateBoard(owner) { boardId = boardId, dn = boardId, type = "pu", profile = "{}" }.Execute(owner.WebRequestUI));
+			var post = new ApiPostMessage(owner) { boardId = boardId, right = "pu", msgText = "Rate me" };
+			Assert.Equal(200, post.Execute(owner.WebRequestUI));
+
+			using (Device device = SignedInPhone())
+			{
+				device.Send("choose mnuFollowBoard");
+				device.Send("type etPromptText " + boardId);
+				device.Send("dialog positive");
+				WaitFor(device, s => s.Contains("tvUnreadCount TextView \"1\""));
+				device.Send("tap lvBoards 0");
+				device.Send("tap showRatingImageButton 0");
+				Assert.Contains("adoreImageButton ImageButton src=@drawable/tooth_up_blue", device.Send("tap adoreImageButton 0"));
+				device.Send("wait 1");
+
+				var stats = new ApiGetPostRatings(owner) { boardId = boardId, postId = post.Result.Get("id").AsString() };
+				Assert.Equal(200, stats.Execute(null));
+				Assert.Equal(1, stats.rate5Count);
+				device.Send("tap chatWindowLinearLayout 0");
+				Assert.Contains("Adore: 1", device.Send("choose mnuRatings"));
+			}
+		}
+
+		[Fact]
+		public void GallerySwipesBetweenPhotosShowsAMissingOneAsRemovedAndSaves()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), NewId("gbphotos"));
+			Directory.CreateDirectory(folder);
+			WritePng(Path.Combine(folder, "first.png"), 40, 30);
+			WritePng(Path.Combine(folder, "second.png"), 50, 30);
+			using (Device device = SignedInPhone(out string data))
+			{
+				string boardId = OpenNewBoard(device);
+				foreach (string name in new[] { "first.png", "second.png" })
+				{
+					device.Send("tap btnAttach");
+					Pick(device, Browse(device, folder), name);
+				}
+				WaitFor(device, s => Row(s, 2).Contains("messageStatusImageView"));
+				// The photo, not its thumbnail (kept in a folder of a longer name).
+				File.Delete(Directory.GetFiles(data, "first.png", SearchOption.AllDirectories).OrderBy(f => f.Length).First());
+
+				string gallery = device.Send("tap msgImageView 2");
+				Assert.Contains("galleryPager GalleryViewPager page=1/2", gallery);
+				Assert.Contains("g_photo_view PhotoView bitmap=50x30", gallery);
+				gallery = device.Send("page galleryPager 0");
+				Assert.Contains("g_photo_view PhotoView src=@drawable/item_removed", gallery);
+				Assert.Contains("mnuSaveImage \"Save to gallery\" disabled", device.Send("menu"));
+
+				device.Send("page galleryPager 1");
+				Assert.Contains("toast \"Saved to the gallery.\"", device.Send("choose mnuSaveImage"));
+				Assert.Single(Directory.GetFiles(data, boardId + "_second.png", SearchOption.AllDirectories));
+			}
+		}
+	}
+}

@@ -78,6 +78,14 @@ namespace SeldeMex
         }
 
         /// <summary>
+        /// Runs the call on the UI's web request.
+        /// </summary>
+        public Task<int> ExecuteAsync()
+        {
+            return ExecuteAsync(InstApp.WebRequestUI);
+        }
+
+        /// <summary>
         /// Falls back to the default root when the API does not need the app service or no
         /// app-service root is known. The 404 handler clears AppServiceRootUrl so that its retry
         /// ends up here.

@@ -93,6 +93,7 @@ namespace SeldeMex
 
         private string _PictureNameSuffix = default(string);
 
+        [Column("picNameSuf")]
         public string PictureNameSuffix
         {
             get { return _PictureNameSuffix; }

@@ -80,6 +80,17 @@ namespace SeldeMex
 		Post = 1
 	}
 
+	/// <summary>
+	/// The API result codes the member screens tell apart.
+	/// </summary>
+	public enum GbResultCode
+	{
+		Ok = Global.ARCOk,
+		UserNotAuthor = Global.ARCForbidden,
+		BoardDoesNotExist = Global.ARCNoContent,
+		UserAlreadyRegistered = Global.ARCConflict
+	}
+
 	public static class eInternetConnectionType
 	{
 		public const int None = Global.CTNone;

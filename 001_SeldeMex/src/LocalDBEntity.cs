@@ -12,6 +12,14 @@ namespace SeldeMex
 		public int ID { get; set; }
 		public string Key { get; set; }
 	}
+
+	/// <summary>
+	/// IDs of tables that keep a single row.
+	/// </summary>
+	public enum LocalDBEntityId
+	{
+		MasterBoardMembersTable = 1
+	}
 }
 
 namespace GarreDex.Db

@@ -11,6 +11,7 @@ namespace SeldeMex
 	{
 		public String AccessType { get; set; }
 
+		[SQLite.Column("picNameSuf")]
 		public String PictureNameSuffix { get; set; }
 	}
 }

@@ -2914,7 +2914,7 @@ namespace SeldeMex
         {
             ProfileDownloadQuickDetails quickDetails = dal.QueryRecord<ProfileDownloadQuickDetails>(
                 "SELECT b.accessType, b.picNameSuf FROM Board AS b WHERE key = ?", boardId);
-            if (quickDetails.ID == 0 || string.IsNullOrEmpty(quickDetails.AccessType) ||
+            if (string.IsNullOrEmpty(quickDetails.AccessType) ||
                 string.IsNullOrEmpty(quickDetails.PictureNameSuffix))
             {
                 return HttpStatusCode.Conflict;

@@ -206,6 +206,10 @@ namespace net.syronix.globalboard
 
                 if (api.ResultCode == (int)GbResultCode.Ok)
                 {
+                    // Only the server's "added" list goes into the cache, and the cache is
+                    // skipped entirely when it holds another board.
+                    JsonArray jaAddedList = api.Result.Get("added").AsArray();
+                    AddedMembersCount = jaAddedList.Count;
                     DAL dal = new DAL(MainApp.INST.LoggedInUserId, MainApp.INST.DbLock);
                     BoardMembers bm = dal.GetItem<BoardMembers>((int)LocalDBEntityId.MasterBoardMembersTable);
 
@@ -213,12 +217,6 @@ namespace net.syronix.globalboard
                     if (bm.ID != 0 && bm.Key == boardId)
                     {
                         JsonArray jaMembers = JsonValue.Parse(bm.Members).AsArray();
-                        // Only the server's "added" list goes into the cache, and the cache is
-                        // skipped entirely when it holds another board.
-                        JsonArray jaAddedList = api.Result.Get("added").AsArray();
-                        // This count is set only inside this branch. So when the cache is for
-                        // another board, any earlier value of AddedMembersCount is reported.
-                        AddedMembersCount = jaAddedList.Count;
 
                         for (int i = 0; i < AddedMembersCount; i++)
                         {
@@ -259,9 +257,8 @@ namespace net.syronix.globalboard
                     {
                         if (api.ResultCode == (int)GbResultCode.Ok)
                         {
-                            // Server rejections are appended to RejectedMembers as a comma-joined
-                            // string. It is never reset between requests, so later rejections add
-                            // to earlier ones.
+                            // The server's rejections of this request, as a comma-joined string.
+                            RejectedMembers = null;
                             JsonArray jaRjMails = api.Result.Get("rejected").AsArray();
                             for (int i = 0; i < jaRjMails.Count; i++)
                             {

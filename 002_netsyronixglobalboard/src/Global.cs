@@ -132,5 +132,27 @@ namespace net.syronix.globalboard
 		{
 			return Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(context).GetBoolean("prefVibrate", true);
 		}
+
+		// The library's checks and messages, under the names the member screens call.
+
+		public static bool IsEmailValid(string email)
+		{
+			return SeldeMex.Global.IsEmailValid(email);
+		}
+
+		public static bool IsUserNameValid(string name)
+		{
+			return SeldeMex.Global.IsUserNameValid(name);
+		}
+
+		public static string GetDefaultErrorMessage(int code)
+		{
+			return SeldeMex.Global.GetDefaultErrorMessage(code);
+		}
+
+		public static void CrossCheckBoardMembership(Context context, string boardId, SeldeMex.Instance inst)
+		{
+			SeldeMex.Global.CrossCheckBoardMembership(context, boardId, inst);
+		}
 	}
 }

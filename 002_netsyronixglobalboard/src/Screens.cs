@@ -28,11 +28,6 @@ namespace net.syronix.globalboard
 	{
 	}
 
-	[Activity(Label = "Add members")]
-	public class AddMemebers : Activity
-	{
-	}
-
 	[Activity(Label = "Verification")]
 	public class Verification : Activity
 	{
@@ -55,11 +50,6 @@ namespace net.syronix.globalboard
 
 	[Activity(Label = "Board posts", ParentActivity = typeof(HomeTab))]
 	public class BoardPosts : Activity
-	{
-	}
-
-	[Activity(Label = "Board profile", ParentActivity = typeof(HomeTab))]
-	public class BoardProfile : Activity
 	{
 	}
 

@@ -460,6 +460,11 @@ namespace Android.Runtime
 					return inRow;
 				}
 			}
+			// Views that share an id outside lists (a layout included several times) go by their order.
+			if (row.Value >= 0 && row.Value < named.Count)
+			{
+				return named[row.Value];
+			}
 			error = "no view " + name + " in row " + row.Value;
 			return null;
 		}

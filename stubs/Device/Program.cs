@@ -16,7 +16,8 @@ namespace Device
 	{
 		const string Help = @"commands (one a line; each answer ends with an empty line):
   screen                      print the screen
-  tap <id> [row]              touch a view; with a row: that row of the list <id>, or the view <id> in that row
+  tap <id> [row]              touch a view; with a row: that row of the list <id>, or the view <id> in that row,
+                              or else the row-th (from 0) of the views <id> on screen
   longtap <id> [row]          long-press (a list row's long press opens its context menu)
   type <id> <text>            replace the text of a field (""quoted"" keeps spaces, \n is a new line);
                               a seek bar takes a number

@@ -23,18 +23,8 @@ namespace net.syronix.globalboard
 	{
 	}
 
-	[Activity(Label = "Add members")]
-	public class AddMemebers : Activity
-	{
-	}
-
 	[Activity(Label = "Confirmation")]
 	public class Confirmation : Activity
-	{
-	}
-
-	[Activity(Label = "Board profile", ParentActivity = typeof(HomeTab))]
-	public class BoardProfile : Activity
 	{
 	}
 

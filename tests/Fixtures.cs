@@ -106,3 +106,73 @@ namespace Tests
 	{
 	}
 }
+
+namespace Tests
+{
+	/// <summary>
+	/// Accounts, phones and boards for the job tests.
+	/// </summary>
+	static class Jobs
+	{
+		public const string Password = "pass1234";
+
+		public static string NewId(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 10);
+
+		public static string NewDataDir() => Path.Combine(Path.GetTempPath(), NewId("gb-device-"));
+
+		/// <summary>A registered and confirmed user, signed in on an Instance of this process unless told not to.</summary>
+		public static SeldeMex.Instance NewUser(ServerProcess server, out string email, bool signIn = true)
+		{
+			var inst = new SeldeMex.Instance((SeldeMex.MainApplication)Phone.Application);
+			email = NewId("u") + "@mail.com";
+			Xunit.Assert.Equal(200, new SeldeMex.ApiRegister(inst) { loginId = email, password = Password }.Execute(null));
+			ServerApiTests.OpenConfirmLink(server, email);
+			if (signIn)
+				Xunit.Assert.Equal(200, new SeldeMex.ApiCustomLogin(inst) { loginId = email, password = Password, av = 22 }.Execute(inst.WebRequestUI));
+			return inst;
+		}
+
+		/// <summary>A phone with the data folder given, signed in as the user, on the home screen.</summary>
+		public static Device SignIn(ServerProcess server, string email, string data)
+		{
+			var device = new Device(data, server);
+			device.Send("allow");
+			device.Send("tap btn_got_it");
+			device.Send("tap btn_signin_email");
+			device.Send("type tv_email " + email);
+			device.Send("type tv_password " + Password);
+			Xunit.Assert.Contains("activity HomeTab", Awaited(device, "tap btn_login", "activity HomeTab"));
+			return device;
+		}
+
+		/// <summary>A new user's new phone on the home screen.</summary>
+		public static Device SignedIn(ServerProcess server, out string email, out string data)
+		{
+			NewUser(server, out email, false);
+			data = NewDataDir();
+			return SignIn(server, email, data);
+		}
+
+		/// <summary>The answer to the command once it shows the text; the phone is given a few seconds more.</summary>
+		public static string Awaited(Device device, string command, string text)
+		{
+			string screen = device.Send(command);
+			for (int i = 0; i < 20 && !screen.Contains(text); i++)
+				screen = device.Send("wait 0.5");
+			return screen;
+		}
+
+		/// <summary>Creates a board on the phone and answers "Later"; returns the success dialog.</summary>
+		public static string CreateBoard(Device device, string id, bool isPrivate = false)
+		{
+			device.Send("choose mnuNewBoard");
+			device.Send("type create_board_tvBoardId " + id);
+			if (isPrivate)
+				device.Send("tap create_board_rbPrivate");
+			string created = Awaited(device, "tap create_button", "Board created successfully.");
+			Xunit.Assert.Contains("dialog \"Board created successfully.\"", created);
+			Xunit.Assert.Contains("activity HomeTab", device.Send("dialog negative"));
+			return created;
+		}
+	}
+}

@@ -22,48 +22,15 @@ namespace Tests
 			this.phone = phone;
 		}
 
-		static string NewId(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 10);
+		static string NewId(string prefix) => Jobs.NewId(prefix);
 
-		/// <summary>A verified account, on an Instance of the test's own.</summary>
-		Instance Account(out string email, string password = "pass1234")
-		{
-			email = NewId("u") + "@mail.com";
-			var inst = new Instance((MainApplication)Android.Runtime.Phone.Application);
-			Assert.Equal(200, new ApiRegister(inst) { loginId = email, password = password }.Execute(null));
-			ServerApiTests.OpenConfirmLink(phone.Server, email);
-			Assert.Equal(200, new ApiCustomLogin(inst) { loginId = email, password = password, av = 22 }.Execute(inst.WebRequestUI));
-			return inst;
-		}
+		Instance Account(out string email) => Jobs.NewUser(phone.Server, out email);
 
-		/// <summary>A new phone with a new account signed in, on the home screen.</summary>
-		Device SignedIn(out string email, out string data, string password = "pass1234")
-		{
-			Account(out email, password);
-			data = Path.Combine(Path.GetTempPath(), "gb-device-" + Guid.NewGuid().ToString("N"));
-			var device = new Device(data, phone.Server);
-			device.Send("allow");
-			device.Send("tap btn_got_it");
-			device.Send("tap btn_signin_email");
-			device.Send("type tv_email " + email);
-			device.Send("type tv_password " + password);
-			Assert.StartsWith("activity HomeTab", device.Send("tap btn_login").Split('\n')[1]);
-			return device;
-		}
+		Device SignedIn(out string email, out string data) => Jobs.SignedIn(phone.Server, out email, out data);
 
 		Device SignedIn() => SignedIn(out _, out _);
 
-		/// <summary>Creates a board on the phone and answers "Later"; returns the success dialog.</summary>
-		static string CreateBoard(Device device, string id, bool isPrivate = false)
-		{
-			device.Send("choose mnuNewBoard");
-			device.Send("type create_board_tvBoardId " + id);
-			if (isPrivate)
-				device.Send("tap create_board_rbPrivate");
-			string created = device.Send("tap create_button");
-			Assert.Contains("dialog \"Board created successfully.\"", created);
-			Assert.StartsWith("activity HomeTab", device.Send("dialog negative").Split('\n')[1]);
-			return created;
-		}
+		static string CreateBoard(Device device, string id, bool isPrivate = false) => Jobs.CreateBoard(device, id, isPrivate);
 
 		static string Menu(Device device, int row)
 		{

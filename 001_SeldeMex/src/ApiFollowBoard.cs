@@ -74,7 +74,7 @@ namespace SeldeMex
                 dal.SaveItem<ProfilePicUpdate>(profilePicUpdate);
 
                 var syncIntent = new Android.Content.Intent(Android.App.Application.Context, inst.TypeSyncService);
-                syncIntent.PutExtra("intentType", "profilePicUpdate");
+                syncIntent.PutExtra(StarterService.ServiceCmdKey, "updateDisk");
                 syncIntent.PutExtra("boardId", boardId);
                 inst.InitService(syncIntent);
             }

@@ -747,8 +747,8 @@ namespace SeldeMex
             {
                 //Sync Board
                 Android.Content.Intent intent1 = new Android.Content.Intent(context, inst.TypeSyncService);
-                intent1.PutExtra("SyncType", "sync-board-info");
-                intent1.PutExtra("BoardId", boardId);
+                intent1.PutExtra(StarterService.ServiceCmdKey, "sync");
+                intent1.PutExtra("boardId", boardId);
                 inst.InitService(intent1);
 
                 //Sync Latest posts
@@ -759,7 +759,7 @@ namespace SeldeMex
                 dal.SaveItem<SyncLatestPosts>(slp);
 
                 Android.Content.Intent intent = new Android.Content.Intent(context, inst.TypeSyncService);
-                intent.PutExtra("SyncType", "latest-posts");
+                intent.PutExtra(StarterService.ServiceCmdKey, "syncpost");
                 intent.PutExtra("BoardId", boardId);
                 intent.PutExtra("BoardAccessType", boardType);
                 inst.InitService(intent);
@@ -787,8 +787,8 @@ namespace SeldeMex
             {
                 //Sync Board
                 Android.Content.Intent intent1 = new Android.Content.Intent(context, inst.TypeSyncService);
-                intent1.PutExtra("SyncType", "sync-board-info");
-                intent1.PutExtra("BoardId", boardId);
+                intent1.PutExtra(StarterService.ServiceCmdKey, "sync");
+                intent1.PutExtra("boardId", boardId);
                 inst.InitService(intent1);
 
                 return true;

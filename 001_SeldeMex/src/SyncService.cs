@@ -1701,7 +1701,7 @@ namespace SeldeMex
             if (newPostsList != null && newPostsList.Count > 0)
             {
 
-                Intent intent = new Intent("new_posts");
+                Intent intent = new Intent(Global.BRNewPostReceived);
 
 
 
@@ -1713,18 +1713,18 @@ namespace SeldeMex
 
                     if (newPostsList[0].TotalUnread == 1)
                     {
-                        intent.PutExtra("displayName", "You received 1 new post from " + displayName + ".");
-                        intent.PutExtra("notificationTitle", "Sytaro: New post");
+                        intent.PutExtra("gMsg", "You received 1 new post from " + displayName + ".");
+                        intent.PutExtra("title", "Sytaro: New post");
                     }
                     else
                     {
-                        intent.PutExtra("displayName", "You received " + newPostsList[0].TotalUnread + " new posts from " + displayName + ".");
-                        intent.PutExtra("notificationTitle", "Sytaro: New posts");
+                        intent.PutExtra("gMsg", "You received " + newPostsList[0].TotalUnread + " new posts from " + displayName + ".");
+                        intent.PutExtra("title", "Sytaro: New posts");
                     }
 
 
                     intent.PutExtra("boardId", newPostsList[0].Key);
-                    intent.PutExtra("newPostsCount", newPostsList[0].TotalUnread);
+                    intent.PutExtra("unreadCount", newPostsList[0].TotalUnread);
                 }
                 else
                 {
@@ -1735,8 +1735,8 @@ namespace SeldeMex
                         totalPostCount = totalPostCount + newPostsList[i].TotalUnread;
                     }
 
-                    intent.PutExtra("displayName", "You received " + totalPostCount + " new posts from " + newPostsList.Count + " subscribed boards.");
-                    intent.PutExtra("notificationTitle", "Sytaro: New posts");
+                    intent.PutExtra("gMsg", "You received " + totalPostCount + " new posts from " + newPostsList.Count + " subscribed boards.");
+                    intent.PutExtra("title", "Sytaro: New posts");
 
 
                 }

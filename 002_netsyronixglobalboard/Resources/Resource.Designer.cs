@@ -186,8 +186,8 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0005
 			public const int addMemberPager = 2131361797;
 			
-			// aapt resource value: 0x7f0a004c
-			public const int adoreImageButton = 2131361868;
+			// aapt resource value: 0x7f0a004e
+			public const int adoreImageButton = 2131361870;
 			
 			// aapt resource value: 0x7f0a0008
 			public const int asm_btnAdd = 2131361800;
@@ -198,80 +198,86 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0007
 			public const int asm_etName = 2131361799;
 			
-			// aapt resource value: 0x7f0a0039
-			public const int audioBgFrameLayout = 2131361849;
-			
-			// aapt resource value: 0x7f0a003d
-			public const int audioLongTextView = 2131361853;
-			
-			// aapt resource value: 0x7f0a003c
-			public const int audioPlayerSeekBar = 2131361852;
+			// aapt resource value: 0x7f0a003b
+			public const int audioBgFrameLayout = 2131361851;
 			
 			// aapt resource value: 0x7f0a003f
-			public const int audioProgressBar = 2131361855;
+			public const int audioLongTextView = 2131361855;
 			
-			// aapt resource value: 0x7f0a0034
-			public const int authorTextView = 2131361844;
+			// aapt resource value: 0x7f0a003e
+			public const int audioPlayerSeekBar = 2131361854;
 			
-			// aapt resource value: 0x7f0a006b
-			public const int btn_got_it = 2131361899;
+			// aapt resource value: 0x7f0a0041
+			public const int audioProgressBar = 2131361857;
 			
-			// aapt resource value: 0x7f0a005c
-			public const int btn_login = 2131361884;
+			// aapt resource value: 0x7f0a0036
+			public const int authorTextView = 2131361846;
 			
-			// aapt resource value: 0x7f0a005f
-			public const int btn_register = 2131361887;
+			// aapt resource value: 0x7f0a006d
+			public const int btn_got_it = 2131361901;
 			
-			// aapt resource value: 0x7f0a005a
-			public const int btn_send = 2131361882;
-			
-			// aapt resource value: 0x7f0a007a
-			public const int btn_signin_email = 2131361914;
+			// aapt resource value: 0x7f0a005e
+			public const int btn_login = 2131361886;
 			
 			// aapt resource value: 0x7f0a0061
-			public const int btn_verify = 2131361889;
+			public const int btn_register = 2131361889;
+			
+			// aapt resource value: 0x7f0a005c
+			public const int btn_send = 2131361884;
+			
+			// aapt resource value: 0x7f0a007c
+			public const int btn_signin_email = 2131361916;
+			
+			// aapt resource value: 0x7f0a0063
+			public const int btn_verify = 2131361891;
 			
 			// aapt resource value: 0x7f0a000b
 			public const int btnAttach = 2131361803;
 			
+			// aapt resource value: 0x7f0a0091
+			public const int btnImageBoard = 2131361937;
+			
+			// aapt resource value: 0x7f0a008b
+			public const int btnLinkMobilell = 2131361931;
+			
+			// aapt resource value: 0x7f0a0086
+			public const int btnMemberDelete = 2131361926;
+			
+			// aapt resource value: 0x7f0a0034
+			public const int btnNotNow = 2131361844;
+			
+			// aapt resource value: 0x7f0a0033
+			public const int btnRateApp = 2131361843;
+			
 			// aapt resource value: 0x7f0a008f
-			public const int btnImageBoard = 2131361935;
-			
-			// aapt resource value: 0x7f0a0089
-			public const int btnLinkMobilell = 2131361929;
-			
-			// aapt resource value: 0x7f0a0084
-			public const int btnMemberDelete = 2131361924;
-			
-			// aapt resource value: 0x7f0a008d
-			public const int btnRecentlyBoard = 2131361933;
+			public const int btnRecentlyBoard = 2131361935;
 			
 			// aapt resource value: 0x7f0a000d
 			public const int btnSend = 2131361805;
 			
+			// aapt resource value: 0x7f0a0090
+			public const int btnTextBoard = 2131361936;
+			
 			// aapt resource value: 0x7f0a008e
-			public const int btnTextBoard = 2131361934;
+			public const int btnUnpublishedBoar = 2131361934;
 			
-			// aapt resource value: 0x7f0a008c
-			public const int btnUnpublishedBoar = 2131361932;
+			// aapt resource value: 0x7f0a0097
+			public const int bubbleRetryButton = 2131361943;
 			
-			// aapt resource value: 0x7f0a0095
-			public const int bubbleRetryButton = 2131361941;
+			// aapt resource value: 0x7f0a0079
+			public const int cancelbtn = 2131361913;
 			
-			// aapt resource value: 0x7f0a0077
-			public const int cancelbtn = 2131361911;
-			
-			// aapt resource value: 0x7f0a0040
-			public const int cancelImageButton = 2131361856;
+			// aapt resource value: 0x7f0a0042
+			public const int cancelImageButton = 2131361858;
 			
 			// aapt resource value: 0x7f0a0022
 			public const int cardInnerLayout = 2131361826;
 			
-			// aapt resource value: 0x7f0a008a
-			public const int changeMob = 2131361930;
+			// aapt resource value: 0x7f0a008c
+			public const int changeMob = 2131361932;
 			
-			// aapt resource value: 0x7f0a0038
-			public const int chatWindowLinearLayout = 2131361848;
+			// aapt resource value: 0x7f0a003a
+			public const int chatWindowLinearLayout = 2131361850;
 			
 			// aapt resource value: 0x7f0a0028
 			public const int create_board_iBid = 2131361832;
@@ -297,11 +303,11 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a002e
 			public const int create_button = 2131361838;
 			
-			// aapt resource value: 0x7f0a0035
-			public const int dateTextView = 2131361845;
+			// aapt resource value: 0x7f0a0037
+			public const int dateTextView = 2131361847;
 			
-			// aapt resource value: 0x7f0a0033
-			public const int dateTimeBgLinearLayout = 2131361843;
+			// aapt resource value: 0x7f0a0035
+			public const int dateTimeBgLinearLayout = 2131361845;
 			
 			// aapt resource value: 0x7f0a002f
 			public const int edit_profile_field_heading = 2131361839;
@@ -309,14 +315,14 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0030
 			public const int edit_profile_field_value = 2131361840;
 			
-			// aapt resource value: 0x7f0a006e
-			public const int editTextMobilenum = 2131361902;
+			// aapt resource value: 0x7f0a0070
+			public const int editTextMobilenum = 2131361904;
 			
-			// aapt resource value: 0x7f0a0073
-			public const int editTextOtp = 2131361907;
+			// aapt resource value: 0x7f0a0075
+			public const int editTextOtp = 2131361909;
 			
-			// aapt resource value: 0x7f0a0074
-			public const int errtext = 2131361908;
+			// aapt resource value: 0x7f0a0076
+			public const int errtext = 2131361910;
 			
 			// aapt resource value: 0x7f0a0026
 			public const int etNewPassword = 2131361830;
@@ -327,41 +333,41 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a000c
 			public const int etPost = 2131361804;
 			
-			// aapt resource value: 0x7f0a0093
-			public const int etPromptText = 2131361939;
+			// aapt resource value: 0x7f0a0095
+			public const int etPromptText = 2131361941;
 			
 			// aapt resource value: 0x7f0a0021
 			public const int fbutton = 2131361825;
 			
-			// aapt resource value: 0x7f0a0042
-			public const int fileBarImageView = 2131361858;
-			
-			// aapt resource value: 0x7f0a004d
-			public const int fileBgFrameLayout = 2131361869;
-			
-			// aapt resource value: 0x7f0a004e
-			public const int fileBgImageView = 2131361870;
-			
-			// aapt resource value: 0x7f0a0056
-			public const int fileExtensionTV = 2131361878;
-			
-			// aapt resource value: 0x7f0a0057
-			public const int fileName = 2131361879;
+			// aapt resource value: 0x7f0a0044
+			public const int fileBarImageView = 2131361860;
 			
 			// aapt resource value: 0x7f0a004f
-			public const int filenameShortTextView = 2131361871;
+			public const int fileBgFrameLayout = 2131361871;
 			
 			// aapt resource value: 0x7f0a0050
-			public const int filenameTextView = 2131361872;
-			
-			// aapt resource value: 0x7f0a003e
-			public const int fileShortSizeTextView = 2131361854;
+			public const int fileBgImageView = 2131361872;
 			
 			// aapt resource value: 0x7f0a0058
-			public const int fileSize = 2131361880;
+			public const int fileExtensionTV = 2131361880;
 			
-			// aapt resource value: 0x7f0a0043
-			public const int fileSizeTextView = 2131361859;
+			// aapt resource value: 0x7f0a0059
+			public const int fileName = 2131361881;
+			
+			// aapt resource value: 0x7f0a0051
+			public const int filenameShortTextView = 2131361873;
+			
+			// aapt resource value: 0x7f0a0052
+			public const int filenameTextView = 2131361874;
+			
+			// aapt resource value: 0x7f0a0040
+			public const int fileShortSizeTextView = 2131361856;
+			
+			// aapt resource value: 0x7f0a005a
+			public const int fileSize = 2131361882;
+			
+			// aapt resource value: 0x7f0a0045
+			public const int fileSizeTextView = 2131361861;
 			
 			// aapt resource value: 0x7f0a0010
 			public const int fragProfileBoard = 2131361808;
@@ -372,38 +378,38 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0011
 			public const int fragProfileOrganizer = 2131361809;
 			
-			// aapt resource value: 0x7f0a0090
-			public const int g_photo_view = 2131361936;
+			// aapt resource value: 0x7f0a0092
+			public const int g_photo_view = 2131361938;
 			
-			// aapt resource value: 0x7f0a0063
-			public const int galleryPager = 2131361891;
+			// aapt resource value: 0x7f0a0065
+			public const int galleryPager = 2131361893;
 			
-			// aapt resource value: 0x7f0a004b
-			public const int happyImageButton = 2131361867;
+			// aapt resource value: 0x7f0a004d
+			public const int happyImageButton = 2131361869;
 			
-			// aapt resource value: 0x7f0a0064
-			public const int homePager = 2131361892;
+			// aapt resource value: 0x7f0a0066
+			public const int homePager = 2131361894;
 			
-			// aapt resource value: 0x7f0a007d
-			public const int iInfo = 2131361917;
+			// aapt resource value: 0x7f0a007f
+			public const int iInfo = 2131361919;
+			
+			// aapt resource value: 0x7f0a0056
+			public const int imageCancelImageButton = 2131361878;
 			
 			// aapt resource value: 0x7f0a0054
-			public const int imageCancelImageButton = 2131361876;
-			
-			// aapt resource value: 0x7f0a0052
-			public const int imageFrameLayout = 2131361874;
+			public const int imageFrameLayout = 2131361876;
 			
 			// aapt resource value: 0x7f0a0023
 			public const int imgBoard = 2131361827;
 			
-			// aapt resource value: 0x7f0a0055
-			public const int imgDirIcon = 2131361877;
+			// aapt resource value: 0x7f0a0057
+			public const int imgDirIcon = 2131361879;
 			
 			// aapt resource value: 0x7f0a0017
 			public const int imgEdit = 2131361815;
 			
-			// aapt resource value: 0x7f0a0083
-			public const int imgFollow = 2131361923;
+			// aapt resource value: 0x7f0a0085
+			public const int imgFollow = 2131361925;
 			
 			// aapt resource value: 0x7f0a000e
 			public const int imgProfile = 2131361806;
@@ -414,17 +420,17 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a001e
 			public const int ivBoardIcon = 2131361822;
 			
-			// aapt resource value: 0x7f0a006a
-			public const int ivImage = 2131361898;
+			// aapt resource value: 0x7f0a006c
+			public const int ivImage = 2131361900;
+			
+			// aapt resource value: 0x7f0a008a
+			public const int linkedMob = 2131361930;
 			
 			// aapt resource value: 0x7f0a0088
-			public const int linkedMob = 2131361928;
+			public const int linkMobBtn = 2131361928;
 			
-			// aapt resource value: 0x7f0a0086
-			public const int linkMobBtn = 2131361926;
-			
-			// aapt resource value: 0x7f0a0080
-			public const int listCellLayout = 2131361920;
+			// aapt resource value: 0x7f0a0082
+			public const int listCellLayout = 2131361922;
 			
 			// aapt resource value: 0x7f0a000a
 			public const int llComposer = 2131361802;
@@ -438,20 +444,20 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0019
 			public const int llDetail3 = 2131361817;
 			
-			// aapt resource value: 0x7f0a006d
-			public const int llMobile = 2131361901;
-			
 			// aapt resource value: 0x7f0a006f
-			public const int llMobNo = 2131361903;
+			public const int llMobile = 2131361903;
 			
 			// aapt resource value: 0x7f0a0071
-			public const int llOtp = 2131361905;
+			public const int llMobNo = 2131361905;
 			
-			// aapt resource value: 0x7f0a0067
-			public const int lookup1 = 2131361895;
+			// aapt resource value: 0x7f0a0073
+			public const int llOtp = 2131361907;
 			
-			// aapt resource value: 0x7f0a007f
-			public const int lstView = 2131361919;
+			// aapt resource value: 0x7f0a0069
+			public const int lookup1 = 2131361897;
+			
+			// aapt resource value: 0x7f0a0081
+			public const int lstView = 2131361921;
 			
 			// aapt resource value: 0x7f0a0020
 			public const int lvBoards = 2131361824;
@@ -462,185 +468,185 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0009
 			public const int lvPosts = 2131361801;
 			
-			// aapt resource value: 0x7f0a0037
-			public const int messageStatusImageView = 2131361847;
-			
-			// aapt resource value: 0x7f0a009d
-			public const int mnuAddMembers = 2131361949;
-			
-			// aapt resource value: 0x7f0a00a7
-			public const int mnuChangePassword = 2131361959;
-			
-			// aapt resource value: 0x7f0a00a0
-			public const int mnuDeleteBoard = 2131361952;
-			
-			// aapt resource value: 0x7f0a00a2
-			public const int mnuDeleteCache = 2131361954;
-			
-			// aapt resource value: 0x7f0a00a3
-			public const int mnuDeleteFollowing = 2131361955;
-			
-			// aapt resource value: 0x7f0a00a9
-			public const int mnuDeleteMembers = 2131361961;
+			// aapt resource value: 0x7f0a0039
+			public const int messageStatusImageView = 2131361849;
 			
 			// aapt resource value: 0x7f0a009f
-			public const int mnuEditBoard = 2131361951;
+			public const int mnuAddMembers = 2131361951;
 			
-			// aapt resource value: 0x7f0a00a6
-			public const int mnuFollowBoard = 2131361958;
+			// aapt resource value: 0x7f0a00a9
+			public const int mnuChangePassword = 2131361961;
 			
-			// aapt resource value: 0x7f0a0096
-			public const int mnuForward = 2131361942;
-			
-			// aapt resource value: 0x7f0a00a8
-			public const int mnuLogout = 2131361960;
-			
-			// aapt resource value: 0x7f0a0098
-			public const int mnuManageMembers = 2131361944;
-			
-			// aapt resource value: 0x7f0a00a5
-			public const int mnuNewBoard = 2131361957;
-			
-			// aapt resource value: 0x7f0a0097
-			public const int mnuRatings = 2131361943;
-			
-			// aapt resource value: 0x7f0a009a
-			public const int mnuRemovePicture = 2131361946;
-			
-			// aapt resource value: 0x7f0a009b
-			public const int mnuSaveImage = 2131361947;
+			// aapt resource value: 0x7f0a00a2
+			public const int mnuDeleteBoard = 2131361954;
 			
 			// aapt resource value: 0x7f0a00a4
-			public const int mnuSearch = 2131361956;
+			public const int mnuDeleteCache = 2131361956;
 			
-			// aapt resource value: 0x7f0a0099
-			public const int mnuSetPicture = 2131361945;
+			// aapt resource value: 0x7f0a00a5
+			public const int mnuDeleteFollowing = 2131361957;
 			
-			// aapt resource value: 0x7f0a009e
-			public const int mnuShowQRCode = 2131361950;
+			// aapt resource value: 0x7f0a00ab
+			public const int mnuDeleteMembers = 2131361963;
 			
 			// aapt resource value: 0x7f0a00a1
-			public const int mnuUnfollow = 2131361953;
+			public const int mnuEditBoard = 2131361953;
+			
+			// aapt resource value: 0x7f0a00a8
+			public const int mnuFollowBoard = 2131361960;
+			
+			// aapt resource value: 0x7f0a0098
+			public const int mnuForward = 2131361944;
+			
+			// aapt resource value: 0x7f0a00aa
+			public const int mnuLogout = 2131361962;
+			
+			// aapt resource value: 0x7f0a009a
+			public const int mnuManageMembers = 2131361946;
+			
+			// aapt resource value: 0x7f0a00a7
+			public const int mnuNewBoard = 2131361959;
+			
+			// aapt resource value: 0x7f0a0099
+			public const int mnuRatings = 2131361945;
 			
 			// aapt resource value: 0x7f0a009c
-			public const int mnuViewMembers = 2131361948;
+			public const int mnuRemovePicture = 2131361948;
 			
-			// aapt resource value: 0x7f0a0087
-			public const int mobNoView = 2131361927;
+			// aapt resource value: 0x7f0a009d
+			public const int mnuSaveImage = 2131361949;
 			
-			// aapt resource value: 0x7f0a0053
-			public const int msgImageView = 2131361875;
+			// aapt resource value: 0x7f0a00a6
+			public const int mnuSearch = 2131361958;
+			
+			// aapt resource value: 0x7f0a009b
+			public const int mnuSetPicture = 2131361947;
+			
+			// aapt resource value: 0x7f0a00a0
+			public const int mnuShowQRCode = 2131361952;
+			
+			// aapt resource value: 0x7f0a00a3
+			public const int mnuUnfollow = 2131361955;
+			
+			// aapt resource value: 0x7f0a009e
+			public const int mnuViewMembers = 2131361950;
+			
+			// aapt resource value: 0x7f0a0089
+			public const int mobNoView = 2131361929;
+			
+			// aapt resource value: 0x7f0a0055
+			public const int msgImageView = 2131361877;
 			
 			// aapt resource value: 0x7f0a001f
 			public const int myswiperefreshlayout = 2131361823;
 			
-			// aapt resource value: 0x7f0a004a
-			public const int neutralImageButton = 2131361866;
+			// aapt resource value: 0x7f0a004c
+			public const int neutralImageButton = 2131361868;
 			
-			// aapt resource value: 0x7f0a0078
-			public const int nextbtn = 2131361912;
+			// aapt resource value: 0x7f0a007a
+			public const int nextbtn = 2131361914;
 			
-			// aapt resource value: 0x7f0a0085
-			public const int noMobView = 2131361925;
+			// aapt resource value: 0x7f0a0087
+			public const int noMobView = 2131361927;
 			
 			// aapt resource value: 0x7f0a0031
 			public const int notag_button = 2131361841;
 			
-			// aapt resource value: 0x7f0a0048
-			public const int panicImageButton = 2131361864;
+			// aapt resource value: 0x7f0a004a
+			public const int panicImageButton = 2131361866;
 			
 			// aapt resource value: 0x7f0a0000
 			public const int path = 2131361792;
 			
-			// aapt resource value: 0x7f0a0091
-			public const int pb_photo_view = 2131361937;
+			// aapt resource value: 0x7f0a0093
+			public const int pb_photo_view = 2131361939;
 			
-			// aapt resource value: 0x7f0a0076
-			public const int pbGenOtp = 2131361910;
+			// aapt resource value: 0x7f0a0078
+			public const int pbGenOtp = 2131361912;
 			
 			// aapt resource value: 0x7f0a0001
 			public const int picker_fragment = 2131361793;
 			
-			// aapt resource value: 0x7f0a003b
-			public const int playerLinearLayout = 2131361851;
+			// aapt resource value: 0x7f0a003d
+			public const int playerLinearLayout = 2131361853;
 			
-			// aapt resource value: 0x7f0a003a
-			public const int playImageButton = 2131361850;
+			// aapt resource value: 0x7f0a003c
+			public const int playImageButton = 2131361852;
 			
-			// aapt resource value: 0x7f0a0036
-			public const int privateTextView = 2131361846;
+			// aapt resource value: 0x7f0a0038
+			public const int privateTextView = 2131361848;
 			
-			// aapt resource value: 0x7f0a0051
-			public const int progressBar = 2131361873;
+			// aapt resource value: 0x7f0a0053
+			public const int progressBar = 2131361875;
 			
-			// aapt resource value: 0x7f0a0092
-			public const int pvf_txtDetails = 2131361938;
+			// aapt resource value: 0x7f0a0094
+			public const int pvf_txtDetails = 2131361940;
+			
+			// aapt resource value: 0x7f0a0049
+			public const int rateingLinearLayout = 2131361865;
 			
 			// aapt resource value: 0x7f0a0047
-			public const int rateingLinearLayout = 2131361863;
+			public const int ratingButtonRow = 2131361863;
 			
-			// aapt resource value: 0x7f0a0045
-			public const int ratingButtonRow = 2131361861;
+			// aapt resource value: 0x7f0a0077
+			public const int resendtext = 2131361911;
 			
-			// aapt resource value: 0x7f0a0075
-			public const int resendtext = 2131361909;
+			// aapt resource value: 0x7f0a007d
+			public const int rlInfo = 2131361917;
 			
-			// aapt resource value: 0x7f0a007b
-			public const int rlInfo = 2131361915;
+			// aapt resource value: 0x7f0a0048
+			public const int showRatingImageButton = 2131361864;
+			
+			// aapt resource value: 0x7f0a0043
+			public const int statusBarLinearLayout = 2131361859;
 			
 			// aapt resource value: 0x7f0a0046
-			public const int showRatingImageButton = 2131361862;
-			
-			// aapt resource value: 0x7f0a0041
-			public const int statusBarLinearLayout = 2131361857;
-			
-			// aapt resource value: 0x7f0a0044
-			public const int statusProgressBar = 2131361860;
+			public const int statusProgressBar = 2131361862;
 			
 			// aapt resource value: 0x7f0a0032
 			public const int submit_button = 2131361842;
 			
-			// aapt resource value: 0x7f0a0079
-			public const int submitbtn = 2131361913;
+			// aapt resource value: 0x7f0a007b
+			public const int submitbtn = 2131361915;
 			
-			// aapt resource value: 0x7f0a0069
-			public const int textBoardRole = 2131361897;
+			// aapt resource value: 0x7f0a006b
+			public const int textBoardRole = 2131361899;
 			
-			// aapt resource value: 0x7f0a0094
-			public const int textBodyTextView = 2131361940;
-			
-			// aapt resource value: 0x7f0a0060
-			public const int tv_code = 2131361888;
-			
-			// aapt resource value: 0x7f0a0059
-			public const int tv_email = 2131361881;
-			
-			// aapt resource value: 0x7f0a005d
-			public const int tv_forgot = 2131361885;
-			
-			// aapt resource value: 0x7f0a006c
-			public const int tv_legal_info = 2131361900;
-			
-			// aapt resource value: 0x7f0a005b
-			public const int tv_password = 2131361883;
-			
-			// aapt resource value: 0x7f0a005e
-			public const int tv_register = 2131361886;
+			// aapt resource value: 0x7f0a0096
+			public const int textBodyTextView = 2131361942;
 			
 			// aapt resource value: 0x7f0a0062
-			public const int tv_resend = 2131361890;
+			public const int tv_code = 2131361890;
+			
+			// aapt resource value: 0x7f0a005b
+			public const int tv_email = 2131361883;
+			
+			// aapt resource value: 0x7f0a005f
+			public const int tv_forgot = 2131361887;
+			
+			// aapt resource value: 0x7f0a006e
+			public const int tv_legal_info = 2131361902;
+			
+			// aapt resource value: 0x7f0a005d
+			public const int tv_password = 2131361885;
+			
+			// aapt resource value: 0x7f0a0060
+			public const int tv_register = 2131361888;
+			
+			// aapt resource value: 0x7f0a0064
+			public const int tv_resend = 2131361892;
 			
 			// aapt resource value: 0x7f0a0024
 			public const int tvBoardName = 2131361828;
 			
-			// aapt resource value: 0x7f0a007c
-			public const int tvCount = 2131361916;
+			// aapt resource value: 0x7f0a007e
+			public const int tvCount = 2131361918;
 			
 			// aapt resource value: 0x7f0a0016
 			public const int tvDetail = 2131361814;
 			
-			// aapt resource value: 0x7f0a0082
-			public const int tvEmail = 2131361922;
+			// aapt resource value: 0x7f0a0084
+			public const int tvEmail = 2131361924;
 			
 			// aapt resource value: 0x7f0a001b
 			public const int tvEmptyBoards = 2131361819;
@@ -651,20 +657,20 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a000f
 			public const int tvFollowCount = 2131361807;
 			
-			// aapt resource value: 0x7f0a0065
-			public const int tvLatestPostLine = 2131361893;
+			// aapt resource value: 0x7f0a0067
+			public const int tvLatestPostLine = 2131361895;
 			
-			// aapt resource value: 0x7f0a0070
-			public const int tvMobileNo = 2131361904;
+			// aapt resource value: 0x7f0a0072
+			public const int tvMobileNo = 2131361906;
 			
-			// aapt resource value: 0x7f0a0081
-			public const int tvName = 2131361921;
+			// aapt resource value: 0x7f0a0083
+			public const int tvName = 2131361923;
 			
-			// aapt resource value: 0x7f0a007e
-			public const int tvNoMember = 2131361918;
+			// aapt resource value: 0x7f0a0080
+			public const int tvNoMember = 2131361920;
 			
-			// aapt resource value: 0x7f0a0066
-			public const int tvNotificationState = 2131361894;
+			// aapt resource value: 0x7f0a0068
+			public const int tvNotificationState = 2131361896;
 			
 			// aapt resource value: 0x7f0a0013
 			public const int tvSectionTitle = 2131361811;
@@ -672,17 +678,17 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0015
 			public const int tvTitle = 2131361813;
 			
-			// aapt resource value: 0x7f0a0068
-			public const int tvUnreadCount = 2131361896;
+			// aapt resource value: 0x7f0a006a
+			public const int tvUnreadCount = 2131361898;
 			
-			// aapt resource value: 0x7f0a0072
-			public const int txtWarning = 2131361906;
+			// aapt resource value: 0x7f0a0074
+			public const int txtWarning = 2131361908;
 			
-			// aapt resource value: 0x7f0a0049
-			public const int unhappyImageButton = 2131361865;
+			// aapt resource value: 0x7f0a004b
+			public const int unhappyImageButton = 2131361867;
 			
-			// aapt resource value: 0x7f0a008b
-			public const int unlinkMob = 2131361931;
+			// aapt resource value: 0x7f0a008d
+			public const int unlinkMob = 2131361933;
 			
 			static Id()
 			{
@@ -737,73 +743,76 @@ namespace net.syronix.globalboard
 			public const int edit_profile_field = 2130968588;
 			
 			// aapt resource value: 0x7f04000d
-			public const int FileAudioMesageRow = 2130968589;
+			public const int feedback = 2130968589;
 			
 			// aapt resource value: 0x7f04000e
-			public const int FileGeneralMesageRow = 2130968590;
+			public const int FileAudioMesageRow = 2130968590;
 			
 			// aapt resource value: 0x7f04000f
-			public const int FileImageMesageRow = 2130968591;
+			public const int FileGeneralMesageRow = 2130968591;
 			
 			// aapt resource value: 0x7f040010
-			public const int FileListCell = 2130968592;
+			public const int FileImageMesageRow = 2130968592;
 			
 			// aapt resource value: 0x7f040011
-			public const int form_forgot_password = 2130968593;
+			public const int FileListCell = 2130968593;
 			
 			// aapt resource value: 0x7f040012
-			public const int form_login = 2130968594;
+			public const int form_forgot_password = 2130968594;
 			
 			// aapt resource value: 0x7f040013
-			public const int form_register = 2130968595;
+			public const int form_login = 2130968595;
 			
 			// aapt resource value: 0x7f040014
-			public const int form_verification = 2130968596;
+			public const int form_register = 2130968596;
 			
 			// aapt resource value: 0x7f040015
-			public const int gallery_viewer = 2130968597;
+			public const int form_verification = 2130968597;
 			
 			// aapt resource value: 0x7f040016
-			public const int home_tab = 2130968598;
+			public const int gallery_viewer = 2130968598;
 			
 			// aapt resource value: 0x7f040017
-			public const int HomeListCell = 2130968599;
+			public const int home_tab = 2130968599;
 			
 			// aapt resource value: 0x7f040018
-			public const int image_viewer = 2130968600;
+			public const int HomeListCell = 2130968600;
 			
 			// aapt resource value: 0x7f040019
-			public const int introduction = 2130968601;
+			public const int image_viewer = 2130968601;
 			
 			// aapt resource value: 0x7f04001a
-			public const int LinkUnlinkMobile = 2130968602;
+			public const int introduction = 2130968602;
 			
 			// aapt resource value: 0x7f04001b
-			public const int login_options = 2130968603;
+			public const int LinkUnlinkMobile = 2130968603;
 			
 			// aapt resource value: 0x7f04001c
-			public const int manage_members = 2130968604;
+			public const int login_options = 2130968604;
 			
 			// aapt resource value: 0x7f04001d
-			public const int MemberListCell = 2130968605;
+			public const int manage_members = 2130968605;
 			
 			// aapt resource value: 0x7f04001e
-			public const int MobileLink = 2130968606;
+			public const int MemberListCell = 2130968606;
 			
 			// aapt resource value: 0x7f04001f
-			public const int NewBoard = 2130968607;
+			public const int MobileLink = 2130968607;
 			
 			// aapt resource value: 0x7f040020
-			public const int ph_gallery_pg_content_item = 2130968608;
+			public const int NewBoard = 2130968608;
 			
 			// aapt resource value: 0x7f040021
-			public const int ShowMoreRow = 2130968609;
+			public const int ph_gallery_pg_content_item = 2130968609;
 			
 			// aapt resource value: 0x7f040022
-			public const int text_prompt = 2130968610;
+			public const int ShowMoreRow = 2130968610;
 			
 			// aapt resource value: 0x7f040023
-			public const int TextMessageRow = 2130968611;
+			public const int text_prompt = 2130968611;
+			
+			// aapt resource value: 0x7f040024
+			public const int TextMessageRow = 2130968612;
 			
 			static Layout()
 			{

@@ -5,8 +5,8 @@ namespace net.syronix.globalboard
 {
 	/// <summary>
 	/// Push registration: keeps the device's push token where SeldeMex.Global.GetNotificationToken
-	/// reads it. A new token is marked as pending; the login calls send it, or SyncService's next
-	/// pass registers it for a signed-in user.
+	/// reads it. A new token is marked as pending; the login calls send it, and for a signed-in
+	/// user SyncService's "notification" command registers it.
 	/// </summary>
 	public static class AppNotificationService
 	{
@@ -18,6 +18,12 @@ namespace net.syronix.globalboard
 
 			SeldeMex.Global.SetStringPreference(SeldeMex.Global.PNGeneral, SeldeMex.Global.PKNotificationToken, token);
 			SeldeMex.Global.SetRegisterForPushNotification(true);
+			if (Global.IsUserLoggedIn())
+			{
+				Intent intent = new Intent(context, MainApp.INST.TypeSyncService);
+				intent.PutExtra(SeldeMex.StarterService.ServiceCmdKey, "notification");
+				MainApp.INST.InitService(intent);
+			}
 		}
 	}
 }

@@ -408,9 +408,7 @@ namespace net.syronix.globalboard
                 var chn = new NotificationChannel(channelId, "Event notification", NotificationImportance.High);
                 notificationManager.CreateNotificationChannel(chn);
 
-                // Every notification is posted under NIdNewPostReceived, whatever the id argument
-                // is, so each new one replaces the one already showing.
-                notificationManager.Notify(NIdNewPostReceived, builder.Build());
+                notificationManager.Notify(id, builder.Build());
             }
             else
             {
@@ -434,7 +432,7 @@ namespace net.syronix.globalboard
 
                 NotificationManager notificationManager = (NotificationManager)context.GetSystemService(Context.NotificationService);
 
-                notificationManager.Notify(NIdNewPostReceived, builder.Build());
+                notificationManager.Notify(id, builder.Build());
             }
         }
 
@@ -472,7 +470,7 @@ namespace net.syronix.globalboard
                 var chn = new NotificationChannel(channelId, "Event notification", NotificationImportance.High);
                 notificationManager.CreateNotificationChannel(chn);
 
-                notificationManager.Notify(NIdNewPostReceived, builder.Build());
+                notificationManager.Notify(id, builder.Build());
             }
             else
             {
@@ -496,7 +494,7 @@ namespace net.syronix.globalboard
 
                 NotificationManager notificationManager = (NotificationManager)context.GetSystemService(Context.NotificationService);
 
-                notificationManager.Notify(NIdNewPostReceived, builder.Build());
+                notificationManager.Notify(id, builder.Build());
             }
         }
 

@@ -32,7 +32,18 @@ namespace net.syronix.globalboard
         /// </summary>
         public OptionalProgressIndicator opi;
 
-        public bool FeedbackButtonState { get; private set; }
+        /// <summary>
+        /// The feedback button shows once the device holds enough posts, until the user has
+        /// started rating the app here.
+        /// </summary>
+        public bool FeedbackButtonState
+        {
+            get
+            {
+                return !MainApp.INST.IsRateAppInitiatedOnThisDevice
+                    && new DAL(MainApp.INST.LoggedInUserId, MainApp.INST.DbLock).ExecuteScalerValue<int>("select count(*) from Post") >= SeldeMex.Global.MinimumPostCountBeforeFeedback;
+            }
+        }
 
         ViewPager pager;
         IMenu menu;
@@ -71,6 +82,11 @@ namespace net.syronix.globalboard
                 SupportActionBar.AddTab(tab);
             }
             pager.AddOnPageChangeListener(new HomeViewPageListenerForActionBar(SupportActionBar, this));
+
+            // Opening the home screen checks for updates; offline, SyncService waits for the network.
+            Intent reconnect = new Intent(this, typeof(SyncService));
+            reconnect.PutExtra(StarterService.ServiceCmdKey, "reconnect");
+            MainApp.INST.InitService(reconnect);
         }
 
         protected override void OnNewIntent(Intent intent)
@@ -158,6 +174,12 @@ namespace net.syronix.globalboard
             {
                 foreach (BoardListFragment tab in Tabs)
                     tab.UpdateProfilePicture(key);
+            }
+            else if (action == StringTable.Get(3156))
+            {
+                // The session was ended, e.g. after a refused relogin.
+                Global.LogoutIfSessionIsExpired(this);
+                return false;
             }
             else if (action == StringTable.Get(14546) || action == StringTable.Get(1638) || action == StringTable.Get(16394))
             {

@@ -26,5 +26,15 @@ namespace net.syronix.globalboard
 				StartActivity(new Intent(this, typeof(Register)));
 			};
 		}
+
+		/// <summary>
+		/// Left below the home screen after signing in, it closes when the user comes back to it.
+		/// </summary>
+		protected override void OnResume()
+		{
+			base.OnResume();
+			if (Global.IsUserLoggedIn())
+				Finish();
+		}
 	}
 }

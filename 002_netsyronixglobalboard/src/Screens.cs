@@ -13,11 +13,6 @@ namespace net.syronix.globalboard
 
 	// Screens and services that later work fills in; for now each only exists.
 
-	[Activity(Label = "Feedback")]
-	public class Feedback : Activity
-	{
-	}
-
 	[Activity(Label = "Owner settings")]
 	public class OwnerPreferences : Activity
 	{

@@ -407,6 +407,31 @@ namespace Android.Runtime
 		/// name its action (a new receiver object each time; an explicit intent reaches only its
 		/// component), highest priority first.
 		/// </summary>
+		/// <summary>
+		/// An ordered broadcast from outside the app, as a debugging shell sends one: each extra is
+		/// "name=value", put as a number when the value is one.
+		/// </summary>
+		public static void SendBroadcast(string action, IEnumerable<string> extras)
+		{
+			var intent = new Intent(action);
+			foreach (string extra in extras)
+			{
+				int split = extra.IndexOf('=');
+				string name = split < 0 ? extra : extra.Substring(0, split);
+				string value = split < 0 ? string.Empty : extra.Substring(split + 1);
+				int number;
+				if (int.TryParse(value, out number))
+				{
+					intent.PutExtra(name, number);
+				}
+				else
+				{
+					intent.PutExtra(name, value);
+				}
+			}
+			Broadcast(intent, true);
+		}
+
 		/// <summary>The system's broadcast once the phone has started.</summary>
 		public static void BootCompleted()
 		{

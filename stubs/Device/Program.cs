@@ -33,6 +33,8 @@ namespace Device
   tab <n>                     touch tab n (from 0) of the action bar
   pull <id>                   pull down to refresh (the swipe-refresh layout around <id>)
   network on|off              switch the phone's network
+  broadcast <action> [name=value ...]
+                              send an ordered broadcast with those extras, as a debugging shell does
   notifications               list the notifications
   alarms                      list the alarms set
   open <id>                   tap notification <id>
@@ -282,6 +284,15 @@ lines starting with # are ignored.";
 							break;
 						}
 						Phone.Online = Arg(1) == "on";
+						PrintScreen();
+						break;
+					case "broadcast":
+						if (Arg(1) == null)
+						{
+							Answer("usage: broadcast <action> [name=value ...]");
+							break;
+						}
+						Phone.SendBroadcast(Arg(1), words.Skip(2));
 						PrintScreen();
 						break;
 					case "alarms":

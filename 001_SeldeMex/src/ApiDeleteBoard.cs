@@ -47,8 +47,8 @@ namespace SeldeMex
             // Local cleanup starts only after a 200 reply; a failed delete leaves local data
             // untouched.
             var deleteBoardIntent = new Android.Content.Intent(Android.App.Application.Context, inst.TypeAppService);
-            deleteBoardIntent.PutExtra("intentType", "deleteBoard");
-            deleteBoardIntent.PutExtra("boardId", boardId);
+            deleteBoardIntent.PutExtra(StarterService.ServiceCmdKey, StringTable.Get(1492));
+            deleteBoardIntent.PutExtra(StringTable.Get(722), boardId);
             inst.InitService(deleteBoardIntent);
             return 200;
         }

@@ -178,7 +178,19 @@ namespace SeldeMex
 
         public string Name { get; set; }
         public string Category { get; set; }
-        public int UserRole { get; set; }
+        /// <summary>
+        /// Stored beside Type with the same value, for statements that set the user's role on the
+        /// board by UserRole; a role read back from that column becomes the Type.
+        /// </summary>
+        public int UserRole
+        {
+            get { return Type; }
+            set
+            {
+                if (value != 0)
+                    Type = value;
+            }
+        }
 
         /// <summary>
         /// Stored beside Key with the same value, for statements that name the board by BoardId.

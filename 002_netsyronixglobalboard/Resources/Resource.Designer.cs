@@ -183,8 +183,8 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0002
 			public const int abm_etvEmails = 2131361794;
 			
-			// aapt resource value: 0x7f0a0040
-			public const int adoreImageButton = 2131361856;
+			// aapt resource value: 0x7f0a0044
+			public const int adoreImageButton = 2131361860;
 			
 			// aapt resource value: 0x7f0a0007
 			public const int asm_btnAdd = 2131361799;
@@ -195,113 +195,125 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0006
 			public const int asm_etName = 2131361798;
 			
-			// aapt resource value: 0x7f0a002d
-			public const int audioBgFrameLayout = 2131361837;
-			
 			// aapt resource value: 0x7f0a0031
-			public const int audioLongTextView = 2131361841;
+			public const int audioBgFrameLayout = 2131361841;
 			
-			// aapt resource value: 0x7f0a0030
-			public const int audioPlayerSeekBar = 2131361840;
-			
-			// aapt resource value: 0x7f0a0033
-			public const int audioProgressBar = 2131361843;
-			
-			// aapt resource value: 0x7f0a0028
-			public const int authorTextView = 2131361832;
-			
-			// aapt resource value: 0x7f0a0058
-			public const int btn_got_it = 2131361880;
-			
-			// aapt resource value: 0x7f0a004f
-			public const int btn_login = 2131361871;
-			
-			// aapt resource value: 0x7f0a0068
-			public const int btn_register = 2131361896;
-			
-			// aapt resource value: 0x7f0a0067
-			public const int btn_signin_email = 2131361895;
-			
-			// aapt resource value: 0x7f0a0078
-			public const int btnImageBoard = 2131361912;
-			
-			// aapt resource value: 0x7f0a0072
-			public const int btnLinkMobilell = 2131361906;
-			
-			// aapt resource value: 0x7f0a006d
-			public const int btnMemberDelete = 2131361901;
-			
-			// aapt resource value: 0x7f0a0076
-			public const int btnRecentlyBoard = 2131361910;
-			
-			// aapt resource value: 0x7f0a0077
-			public const int btnTextBoard = 2131361911;
-			
-			// aapt resource value: 0x7f0a0075
-			public const int btnUnpublishedBoar = 2131361909;
-			
-			// aapt resource value: 0x7f0a007e
-			public const int bubbleRetryButton = 2131361918;
-			
-			// aapt resource value: 0x7f0a0064
-			public const int cancelbtn = 2131361892;
+			// aapt resource value: 0x7f0a0035
+			public const int audioLongTextView = 2131361845;
 			
 			// aapt resource value: 0x7f0a0034
-			public const int cancelImageButton = 2131361844;
+			public const int audioPlayerSeekBar = 2131361844;
+			
+			// aapt resource value: 0x7f0a0037
+			public const int audioProgressBar = 2131361847;
+			
+			// aapt resource value: 0x7f0a002c
+			public const int authorTextView = 2131361836;
+			
+			// aapt resource value: 0x7f0a005c
+			public const int btn_got_it = 2131361884;
+			
+			// aapt resource value: 0x7f0a0053
+			public const int btn_login = 2131361875;
+			
+			// aapt resource value: 0x7f0a006c
+			public const int btn_register = 2131361900;
+			
+			// aapt resource value: 0x7f0a006b
+			public const int btn_signin_email = 2131361899;
+			
+			// aapt resource value: 0x7f0a007c
+			public const int btnImageBoard = 2131361916;
+			
+			// aapt resource value: 0x7f0a0076
+			public const int btnLinkMobilell = 2131361910;
+			
+			// aapt resource value: 0x7f0a0071
+			public const int btnMemberDelete = 2131361905;
+			
+			// aapt resource value: 0x7f0a007a
+			public const int btnRecentlyBoard = 2131361914;
+			
+			// aapt resource value: 0x7f0a007b
+			public const int btnTextBoard = 2131361915;
+			
+			// aapt resource value: 0x7f0a0079
+			public const int btnUnpublishedBoar = 2131361913;
+			
+			// aapt resource value: 0x7f0a008e
+			public const int bubbleRetryButton = 2131361934;
+			
+			// aapt resource value: 0x7f0a0068
+			public const int cancelbtn = 2131361896;
+			
+			// aapt resource value: 0x7f0a0038
+			public const int cancelImageButton = 2131361848;
 			
 			// aapt resource value: 0x7f0a0016
 			public const int cardInnerLayout = 2131361814;
 			
-			// aapt resource value: 0x7f0a0073
-			public const int changeMob = 2131361907;
-			
-			// aapt resource value: 0x7f0a002c
-			public const int chatWindowLinearLayout = 2131361836;
-			
-			// aapt resource value: 0x7f0a001c
-			public const int create_board_iBid = 2131361820;
+			// aapt resource value: 0x7f0a001d
+			public const int cf_btnCancel = 2131361821;
 			
 			// aapt resource value: 0x7f0a001e
-			public const int create_board_iBname = 2131361822;
+			public const int cf_btnConfirm = 2131361822;
 			
-			// aapt resource value: 0x7f0a0021
-			public const int create_board_iBtype = 2131361825;
-			
-			// aapt resource value: 0x7f0a0020
-			public const int create_board_rbPrivate = 2131361824;
-			
-			// aapt resource value: 0x7f0a001f
-			public const int create_board_rbPublic = 2131361823;
+			// aapt resource value: 0x7f0a001c
+			public const int cf_etOtp = 2131361820;
 			
 			// aapt resource value: 0x7f0a001b
-			public const int create_board_tvBoardId = 2131361819;
+			public const int cf_tvPrompt = 2131361819;
 			
-			// aapt resource value: 0x7f0a001d
-			public const int create_board_tvDisplayName = 2131361821;
+			// aapt resource value: 0x7f0a0077
+			public const int changeMob = 2131361911;
+			
+			// aapt resource value: 0x7f0a0030
+			public const int chatWindowLinearLayout = 2131361840;
+			
+			// aapt resource value: 0x7f0a0020
+			public const int create_board_iBid = 2131361824;
 			
 			// aapt resource value: 0x7f0a0022
-			public const int create_button = 2131361826;
+			public const int create_board_iBname = 2131361826;
 			
-			// aapt resource value: 0x7f0a0029
-			public const int dateTextView = 2131361833;
-			
-			// aapt resource value: 0x7f0a0027
-			public const int dateTimeBgLinearLayout = 2131361831;
-			
-			// aapt resource value: 0x7f0a0023
-			public const int edit_profile_field_heading = 2131361827;
+			// aapt resource value: 0x7f0a0025
+			public const int create_board_iBtype = 2131361829;
 			
 			// aapt resource value: 0x7f0a0024
-			public const int edit_profile_field_value = 2131361828;
+			public const int create_board_rbPrivate = 2131361828;
 			
-			// aapt resource value: 0x7f0a005b
-			public const int editTextMobilenum = 2131361883;
+			// aapt resource value: 0x7f0a0023
+			public const int create_board_rbPublic = 2131361827;
 			
-			// aapt resource value: 0x7f0a0060
-			public const int editTextOtp = 2131361888;
+			// aapt resource value: 0x7f0a001f
+			public const int create_board_tvBoardId = 2131361823;
 			
-			// aapt resource value: 0x7f0a0061
-			public const int errtext = 2131361889;
+			// aapt resource value: 0x7f0a0021
+			public const int create_board_tvDisplayName = 2131361825;
+			
+			// aapt resource value: 0x7f0a0026
+			public const int create_button = 2131361830;
+			
+			// aapt resource value: 0x7f0a002d
+			public const int dateTextView = 2131361837;
+			
+			// aapt resource value: 0x7f0a002b
+			public const int dateTimeBgLinearLayout = 2131361835;
+			
+			// aapt resource value: 0x7f0a0027
+			public const int edit_profile_field_heading = 2131361831;
+			
+			// aapt resource value: 0x7f0a0028
+			public const int edit_profile_field_value = 2131361832;
+			
+			// aapt resource value: 0x7f0a005f
+			public const int editTextMobilenum = 2131361887;
+			
+			// aapt resource value: 0x7f0a0064
+			public const int editTextOtp = 2131361892;
+			
+			// aapt resource value: 0x7f0a0065
+			public const int errtext = 2131361893;
 			
 			// aapt resource value: 0x7f0a001a
 			public const int etNewPassword = 2131361818;
@@ -309,68 +321,68 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0019
 			public const int etOldPassword = 2131361817;
 			
-			// aapt resource value: 0x7f0a007c
-			public const int etPromptText = 2131361916;
+			// aapt resource value: 0x7f0a008c
+			public const int etPromptText = 2131361932;
 			
 			// aapt resource value: 0x7f0a0015
 			public const int fbutton = 2131361813;
 			
-			// aapt resource value: 0x7f0a0036
-			public const int fileBarImageView = 2131361846;
+			// aapt resource value: 0x7f0a003a
+			public const int fileBarImageView = 2131361850;
 			
-			// aapt resource value: 0x7f0a0041
-			public const int fileBgFrameLayout = 2131361857;
-			
-			// aapt resource value: 0x7f0a0042
-			public const int fileBgImageView = 2131361858;
-			
-			// aapt resource value: 0x7f0a004a
-			public const int fileExtensionTV = 2131361866;
-			
-			// aapt resource value: 0x7f0a004b
-			public const int fileName = 2131361867;
-			
-			// aapt resource value: 0x7f0a0043
-			public const int filenameShortTextView = 2131361859;
-			
-			// aapt resource value: 0x7f0a0044
-			public const int filenameTextView = 2131361860;
-			
-			// aapt resource value: 0x7f0a0032
-			public const int fileShortSizeTextView = 2131361842;
-			
-			// aapt resource value: 0x7f0a004c
-			public const int fileSize = 2131361868;
-			
-			// aapt resource value: 0x7f0a0037
-			public const int fileSizeTextView = 2131361847;
-			
-			// aapt resource value: 0x7f0a0079
-			public const int g_photo_view = 2131361913;
-			
-			// aapt resource value: 0x7f0a003f
-			public const int happyImageButton = 2131361855;
-			
-			// aapt resource value: 0x7f0a0052
-			public const int homePager = 2131361874;
-			
-			// aapt resource value: 0x7f0a0048
-			public const int imageCancelImageButton = 2131361864;
+			// aapt resource value: 0x7f0a0045
+			public const int fileBgFrameLayout = 2131361861;
 			
 			// aapt resource value: 0x7f0a0046
-			public const int imageFrameLayout = 2131361862;
+			public const int fileBgImageView = 2131361862;
+			
+			// aapt resource value: 0x7f0a004e
+			public const int fileExtensionTV = 2131361870;
+			
+			// aapt resource value: 0x7f0a004f
+			public const int fileName = 2131361871;
+			
+			// aapt resource value: 0x7f0a0047
+			public const int filenameShortTextView = 2131361863;
+			
+			// aapt resource value: 0x7f0a0048
+			public const int filenameTextView = 2131361864;
+			
+			// aapt resource value: 0x7f0a0036
+			public const int fileShortSizeTextView = 2131361846;
+			
+			// aapt resource value: 0x7f0a0050
+			public const int fileSize = 2131361872;
+			
+			// aapt resource value: 0x7f0a003b
+			public const int fileSizeTextView = 2131361851;
+			
+			// aapt resource value: 0x7f0a0084
+			public const int g_photo_view = 2131361924;
+			
+			// aapt resource value: 0x7f0a0043
+			public const int happyImageButton = 2131361859;
+			
+			// aapt resource value: 0x7f0a0056
+			public const int homePager = 2131361878;
+			
+			// aapt resource value: 0x7f0a004c
+			public const int imageCancelImageButton = 2131361868;
+			
+			// aapt resource value: 0x7f0a004a
+			public const int imageFrameLayout = 2131361866;
 			
 			// aapt resource value: 0x7f0a0017
 			public const int imgBoard = 2131361815;
 			
-			// aapt resource value: 0x7f0a0049
-			public const int imgDirIcon = 2131361865;
+			// aapt resource value: 0x7f0a004d
+			public const int imgDirIcon = 2131361869;
 			
 			// aapt resource value: 0x7f0a000c
 			public const int imgEdit = 2131361804;
 			
-			// aapt resource value: 0x7f0a006c
-			public const int imgFollow = 2131361900;
+			// aapt resource value: 0x7f0a0070
+			public const int imgFollow = 2131361904;
 			
 			// aapt resource value: 0x7f0a0011
 			public const int infoscroll = 2131361809;
@@ -378,14 +390,14 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0012
 			public const int ivBoardIcon = 2131361810;
 			
-			// aapt resource value: 0x7f0a0071
-			public const int linkedMob = 2131361905;
+			// aapt resource value: 0x7f0a0075
+			public const int linkedMob = 2131361909;
 			
-			// aapt resource value: 0x7f0a006f
-			public const int linkMobBtn = 2131361903;
+			// aapt resource value: 0x7f0a0073
+			public const int linkMobBtn = 2131361907;
 			
-			// aapt resource value: 0x7f0a0069
-			public const int listCellLayout = 2131361897;
+			// aapt resource value: 0x7f0a006d
+			public const int listCellLayout = 2131361901;
 			
 			// aapt resource value: 0x7f0a0009
 			public const int llDetail1 = 2131361801;
@@ -396,158 +408,197 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a000e
 			public const int llDetail3 = 2131361806;
 			
-			// aapt resource value: 0x7f0a005a
-			public const int llMobile = 2131361882;
-			
-			// aapt resource value: 0x7f0a005c
-			public const int llMobNo = 2131361884;
-			
 			// aapt resource value: 0x7f0a005e
-			public const int llOtp = 2131361886;
+			public const int llMobile = 2131361886;
 			
-			// aapt resource value: 0x7f0a0055
-			public const int lookup1 = 2131361877;
+			// aapt resource value: 0x7f0a0060
+			public const int llMobNo = 2131361888;
+			
+			// aapt resource value: 0x7f0a0062
+			public const int llOtp = 2131361890;
+			
+			// aapt resource value: 0x7f0a0059
+			public const int lookup1 = 2131361881;
 			
 			// aapt resource value: 0x7f0a0014
 			public const int lvBoards = 2131361812;
 			
-			// aapt resource value: 0x7f0a002b
-			public const int messageStatusImageView = 2131361835;
+			// aapt resource value: 0x7f0a002f
+			public const int messageStatusImageView = 2131361839;
 			
-			// aapt resource value: 0x7f0a0080
-			public const int mnuAddMembers = 2131361920;
+			// aapt resource value: 0x7f0a0090
+			public const int mnuAddMembers = 2131361936;
 			
-			// aapt resource value: 0x7f0a008a
-			public const int mnuChangePassword = 2131361930;
+			// aapt resource value: 0x7f0a009a
+			public const int mnuChangePassword = 2131361946;
 			
-			// aapt resource value: 0x7f0a0083
-			public const int mnuDeleteBoard = 2131361923;
+			// aapt resource value: 0x7f0a0093
+			public const int mnuDeleteBoard = 2131361939;
 			
-			// aapt resource value: 0x7f0a0085
-			public const int mnuDeleteCache = 2131361925;
+			// aapt resource value: 0x7f0a0095
+			public const int mnuDeleteCache = 2131361941;
 			
-			// aapt resource value: 0x7f0a0086
-			public const int mnuDeleteFollowing = 2131361926;
+			// aapt resource value: 0x7f0a0096
+			public const int mnuDeleteFollowing = 2131361942;
 			
-			// aapt resource value: 0x7f0a0082
-			public const int mnuEditBoard = 2131361922;
+			// aapt resource value: 0x7f0a0092
+			public const int mnuEditBoard = 2131361938;
 			
-			// aapt resource value: 0x7f0a0089
-			public const int mnuFollowBoard = 2131361929;
+			// aapt resource value: 0x7f0a0099
+			public const int mnuFollowBoard = 2131361945;
 			
-			// aapt resource value: 0x7f0a008b
-			public const int mnuLogout = 2131361931;
+			// aapt resource value: 0x7f0a009c
+			public const int mnuLogout = 2131361948;
 			
-			// aapt resource value: 0x7f0a0088
-			public const int mnuNewBoard = 2131361928;
+			// aapt resource value: 0x7f0a009b
+			public const int mnuMobileLinking = 2131361947;
 			
-			// aapt resource value: 0x7f0a0087
-			public const int mnuSearch = 2131361927;
+			// aapt resource value: 0x7f0a0098
+			public const int mnuNewBoard = 2131361944;
 			
-			// aapt resource value: 0x7f0a0081
-			public const int mnuShowQRCode = 2131361921;
+			// aapt resource value: 0x7f0a0097
+			public const int mnuSearch = 2131361943;
 			
-			// aapt resource value: 0x7f0a0084
-			public const int mnuUnfollow = 2131361924;
+			// aapt resource value: 0x7f0a0091
+			public const int mnuShowQRCode = 2131361937;
 			
-			// aapt resource value: 0x7f0a007f
-			public const int mnuViewMembers = 2131361919;
+			// aapt resource value: 0x7f0a0094
+			public const int mnuUnfollow = 2131361940;
 			
-			// aapt resource value: 0x7f0a0070
-			public const int mobNoView = 2131361904;
+			// aapt resource value: 0x7f0a008f
+			public const int mnuViewMembers = 2131361935;
 			
-			// aapt resource value: 0x7f0a0047
-			public const int msgImageView = 2131361863;
+			// aapt resource value: 0x7f0a0074
+			public const int mobNoView = 2131361908;
+			
+			// aapt resource value: 0x7f0a004b
+			public const int msgImageView = 2131361867;
 			
 			// aapt resource value: 0x7f0a0013
 			public const int myswiperefreshlayout = 2131361811;
 			
-			// aapt resource value: 0x7f0a003e
-			public const int neutralImageButton = 2131361854;
+			// aapt resource value: 0x7f0a0042
+			public const int neutralImageButton = 2131361858;
 			
-			// aapt resource value: 0x7f0a0065
-			public const int nextbtn = 2131361893;
+			// aapt resource value: 0x7f0a0069
+			public const int nextbtn = 2131361897;
 			
-			// aapt resource value: 0x7f0a006e
-			public const int noMobView = 2131361902;
+			// aapt resource value: 0x7f0a0072
+			public const int noMobView = 2131361906;
 			
-			// aapt resource value: 0x7f0a0025
-			public const int notag_button = 2131361829;
+			// aapt resource value: 0x7f0a0029
+			public const int notag_button = 2131361833;
 			
-			// aapt resource value: 0x7f0a003c
-			public const int panicImageButton = 2131361852;
+			// aapt resource value: 0x7f0a0081
+			public const int op_btnOwnershipOtp = 2131361921;
+			
+			// aapt resource value: 0x7f0a0082
+			public const int op_btnPostingRight = 2131361922;
+			
+			// aapt resource value: 0x7f0a007e
+			public const int op_btnPostRightOtp = 2131361918;
+			
+			// aapt resource value: 0x7f0a0083
+			public const int op_btnTakeOwnership = 2131361923;
+			
+			// aapt resource value: 0x7f0a0080
+			public const int op_lvUsers = 2131361920;
+			
+			// aapt resource value: 0x7f0a007d
+			public const int op_tvBoardName = 2131361917;
+			
+			// aapt resource value: 0x7f0a007f
+			public const int op_tvNoUsers = 2131361919;
+			
+			// aapt resource value: 0x7f0a0040
+			public const int panicImageButton = 2131361856;
 			
 			// aapt resource value: 0x7f0a0000
 			public const int path = 2131361792;
 			
-			// aapt resource value: 0x7f0a007a
-			public const int pb_photo_view = 2131361914;
+			// aapt resource value: 0x7f0a0085
+			public const int pb_photo_view = 2131361925;
 			
-			// aapt resource value: 0x7f0a0063
-			public const int pbGenOtp = 2131361891;
+			// aapt resource value: 0x7f0a0067
+			public const int pbGenOtp = 2131361895;
 			
 			// aapt resource value: 0x7f0a0001
 			public const int picker_fragment = 2131361793;
 			
-			// aapt resource value: 0x7f0a002f
-			public const int playerLinearLayout = 2131361839;
+			// aapt resource value: 0x7f0a0033
+			public const int playerLinearLayout = 2131361843;
+			
+			// aapt resource value: 0x7f0a0032
+			public const int playImageButton = 2131361842;
 			
 			// aapt resource value: 0x7f0a002e
-			public const int playImageButton = 2131361838;
+			public const int privateTextView = 2131361838;
 			
-			// aapt resource value: 0x7f0a002a
-			public const int privateTextView = 2131361834;
+			// aapt resource value: 0x7f0a008a
+			public const int prn_btnAcquire = 2131361930;
 			
-			// aapt resource value: 0x7f0a0045
-			public const int progressBar = 2131361861;
+			// aapt resource value: 0x7f0a008b
+			public const int prn_btnGiveUp = 2131361931;
 			
-			// aapt resource value: 0x7f0a007b
-			public const int pvf_txtDetails = 2131361915;
+			// aapt resource value: 0x7f0a0089
+			public const int prn_etName = 2131361929;
 			
-			// aapt resource value: 0x7f0a003b
-			public const int rateingLinearLayout = 2131361851;
+			// aapt resource value: 0x7f0a0088
+			public const int prn_etOtp = 2131361928;
 			
-			// aapt resource value: 0x7f0a0039
-			public const int ratingButtonRow = 2131361849;
+			// aapt resource value: 0x7f0a0087
+			public const int prn_tvBoardName = 2131361927;
 			
-			// aapt resource value: 0x7f0a0062
-			public const int resendtext = 2131361890;
+			// aapt resource value: 0x7f0a0049
+			public const int progressBar = 2131361865;
 			
-			// aapt resource value: 0x7f0a003a
-			public const int showRatingImageButton = 2131361850;
+			// aapt resource value: 0x7f0a0086
+			public const int pvf_txtDetails = 2131361926;
 			
-			// aapt resource value: 0x7f0a0035
-			public const int statusBarLinearLayout = 2131361845;
+			// aapt resource value: 0x7f0a003f
+			public const int rateingLinearLayout = 2131361855;
 			
-			// aapt resource value: 0x7f0a0038
-			public const int statusProgressBar = 2131361848;
-			
-			// aapt resource value: 0x7f0a0026
-			public const int submit_button = 2131361830;
+			// aapt resource value: 0x7f0a003d
+			public const int ratingButtonRow = 2131361853;
 			
 			// aapt resource value: 0x7f0a0066
-			public const int submitbtn = 2131361894;
+			public const int resendtext = 2131361894;
 			
-			// aapt resource value: 0x7f0a0057
-			public const int textBoardRole = 2131361879;
+			// aapt resource value: 0x7f0a003e
+			public const int showRatingImageButton = 2131361854;
 			
-			// aapt resource value: 0x7f0a007d
-			public const int textBodyTextView = 2131361917;
+			// aapt resource value: 0x7f0a0039
+			public const int statusBarLinearLayout = 2131361849;
 			
-			// aapt resource value: 0x7f0a004d
-			public const int tv_email = 2131361869;
+			// aapt resource value: 0x7f0a003c
+			public const int statusProgressBar = 2131361852;
 			
-			// aapt resource value: 0x7f0a0050
-			public const int tv_forgot = 2131361872;
+			// aapt resource value: 0x7f0a002a
+			public const int submit_button = 2131361834;
 			
-			// aapt resource value: 0x7f0a0059
-			public const int tv_legal_info = 2131361881;
+			// aapt resource value: 0x7f0a006a
+			public const int submitbtn = 2131361898;
 			
-			// aapt resource value: 0x7f0a004e
-			public const int tv_password = 2131361870;
+			// aapt resource value: 0x7f0a005b
+			public const int textBoardRole = 2131361883;
+			
+			// aapt resource value: 0x7f0a008d
+			public const int textBodyTextView = 2131361933;
 			
 			// aapt resource value: 0x7f0a0051
-			public const int tv_register = 2131361873;
+			public const int tv_email = 2131361873;
+			
+			// aapt resource value: 0x7f0a0054
+			public const int tv_forgot = 2131361876;
+			
+			// aapt resource value: 0x7f0a005d
+			public const int tv_legal_info = 2131361885;
+			
+			// aapt resource value: 0x7f0a0052
+			public const int tv_password = 2131361874;
+			
+			// aapt resource value: 0x7f0a0055
+			public const int tv_register = 2131361877;
 			
 			// aapt resource value: 0x7f0a0018
 			public const int tvBoardName = 2131361816;
@@ -555,8 +606,8 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a000b
 			public const int tvDetail = 2131361803;
 			
-			// aapt resource value: 0x7f0a006b
-			public const int tvEmail = 2131361899;
+			// aapt resource value: 0x7f0a006f
+			public const int tvEmail = 2131361903;
 			
 			// aapt resource value: 0x7f0a000f
 			public const int tvEmptyBoards = 2131361807;
@@ -564,17 +615,17 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a0010
 			public const int tvEmptyMessage = 2131361808;
 			
-			// aapt resource value: 0x7f0a0053
-			public const int tvLatestPostLine = 2131361875;
+			// aapt resource value: 0x7f0a0057
+			public const int tvLatestPostLine = 2131361879;
 			
-			// aapt resource value: 0x7f0a005d
-			public const int tvMobileNo = 2131361885;
+			// aapt resource value: 0x7f0a0061
+			public const int tvMobileNo = 2131361889;
 			
-			// aapt resource value: 0x7f0a006a
-			public const int tvName = 2131361898;
+			// aapt resource value: 0x7f0a006e
+			public const int tvName = 2131361902;
 			
-			// aapt resource value: 0x7f0a0054
-			public const int tvNotificationState = 2131361876;
+			// aapt resource value: 0x7f0a0058
+			public const int tvNotificationState = 2131361880;
 			
 			// aapt resource value: 0x7f0a0008
 			public const int tvSectionTitle = 2131361800;
@@ -582,17 +633,17 @@ namespace net.syronix.globalboard
 			// aapt resource value: 0x7f0a000a
 			public const int tvTitle = 2131361802;
 			
-			// aapt resource value: 0x7f0a0056
-			public const int tvUnreadCount = 2131361878;
+			// aapt resource value: 0x7f0a005a
+			public const int tvUnreadCount = 2131361882;
 			
-			// aapt resource value: 0x7f0a005f
-			public const int txtWarning = 2131361887;
+			// aapt resource value: 0x7f0a0063
+			public const int txtWarning = 2131361891;
 			
-			// aapt resource value: 0x7f0a003d
-			public const int unhappyImageButton = 2131361853;
+			// aapt resource value: 0x7f0a0041
+			public const int unhappyImageButton = 2131361857;
 			
-			// aapt resource value: 0x7f0a0074
-			public const int unlinkMob = 2131361908;
+			// aapt resource value: 0x7f0a0078
+			public const int unlinkMob = 2131361912;
 			
 			static Id()
 			{
@@ -629,61 +680,70 @@ namespace net.syronix.globalboard
 			public const int change_password = 2130968582;
 			
 			// aapt resource value: 0x7f040007
-			public const int create_board = 2130968583;
+			public const int confirmation = 2130968583;
 			
 			// aapt resource value: 0x7f040008
-			public const int edit_profile_field = 2130968584;
+			public const int create_board = 2130968584;
 			
 			// aapt resource value: 0x7f040009
-			public const int FileAudioMesageRow = 2130968585;
+			public const int edit_profile_field = 2130968585;
 			
 			// aapt resource value: 0x7f04000a
-			public const int FileGeneralMesageRow = 2130968586;
+			public const int FileAudioMesageRow = 2130968586;
 			
 			// aapt resource value: 0x7f04000b
-			public const int FileImageMesageRow = 2130968587;
+			public const int FileGeneralMesageRow = 2130968587;
 			
 			// aapt resource value: 0x7f04000c
-			public const int FileListCell = 2130968588;
+			public const int FileImageMesageRow = 2130968588;
 			
 			// aapt resource value: 0x7f04000d
-			public const int form_login = 2130968589;
+			public const int FileListCell = 2130968589;
 			
 			// aapt resource value: 0x7f04000e
-			public const int home_tab = 2130968590;
+			public const int form_login = 2130968590;
 			
 			// aapt resource value: 0x7f04000f
-			public const int HomeListCell = 2130968591;
+			public const int home_tab = 2130968591;
 			
 			// aapt resource value: 0x7f040010
-			public const int introduction = 2130968592;
+			public const int HomeListCell = 2130968592;
 			
 			// aapt resource value: 0x7f040011
-			public const int LinkUnlinkMobile = 2130968593;
+			public const int introduction = 2130968593;
 			
 			// aapt resource value: 0x7f040012
-			public const int login_options = 2130968594;
+			public const int LinkUnlinkMobile = 2130968594;
 			
 			// aapt resource value: 0x7f040013
-			public const int MemberListCell = 2130968595;
+			public const int login_options = 2130968595;
 			
 			// aapt resource value: 0x7f040014
-			public const int MobileLink = 2130968596;
+			public const int MemberListCell = 2130968596;
 			
 			// aapt resource value: 0x7f040015
-			public const int NewBoard = 2130968597;
+			public const int MobileLink = 2130968597;
 			
 			// aapt resource value: 0x7f040016
-			public const int ph_gallery_pg_content_item = 2130968598;
+			public const int NewBoard = 2130968598;
 			
 			// aapt resource value: 0x7f040017
-			public const int ShowMoreRow = 2130968599;
+			public const int owner_preferences = 2130968599;
 			
 			// aapt resource value: 0x7f040018
-			public const int text_prompt = 2130968600;
+			public const int ph_gallery_pg_content_item = 2130968600;
 			
 			// aapt resource value: 0x7f040019
-			public const int TextMessageRow = 2130968601;
+			public const int posting_right_name = 2130968601;
+			
+			// aapt resource value: 0x7f04001a
+			public const int ShowMoreRow = 2130968602;
+			
+			// aapt resource value: 0x7f04001b
+			public const int text_prompt = 2130968603;
+			
+			// aapt resource value: 0x7f04001c
+			public const int TextMessageRow = 2130968604;
 			
 			static Layout()
 			{

@@ -97,6 +97,21 @@ namespace net.syronix.globalboard
 			SetSyncUpdateAlarm(context, 0);
 		}
 
+		public static void LockScreenOrientation(Activity act)
+		{
+			SeldeMex.Global.LockScreenOrientation(act);
+		}
+
+		public static void ReleaseScreenOrientationLock(Activity act)
+		{
+			SeldeMex.Global.ReleaseScreenOrientationLock(act);
+		}
+
+		public static string GetDefaultErrorMessage(int code)
+		{
+			return SeldeMex.Global.GetDefaultErrorMessage(code);
+		}
+
 		public static void TakeUserToAppPageInPlayStore(Activity act)
 		{
 			act.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse("market://details?id=" + act.PackageName)));

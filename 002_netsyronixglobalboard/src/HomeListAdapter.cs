@@ -30,11 +30,12 @@ namespace net.syronix.globalboard
 
         /// <summary>
         /// Loads the boards of a tab (BoardListFragment.SEARCH_*: -1 all, else the board type),
-        /// those whose name contains searchText when one is given.
+        /// those whose name contains searchText when one is given. The type is read from UserRole,
+        /// the copy that acquiring a posting right or ownership updates.
         /// </summary>
         public void UpdateBoardList(int searchTab, string searchText)
         {
-            string query = "select ID, Key, Type, Dn, UnreadCount, LastPostAt, LastPostExcerpt, LastPostQuickDetailId, AccessType from Board where (? = -1 or Type = ?)";
+            string query = "select ID, Key, UserRole as Type, Dn, UnreadCount, LastPostAt, LastPostExcerpt, LastPostQuickDetailId, AccessType from Board where (? = -1 or UserRole = ?)";
             List<object> args = new List<object> { searchTab, searchTab };
             if (!string.IsNullOrEmpty(searchText))
             {

@@ -259,6 +259,9 @@ namespace net.syronix.globalboard
                         dlg.Display(true, null, view);
                         break;
                     }
+                case Resource.Id.mnuMobileLinking:
+                    StartActivity(new Intent(this, typeof(MobileLinking)));
+                    break;
                 case Resource.Id.mnuLogout:
                     Global.Logout(this);
                     break;

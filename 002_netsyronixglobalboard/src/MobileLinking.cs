@@ -112,7 +112,7 @@ namespace net.syronix.globalboard
 
 		void InitRemoveMobileLink()
 		{
-			var alertDlg = new SimpleAlertDialog(this, Resource.Style.MyTheme_Dialog, -1);
+			var alertDlg = new SimpleAlertDialog(this, -1, "Unlink the mobile number " + MainApp.INST.LinkedMobile + "?");
 			alertDlg.SetPromptIcon(Resource.Drawable.icon);
 			alertDlg.SetPositiveButton("Remove", (b, c) =>
 				{

@@ -23,11 +23,6 @@ namespace net.syronix.globalboard
 	{
 	}
 
-	[Activity(Label = "Owner settings")]
-	public class OwnerPreferences : Activity
-	{
-	}
-
 	[Activity(Label = "Add members")]
 	public class AddMemebers : Activity
 	{
@@ -48,11 +43,6 @@ namespace net.syronix.globalboard
 	{
 	}
 
-	[Activity(Label = "Confirmation")]
-	public class Confirmation : Activity
-	{
-	}
-
 	[Activity(Label = "Board posts", ParentActivity = typeof(HomeTab))]
 	public class BoardPosts : Activity
 	{
@@ -60,11 +50,6 @@ namespace net.syronix.globalboard
 
 	[Activity(Label = "Board profile", ParentActivity = typeof(HomeTab))]
 	public class BoardProfile : Activity
-	{
-	}
-
-	[Activity(Label = "Posting right", ParentActivity = typeof(HomeTab))]
-	public class PostingRightName : Activity
 	{
 	}
 

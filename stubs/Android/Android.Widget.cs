@@ -610,9 +610,11 @@ namespace Android.Widget
 			public ItemClickEventArgs(AdapterView parent, View view, int position, long id)
 			{
 				View = view;
+				Position = position;
 			}
 
 			public View View { get; }
+			public int Position { get; }
 		}
 
 		public class AdapterContextMenuInfo : Java.Lang.Object, IContextMenuContextMenuInfo

@@ -1,0 +1,209 @@
+using System;
+using System.IO;
+using SeldeMex;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// Posting rights, ownership transfer, deleting a board after a new login and mobile linking,
+	/// on phones of their own against the fixture's server.
+	/// </summary>
+	[Collection("phone")]
+	public class RightsJobTests
+	{
+		readonly PhoneFixture phone;
+
+		public RightsJobTests(PhoneFixture phone)
+		{
+			this.phone = phone;
+		}
+
+		static string ST(int n) => StringTable.Get(n);
+
+		static string Run(Device device, params string[] commands)
+		{
+			string screen = null;
+			foreach (string command in commands)
+				screen = device.Send(command);
+			return screen;
+		}
+
+		/// <summary>
+		/// The screen after the command that shows the expected text, once the phone's background
+		/// work (a server call) has brought it.
+		/// </summary>
+		static string Expect(Device device, string command, string expected)
+		{
+			string screen = device.Send(command);
+			for (int i = 0; i < 40 && !screen.Contains(expected); i++)
+				screen = device.Send("wait 0.5");
+			Assert.Contains(expected, screen);
+			return screen;
+		}
+
+		/// <summary>A new account, signed in on a new phone.</summary>
+		Device SignedInPhone()
+		{
+			string email = "r" + Guid.NewGuid().ToString("N").Substring(0, 10) + "@mail.com";
+			var inst = new Instance((MainApplication)Android.Runtime.Phone.Application);
+			Assert.Equal(200, new ApiRegister(inst) { loginId = email, password = "pass1234" }.Execute(null));
+			ServerApiTests.OpenConfirmLink(phone.Server, email);
+			var device = new Device(Path.Combine(Path.GetTempPath(), "gb-device-" + Guid.NewGuid().ToString("N")), phone.Server);
+			Run(device, "allow", "tap btn_got_it", "tap btn_signin_email", "type tv_email " + email, "type tv_password pass1234");
+			Expect(device, "tap btn_login", "activity HomeTab");
+			return device;
+		}
+
+		static string NewBoard(Device owner)
+		{
+			string id = "rb" + Guid.NewGuid().ToString("N").Substring(0, 10);
+			Run(owner, "menu", "choose mnuNewBoard", "type create_board_tvBoardId " + id, "type create_board_tvDisplayName Rights board");
+			Expect(owner, "tap create_button", "negative \"Later\"");
+			owner.Send("dialog negative");
+			return id;
+		}
+
+		static void Follow(Device reader, string id)
+		{
+			Run(reader, "menu", "choose mnuFollowBoard", "type etPromptText " + id);
+			Expect(reader, "dialog positive", "tvBoardName TextView \"" + id + "\"");
+		}
+
+		/// <summary>
+		/// OwnerPreferences of the first board of a tab, once it shows the expected text.
+		/// </summary>
+		static string Settings(Device device, int tab, string expected = "activity OwnerPreferences")
+		{
+			Run(device, "tab " + tab, "longtap lvBoards 0");
+			return Expect(device, "choose mnuEditBoard", expected);
+		}
+
+		string Otp(string line) => phone.Server.LastWordOfLine(line);
+
+		/// <summary>
+		/// The owner's board, followed by a second account that enters a wrong code, then the
+		/// owner's posting-right code.
+		/// </summary>
+		void WriterWithRight(out Device owner, out Device writer, out string id)
+		{
+			owner = SignedInPhone();
+			id = NewBoard(owner);
+			Settings(owner, 1);
+			Expect(owner, "tap op_btnPostRightOtp", "A one-time code has been sent to you.");
+			writer = SignedInPhone();
+			Follow(writer, id);
+			Settings(writer, 3);
+			Run(writer, "tap op_btnPostingRight", "type prn_etName writer1", "type prn_etOtp 000000");
+			Expect(writer, "tap prn_btnAcquire", "toast \"" + ST(15278) + id + ST(14634) + "\"");
+			writer.Send("type prn_etOtp " + Otp("Posting-right OTP for board " + id + ":"));
+			Expect(writer, "tap prn_btnAcquire", "toast \"" + ST(15134) + "\"");
+		}
+
+		[Fact]
+		public void PostingRightIsGotWithTheOwnersOtpAndTheBoardIsListedUnderPost()
+		{
+			WriterWithRight(out Device owner, out Device writer, out string id);
+			using (owner)
+			using (writer)
+			{
+				writer.Send("back");
+				string post = writer.Send("tab 2");
+				Assert.Contains("rows=1", post);
+				Assert.Contains("tvBoardName TextView \"" + id + "\"", post);
+			}
+		}
+
+		[Fact]
+		public void OwnerListsTheHoldersAndRevokesOne()
+		{
+			WriterWithRight(out Device owner, out Device writer, out string id);
+			using (owner)
+			using (writer)
+			{
+				owner.Send("back");
+				Settings(owner, 1, "- TextView \"writer1 (");
+				owner.Send("tap op_lvUsers 0");
+				Expect(owner, "dialog positive", "No one holds a posting right.");
+			}
+		}
+
+		[Fact]
+		public void HolderGivesThePostingRightUp()
+		{
+			WriterWithRight(out Device owner, out Device writer, out string id);
+			using (owner)
+			using (writer)
+			{
+				writer.Send("tap op_btnPostingRight");
+				// The server takes the right back; the hidden SQL that drops it locally fails (498).
+				Expect(writer, "tap prn_btnGiveUp", "toast \"" + ST(15506) + "Something went wrong with the received data from the server\"");
+				owner.Send("back");
+				Settings(owner, 1, "No one holds a posting right.");
+			}
+		}
+
+		[Fact]
+		public void FollowerTakesTheBoardOverWithTheOwnersOtpAfterANewLogin()
+		{
+			using (Device owner = SignedInPhone())
+			using (Device heir = SignedInPhone())
+			{
+				string id = NewBoard(owner);
+				Settings(owner, 1);
+				owner.Send("tap op_btnOwnershipOtp");
+				Follow(heir, id);
+				Settings(heir, 3);
+				heir.Send("tap op_btnTakeOwnership");
+				Expect(heir, "dialog positive", "activity LoginOptions");
+				Run(heir, "tap btn_signin_email", "type tv_password pass1234");
+				Expect(heir, "tap btn_login", "activity Confirmation");
+				heir.Send("type cf_etOtp 000000");
+				Expect(heir, "tap cf_btnConfirm", "toast \"" + ST(15278) + id + ST(14634) + "\"");
+				heir.Send("type cf_etOtp " + Otp("Ownership OTP for board " + id + ":"));
+				Expect(heir, "tap cf_btnConfirm", "toast \"" + ST(15652) + "\"");
+				Expect(heir, "tab 1", "tvBoardName TextView \"" + id + "\"");
+				owner.Send("back");
+				Settings(owner, 1, "You are not permitted to do this operation");
+			}
+		}
+
+		[Fact]
+		public void OwnerDeletesTheBoardAfterANewLogin()
+		{
+			using (Device owner = SignedInPhone())
+			{
+				NewBoard(owner);
+				Run(owner, "tab 1", "longtap lvBoards 0", "choose mnuDeleteFollowing");
+				Expect(owner, "dialog positive", "activity LoginOptions");
+				Run(owner, "tap btn_signin_email", "type tv_password pass1234");
+				Expect(owner, "tap btn_login", "Delete the board Rights board");
+				Expect(owner, "tap cf_btnConfirm", "toast \"" + ST(13940) + "Rights board" + ST(15954) + "\"");
+			}
+		}
+
+		[Fact]
+		public void MobileIsLinkedChangedAndUnlinked()
+		{
+			string first = "9" + new Random().Next(100000000, 999999999), second = "8" + first.Substring(1);
+			using (Device device = SignedInPhone())
+			{
+				Run(device, "menu", "choose mnuMobileLinking", "tap linkMobBtn");
+				Expect(device, "type editTextMobilenum 12345", "errtext TextView \"Wrong number\"");
+				device.Send("type editTextMobilenum " + first);
+				Expect(device, "tap nextbtn", "submitbtn Button");
+				device.Send("type editTextOtp 000000");
+				Expect(device, "tap submitbtn", "errtext TextView \"Invalid OTP\"");
+				Assert.DoesNotContain("errtext TextView \"", Expect(device, "tap resendtext", "submitbtn Button"));
+				device.Send("type editTextOtp " + Otp("OTP for " + first + ":"));
+				Expect(device, "tap submitbtn", "linkedMob TextView \"" + first + "\"");
+				Run(device, "tap changeMob", "type editTextMobilenum " + second);
+				Expect(device, "tap nextbtn", "submitbtn Button");
+				device.Send("type editTextOtp " + Otp("OTP for " + second + ":"));
+				Expect(device, "tap submitbtn", "linkedMob TextView \"" + second + "\"");
+				Expect(device, "tap unlinkMob", "Unlink the mobile number " + second + "?");
+				Expect(device, "dialog positive", "No mobile number is linked to your account.");
+			}
+		}
+	}
+}

@@ -14,6 +14,6 @@ trap 'kill $server $tailer 2>/dev/null; rm -f "$log"' EXIT
 until [ -s "$log" ]; do sleep 0.2; done
 export $(head -n 1 "$log" | grep -o "GB_[A-Z_]*=[^ ]*")
 # What the server "mails" or "texts" (codes, passwords) is shown on the side.
-tail -n +2 -f "$log" | sed -u 's/^/[server] /' >&2 &
+tail -n +1 -f "$log" | sed -u 's/^/[server] /' >&2 &
 tailer=$!
 dotnet stubs/Device/bin/Debug/net10.0/Device.dll --data "$data"

@@ -64,15 +64,10 @@ namespace Tests
 			this.phone = phone;
 		}
 
-		static string NewDataDir()
-		{
-			return Path.Combine(Path.GetTempPath(), "gb-device-" + Guid.NewGuid().ToString("N"));
-		}
-
 		[Fact]
 		public void StartAsksForStorageOnceAndRoutesByStoredState()
 		{
-			string data = NewDataDir();
+			string data = Jobs.NewDataDir();
 			using (var device = new Device(data, phone.Server))
 			{
 				Assert.Contains("permission android.permission.WRITE_EXTERNAL_STORAGE", device.Boot);
@@ -98,11 +93,8 @@ namespace Tests
 		[Fact]
 		public void SignedInUserStartsOnTheHomeScreen()
 		{
-			string email = "dev" + Guid.NewGuid().ToString("N").Substring(0, 10) + "@mail.com";
-			var inst = new SeldeMex.Instance((SeldeMex.MainApplication)Android.Runtime.Phone.Application);
-			Assert.Equal(200, new SeldeMex.ApiRegister(inst) { loginId = email, password = "pass1234" }.Execute(null));
-			ServerApiTests.OpenConfirmLink(phone.Server, email);
-			string data = NewDataDir();
+			Jobs.NewUser(phone.Server, out string email, false);
+			string data = Jobs.NewDataDir();
 			using (var device = new Device(data, phone.Server))
 			{
 				device.Send("allow");
@@ -123,7 +115,7 @@ namespace Tests
 		[Fact]
 		public void IntroductionIsDismissedForGoodAndLinksToTheLegalPage()
 		{
-			using (var device = new Device(NewDataDir(), phone.Server))
+			using (var device = new Device(Jobs.NewDataDir(), phone.Server))
 			{
 				device.Send("allow");
 				Assert.Contains("browser http://vendor.example/products/global-board/legal-information/", device.Send("tap tv_legal_info"));
@@ -135,7 +127,7 @@ namespace Tests
 		[Fact]
 		public void LoginOptionsLeadToLoginAndRegister()
 		{
-			using (var device = new Device(NewDataDir(), phone.Server))
+			using (var device = new Device(Jobs.NewDataDir(), phone.Server))
 			{
 				device.Send("allow");
 				device.Send("tap btn_got_it");

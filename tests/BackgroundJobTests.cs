@@ -41,7 +41,7 @@ namespace Tests
 		[Fact]
 		public void OfflineSyncWaitsForTheNetwork()
 		{
-			using (Device device = Jobs.SignedIn(phone.Server, out _, out _))
+			using (Device device = Jobs.SignedIn(phone.Server))
 			{
 				device.Send("network off");
 				device.Send("back");
@@ -56,7 +56,7 @@ namespace Tests
 		[Fact]
 		public void BoardEventsGetTheirOwnNotificationsThatOpenTheirScreens()
 		{
-			using (Device device = Jobs.SignedIn(phone.Server, out _, out _))
+			using (Device device = Jobs.SignedIn(phone.Server))
 			{
 				string id = Jobs.NewId("b");
 				Jobs.CreateBoard(device, id);
@@ -75,7 +75,7 @@ namespace Tests
 		[Fact]
 		public void FeedbackIsOfferedAfterEnoughPostsUntilTheRatingStarts()
 		{
-			using (Device device = Jobs.SignedIn(phone.Server, out _, out _))
+			using (Device device = Jobs.SignedIn(phone.Server))
 			{
 				string id = Jobs.NewId("b");
 				Jobs.CreateBoard(device, id);

@@ -2,9 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Threading;
-using Android.Graphics;
-using Android.Runtime;
 using Microsoft.WindowsAzure.MobileServices;
 using SeldeMex;
 using Windows.Data.Json;
@@ -18,7 +15,6 @@ namespace Tests
 	[Collection("phone")]
 	public class BoardProfileJobTests
 	{
-		const string Password = "pass1234";
 		readonly PhoneFixture phone;
 
 		public BoardProfileJobTests(PhoneFixture phone)
@@ -26,61 +22,13 @@ namespace Tests
 			this.phone = phone;
 		}
 
-		static string NewId(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 12);
-
-		static string NewDataDir() => System.IO.Path.Combine(System.IO.Path.GetTempPath(), NewId("gb-device-"));
-
-		/// <summary>A confirmed user, also signed in on an Instance of the test for checks on the server.</summary>
-		Instance NewUser(out string email)
-		{
-			var inst = new Instance((MainApplication)Phone.Application);
-			email = NewId("m") + "@mail.com";
-			Assert.Equal(200, new ApiRegister(inst) { loginId = email, password = Password }.Execute(null));
-			ServerApiTests.OpenConfirmLink(phone.Server, email);
-			Assert.Equal(200, new ApiCustomLogin(inst) { loginId = email, password = Password, av = 22 }.Execute(inst.WebRequestUI));
-			return inst;
-		}
-
-		Device SignIn(string email, string data)
-		{
-			var device = new Device(data, phone.Server);
-			device.Send("allow");
-			device.Send("tap btn_got_it");
-			device.Send("tap btn_signin_email");
-			device.Send("type tv_email " + email);
-			device.Send("type tv_password " + Password);
-			Assert.Contains("activity HomeTab", Awaited(device, "tap btn_login", "activity HomeTab"));
-			return device;
-		}
-
-		/// <summary>The answer to the command once it shows the text; the phone is given a few seconds.</summary>
-		static string Awaited(Device device, string command, string text)
-		{
-			string screen = device.Send(command);
-			for (int i = 0; i < 20 && !screen.Contains(text); i++)
-				screen = device.Send("wait 0.5");
-			return screen;
-		}
-
 		/// <summary>A new user's phone on the home screen with a board made there, in row 0.</summary>
 		Device OwnerWithBoard(string boardId, bool isPrivate, out Instance owner, string data = null)
 		{
-			owner = NewUser(out string email);
-			Device device = SignIn(email, data ?? NewDataDir());
-			device.Send("choose mnuNewBoard");
-			device.Send("type create_board_tvBoardId " + boardId);
-			if (isPrivate)
-				device.Send("tap create_board_rbPrivate");
-			Assert.Contains("Board created successfully.", Awaited(device, "tap create_button", "Board created successfully."));
-			device.Send("dialog negative");
+			owner = Jobs.NewUser(phone.Server, out string email);
+			Device device = Jobs.SignIn(phone.Server, email, data ?? Jobs.NewDataDir());
+			Jobs.CreateBoard(device, boardId, isPrivate);
 			return device;
-		}
-
-		static void Eventually(Func<bool> condition)
-		{
-			for (int i = 0; i < 100 && !condition(); i++)
-				Thread.Sleep(100);
-			Assert.True(condition());
 		}
 
 		static BoardProfileDoc ServerProfile(Instance inst, string boardId, out string pictureToken)
@@ -94,7 +42,7 @@ namespace Tests
 		[Fact]
 		public void OwnerEditsTheProfileAndTheServerHasIt()
 		{
-			string boardId = NewId("b");
+			string boardId = Jobs.NewId("b");
 			using (var device = OwnerWithBoard(boardId, false, out Instance owner))
 			{
 				device.Send("longtap lvBoards 0");
@@ -109,7 +57,7 @@ namespace Tests
 				device.Send("key edit_profile_field_value");
 				Assert.Contains("tvBoardName TextView \"Chess Club\"", device.Send("back"));
 
-				Eventually(() => ServerProfile(owner, boardId, out _).d == "Weekly games");
+				Assert.True(Jobs.Eventually(() => ServerProfile(owner, boardId, out _).d == "Weekly games"));
 				Assert.Equal("Chess Club", ServerProfile(owner, boardId, out _).dn);
 				device.Send("longtap lvBoards 0");
 				string profile = device.Send("choose mnuViewMembers");
@@ -118,50 +66,43 @@ namespace Tests
 			}
 		}
 
-		/// <summary>The row of the file list on screen that shows the name.</summary>
-		static string FileRow(string screen, string name) =>
-			Regex.Match(screen, @"row (\d+)\n(?:(?!\s+row \d).*\n)*?\s+fileName TextView """ + Regex.Escape(name) + @"""").Groups[1].Value;
-
 		[Fact]
 		public void OwnerSetsAndRemovesThePictureAndTheThumbnailFollows()
 		{
-			string boardId = NewId("b"), data = NewDataDir();
+			string boardId = Jobs.NewId("b"), data = Jobs.NewDataDir();
 			string picture = System.IO.Path.Combine(data, "sdcard", "pic.png");
 			Directory.CreateDirectory(System.IO.Path.GetDirectoryName(picture));
-			using (var file = File.Create(picture))
-				Bitmap.CreateBitmap(64, 48, Bitmap.Config.Argb8888).Compress(Bitmap.CompressFormat.Png, 100, file);
+			Jobs.WritePng(picture, 64, 48);
 			using (var device = OwnerWithBoard(boardId, false, out Instance owner, data))
 			{
 				ServerProfile(owner, boardId, out string noPicture);
 				device.Send("longtap lvBoards 0");
 				device.Send("choose mnuViewMembers");
-				string screen = device.Send("choose mnuSetPicture");
-				foreach (string name in picture.Split('/', StringSplitOptions.RemoveEmptyEntries))
-					screen = device.Send("tap list " + FileRow(screen, name));
+				string screen = Jobs.Browse(device, "choose mnuSetPicture", picture);
 				Assert.Contains("imgProfile ImageView bitmap=", screen);
 				Assert.Contains("imgBoard ImageView bitmap=", device.Send("back"));
 				string token = noPicture;
-				Eventually(() => { ServerProfile(owner, boardId, out token); return token != noPicture; });
-				NewUser(out string follower);
-				using (var other = SignIn(follower, NewDataDir()))
+				Assert.True(Jobs.Eventually(() => { ServerProfile(owner, boardId, out token); return token != noPicture; }));
+				Jobs.NewUser(phone.Server, out string follower);
+				using (var other = Jobs.SignIn(phone.Server, follower, Jobs.NewDataDir()))
 				{
 					other.Send("choose mnuFollowBoard");
 					other.Send("type etPromptText " + boardId);
-					Assert.Contains("imgBoard ImageView bitmap=", Awaited(other, "dialog positive", "imgBoard ImageView bitmap="));
+					Jobs.Expect(other, "dialog positive", "imgBoard ImageView bitmap=");
 				}
 
 				device.Send("longtap lvBoards 0");
 				device.Send("choose mnuViewMembers");
 				Assert.Contains("imgProfile ImageView src=@drawable/board__btn_logo", device.Send("choose mnuRemovePicture"));
 				Assert.Contains("imgBoard ImageView src=@drawable/board__btn_logo", device.Send("back"));
-				Eventually(() => { ServerProfile(owner, boardId, out token); return token == noPicture; });
+				Assert.True(Jobs.Eventually(() => { ServerProfile(owner, boardId, out token); return token == noPicture; }));
 			}
 		}
 
 		[Fact]
 		public void OwnerAddsOneMemberByEmail()
 		{
-			using (var device = OwnerWithBoard(NewId("b"), true, out _))
+			using (var device = OwnerWithBoard(Jobs.NewId("b"), true, out _))
 			{
 				device.Send("longtap lvBoards 0");
 				device.Send("choose mnuAddMembers");
@@ -181,7 +122,7 @@ namespace Tests
 		[Fact]
 		public void OwnerAddsMembersInBulkAndSeesTheCountAndTheRejected()
 		{
-			using (var device = OwnerWithBoard(NewId("b"), true, out _))
+			using (var device = OwnerWithBoard(Jobs.NewId("b"), true, out _))
 			{
 				device.Send("longtap lvBoards 0");
 				device.Send("choose mnuAddMembers");
@@ -203,7 +144,7 @@ namespace Tests
 		[Fact]
 		public void OwnerManagesMembers()
 		{
-			string boardId = NewId("b");
+			string boardId = Jobs.NewId("b");
 			using (var device = OwnerWithBoard(boardId, true, out Instance owner))
 			{
 				var emails = new JsonArray();
@@ -239,16 +180,16 @@ namespace Tests
 		[Fact]
 		public void FollowerSeesTheFollowerCountAndRenamesOnlyTheBoardsName()
 		{
-			Instance owner = NewUser(out _);
-			string boardId = NewId("b");
+			Instance owner = Jobs.NewUser(phone.Server, out _);
+			string boardId = Jobs.NewId("b");
 			Assert.Equal(200, new ApiCreateBoard(owner) { boardId = boardId, dn = "Town Hall", type = "pu", profile = new BoardProfileDoc { dn = "Town Hall", d = "Town news" }.GetJsonString() }.Execute(null));
-			NewUser(out string email);
-			using (var device = SignIn(email, NewDataDir()))
+			Jobs.NewUser(phone.Server, out string email);
+			using (var device = Jobs.SignIn(phone.Server, email, Jobs.NewDataDir()))
 			{
 				device.Send("choose mnuFollowBoard");
 				device.Send("type etPromptText " + boardId);
 				device.Send("dialog positive");
-				Assert.Equal(200, new ApiFollowBoard(NewUser(out _)) { boardId = boardId, dn = "Other" }.Execute(null));
+				Assert.Equal(200, new ApiFollowBoard(Jobs.NewUser(phone.Server, out _)) { boardId = boardId, dn = "Other" }.Execute(null));
 				device.Send("longtap lvBoards 0");
 				string profile = device.Send("choose mnuViewMembers");
 				Assert.Contains("tvFollowCount TextView \"Followers: 2\"", profile);

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Android.Runtime;
 using net.syronix.globalboard;
@@ -110,7 +113,7 @@ namespace Tests
 namespace Tests
 {
 	/// <summary>
-	/// Accounts, phones and boards for the job tests.
+	/// Accounts, phones, boards and files for the job tests.
 	/// </summary>
 	static class Jobs
 	{
@@ -118,17 +121,27 @@ namespace Tests
 
 		public static string NewId(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 10);
 
+		public static string NewEmail(string prefix = "u") => NewId(prefix) + "@mail.com";
+
 		public static string NewDataDir() => Path.Combine(Path.GetTempPath(), NewId("gb-device-"));
+
+		/// <summary>Opens the link of the verification mail the server wrote for the email.</summary>
+		public static void OpenConfirmLink(ServerProcess server, string email)
+		{
+			string link = server.LastWordOfLine("Verification code for " + email + ":").TrimEnd(')');
+			using (var http = new HttpClient())
+				Assert.Equal(HttpStatusCode.OK, http.GetAsync(link).Result.StatusCode);
+		}
 
 		/// <summary>A registered and confirmed user, signed in on an Instance of this process unless told not to.</summary>
 		public static SeldeMex.Instance NewUser(ServerProcess server, out string email, bool signIn = true)
 		{
 			var inst = new SeldeMex.Instance((SeldeMex.MainApplication)Phone.Application);
-			email = NewId("u") + "@mail.com";
-			Xunit.Assert.Equal(200, new SeldeMex.ApiRegister(inst) { loginId = email, password = Password }.Execute(null));
-			ServerApiTests.OpenConfirmLink(server, email);
+			email = NewEmail();
+			Assert.Equal(200, new SeldeMex.ApiRegister(inst) { loginId = email, password = Password }.Execute(null));
+			OpenConfirmLink(server, email);
 			if (signIn)
-				Xunit.Assert.Equal(200, new SeldeMex.ApiCustomLogin(inst) { loginId = email, password = Password, av = 22 }.Execute(inst.WebRequestUI));
+				Assert.Equal(200, new SeldeMex.ApiCustomLogin(inst) { loginId = email, password = Password, av = 22 }.Execute(inst.WebRequestUI));
 			return inst;
 		}
 
@@ -141,7 +154,7 @@ namespace Tests
 			device.Send("tap btn_signin_email");
 			device.Send("type tv_email " + email);
 			device.Send("type tv_password " + Password);
-			Xunit.Assert.Contains("activity HomeTab", Awaited(device, "tap btn_login", "activity HomeTab"));
+			Expect(device, "tap btn_login", "activity HomeTab");
 			return device;
 		}
 
@@ -153,13 +166,32 @@ namespace Tests
 			return SignIn(server, email, data);
 		}
 
-		/// <summary>The answer to the command once it shows the text; the phone is given a few seconds more.</summary>
-		public static string Awaited(Device device, string command, string text)
+		/// <summary>A new user's new phone on the home screen.</summary>
+		public static Device SignedIn(ServerProcess server) => SignedIn(server, out _, out _);
+
+		/// <summary>The answer to the command once shown accepts it; the phone is given some seconds more, half a second at a time.</summary>
+		public static string Awaited(Device device, string command, Func<string, bool> shown, int seconds = 20)
 		{
 			string screen = device.Send(command);
-			for (int i = 0; i < 20 && !screen.Contains(text); i++)
+			for (int i = 0; i < 2 * seconds && !shown(screen); i++)
 				screen = device.Send("wait 0.5");
 			return screen;
+		}
+
+		/// <summary>The answer to the command once it shows the text, checked to show it.</summary>
+		public static string Expect(Device device, string command, string text)
+		{
+			string screen = Awaited(device, command, s => s.Contains(text));
+			Assert.Contains(text, screen);
+			return screen;
+		}
+
+		/// <summary>Whether the condition holds, asked again for some seconds until it does.</summary>
+		public static bool Eventually(Func<bool> condition)
+		{
+			for (int i = 0; i < 100 && !condition(); i++)
+				Thread.Sleep(100);
+			return condition();
 		}
 
 		/// <summary>Creates a board on the phone and answers "Later"; returns the success dialog.</summary>
@@ -169,10 +201,41 @@ namespace Tests
 			device.Send("type create_board_tvBoardId " + id);
 			if (isPrivate)
 				device.Send("tap create_board_rbPrivate");
-			string created = Awaited(device, "tap create_button", "Board created successfully.");
-			Xunit.Assert.Contains("dialog \"Board created successfully.\"", created);
-			Xunit.Assert.Contains("activity HomeTab", device.Send("dialog negative"));
+			string created = Expect(device, "tap create_button", "dialog \"Board created successfully.\"");
+			Assert.Contains("activity HomeTab", device.Send("dialog negative"));
 			return created;
+		}
+
+		/// <summary>The row of the list line that holds text, -1 if none.</summary>
+		public static int RowOf(string screen, string text)
+		{
+			int row = -1;
+			foreach (string line in screen.Split('\n'))
+			{
+				Match m = Regex.Match(line, @"^\s+row (\d+)$");
+				if (m.Success)
+					row = int.Parse(m.Groups[1].Value);
+				else if (line.Contains(text))
+					return row;
+			}
+			return -1;
+		}
+
+		/// <summary>Sends the command, then goes in the file picker from its root folder by folder down to the given one.</summary>
+		public static string Browse(Device device, string command, string folder)
+		{
+			string screen = device.Send(command);
+			foreach (string name in folder.Split('/', StringSplitOptions.RemoveEmptyEntries))
+				screen = device.Send("tap list " + RowOf(screen, "fileName TextView \"" + name + "\""));
+			return screen;
+		}
+
+		/// <summary>A blank PNG of the size at the path.</summary>
+		public static void WritePng(string path, int width, int height)
+		{
+			using (var bmp = Android.Graphics.Bitmap.CreateBitmap(width, height, Android.Graphics.Bitmap.Config.Argb8888))
+			using (var file = File.Create(path))
+				bmp.Compress(Android.Graphics.Bitmap.CompressFormat.Png, 100, file);
 		}
 	}
 }

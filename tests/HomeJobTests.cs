@@ -22,16 +22,6 @@ namespace Tests
 			this.phone = phone;
 		}
 
-		static string NewId(string prefix) => Jobs.NewId(prefix);
-
-		Instance Account(out string email) => Jobs.NewUser(phone.Server, out email);
-
-		Device SignedIn(out string email, out string data) => Jobs.SignedIn(phone.Server, out email, out data);
-
-		Device SignedIn() => SignedIn(out _, out _);
-
-		static string CreateBoard(Device device, string id, bool isPrivate = false) => Jobs.CreateBoard(device, id, isPrivate);
-
 		static string Menu(Device device, int row)
 		{
 			string screen = device.Send("longtap lvBoards " + row);
@@ -41,7 +31,7 @@ namespace Tests
 		[Fact]
 		public void TabsShowTheirEmptyMessagesAndSearchFiltersByName()
 		{
-			using (Device device = SignedIn())
+			using (Device device = Jobs.SignedIn(phone.Server))
 			{
 				Assert.Contains("You have no boards yet.", device.Send("screen"));
 				Assert.Contains("You do not own any board yet.", device.Send("tab 1"));
@@ -49,9 +39,9 @@ namespace Tests
 				Assert.Contains("You do not follow any board yet.", device.Send("tab 3"));
 				device.Send("tab 0");
 				Assert.Contains("mnuSearch \"Search\" disabled", device.Send("menu"));
-				string alpha = NewId("alpha"), beta = NewId("beta");
-				CreateBoard(device, alpha);
-				CreateBoard(device, beta);
+				string alpha = Jobs.NewId("alpha"), beta = Jobs.NewId("beta");
+				Jobs.CreateBoard(device, alpha);
+				Jobs.CreateBoard(device, beta);
 				Assert.Contains("rows=2", device.Send("tab 1"));
 
 				device.Send("choose mnuSearch");
@@ -67,9 +57,9 @@ namespace Tests
 		[Fact]
 		public void PullToRefreshRunsTheSyncPass()
 		{
-			using (Device device = SignedIn())
+			using (Device device = Jobs.SignedIn(phone.Server))
 			{
-				CreateBoard(device, NewId("b"));
+				Jobs.CreateBoard(device, Jobs.NewId("b"));
 				string getMyBoards = D0B.D0A[0x277D];
 				int before = phone.Server.Requests(getMyBoards);
 				device.Send("pull lvBoards");
@@ -83,7 +73,7 @@ namespace Tests
 		public void BoardsAreCreatedAfterTheirChecksAndGetAWelcomePost()
 		{
 			string email, data;
-			using (Device device = SignedIn(out email, out data))
+			using (Device device = Jobs.SignedIn(phone.Server, out email, out data))
 			{
 				device.Send("choose mnuNewBoard");
 				device.Send("type create_board_tvBoardId 1x");
@@ -91,9 +81,9 @@ namespace Tests
 				device.Send("dialog positive");
 				device.Send("back");
 
-				string pub = NewId("pub"), priv = NewId("priv");
-				Assert.Contains("Anyone can follow it.", CreateBoard(device, pub));
-				Assert.Contains("Only the members you add can see it.", CreateBoard(device, priv, true));
+				string pub = Jobs.NewId("pub"), priv = Jobs.NewId("priv");
+				Assert.Contains("Anyone can follow it.", Jobs.CreateBoard(device, pub));
+				Assert.Contains("Only the members you add can see it.", Jobs.CreateBoard(device, priv, true));
 				string own = device.Send("tab 1");
 				Assert.Contains(pub, own);
 				Assert.Contains(priv, own);
@@ -122,12 +112,12 @@ namespace Tests
 		[Fact]
 		public void BoardIsFollowedByIdAndTheMenuFollowsRoleAndAccess()
 		{
-			Instance owner = Account(out _);
-			string other = NewId("b");
+			Instance owner = Jobs.NewUser(phone.Server, out _);
+			string other = Jobs.NewId("b");
 			Assert.Equal(200, new ApiCreateBoard(owner) { boardId = other, dn = other, type = "pu", profile = new BoardProfileDoc { dn = other }.GetJsonString() }.Execute(null));
-			using (Device device = SignedIn())
+			using (Device device = Jobs.SignedIn(phone.Server))
 			{
-				string unknown = NewId("none");
+				string unknown = Jobs.NewId("none");
 				device.Send("choose mnuFollowBoard");
 				device.Send("type etPromptText " + unknown);
 				Assert.Contains("toast \"" + StringTable.Get(14642) + unknown + StringTable.Get(14662) + "\"", device.Send("dialog positive"));
@@ -143,10 +133,10 @@ namespace Tests
 				device.Send("back");
 
 				device.Send("tab 1");
-				CreateBoard(device, NewId("pub"));
+				Jobs.CreateBoard(device, Jobs.NewId("pub"));
 				string ownPublic = Menu(device, 0);
 				device.Send("back");
-				CreateBoard(device, NewId("priv"), true);
+				Jobs.CreateBoard(device, Jobs.NewId("priv"), true);
 				string ownPrivate = Menu(device, 0);
 				foreach (string menu in new[] { ownPublic, ownPrivate })
 				{
@@ -162,10 +152,10 @@ namespace Tests
 		[Fact]
 		public void QrCodeImageCarriesTheBoard()
 		{
-			using (Device device = SignedIn(out _, out string data))
+			using (Device device = Jobs.SignedIn(phone.Server, out _, out string data))
 			{
-				string id = NewId("qr");
-				CreateBoard(device, id);
+				string id = Jobs.NewId("qr");
+				Jobs.CreateBoard(device, id);
 				Menu(device, 0);
 				string shown = device.Send("choose mnuShowQRCode");
 				Assert.StartsWith("activity ImageViewer \"" + id + "\"", shown.Split('\n')[1]);
@@ -186,7 +176,7 @@ namespace Tests
 		public void PasswordChangeNeedsTheOldOneAndLogoutEndsTheSession()
 		{
 			string email, data;
-			using (Device device = SignedIn(out email, out data))
+			using (Device device = Jobs.SignedIn(phone.Server, out email, out data))
 			{
 				device.Send("choose mnuChangePassword");
 				device.Send("type etOldPassword wrong999");

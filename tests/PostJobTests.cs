@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Text.RegularExpressions;
-using Android.Runtime;
 using Microsoft.WindowsAzure.MobileServices;
 using SeldeMex;
 using Windows.Data.Json;
@@ -26,63 +25,13 @@ namespace Tests
 			this.phone = phone;
 		}
 
-		static string NewId(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 10);
-
-		/// <summary>A registered, confirmed user, signed in on an Instance of this process.</summary>
-		Instance NewUser(out string email, bool signIn = true)
-		{
-			var inst = new Instance((MainApplication)Phone.Application);
-			email = NewId("u") + "@mail.com";
-			Assert.Equal(200, new ApiRegister(inst) { loginId = email, password = "pass1234" }.Execute(null));
-			ServerApiTests.OpenConfirmLink(phone.Server, email);
-			if (signIn)
-				Assert.Equal(200, new ApiCustomLogin(inst) { loginId = email, password = "pass1234", av = 22 }.Execute(inst.WebRequestUI));
-			return inst;
-		}
-
-		Device SignedInPhone() => SignedInPhone(out _);
-
-		/// <summary>A phone on the home screen, signed in as a new user.</summary>
-		Device SignedInPhone(out string dataDir)
-		{
-			NewUser(out string email, false);
-			dataDir = Path.Combine(Path.GetTempPath(), "gb-device-" + Guid.NewGuid().ToString("N"));
-			var device = new Device(dataDir, phone.Server);
-			device.Send("allow");
-			device.Send("tap btn_got_it");
-			device.Send("tap btn_signin_email");
-			device.Send("type tv_email " + email);
-			device.Send("type tv_password pass1234");
-			device.Send("tap btn_login");
-			Assert.Contains("activity HomeTab", WaitFor(device, s => s.Contains("activity HomeTab")));
-			return device;
-		}
-
 		/// <summary>Creates a board on the phone and opens its posts.</summary>
 		static string OpenNewBoard(Device device)
 		{
-			string boardId = NewId("b");
-			device.Send("choose mnuNewBoard");
-			device.Send("type create_board_tvBoardId " + boardId);
-			device.Send("tap create_button");
-			device.Send("dialog negative");
-			Assert.Contains("activity BoardPosts \"" + boardId + "\"", device.Send("tap lvBoards " + RowOf(device.Send("screen"), "\"" + boardId + "\"")));
+			string boardId = Jobs.NewId("b");
+			Jobs.CreateBoard(device, boardId);
+			Assert.Contains("activity BoardPosts \"" + boardId + "\"", device.Send("tap lvBoards " + Jobs.RowOf(device.Send("screen"), "\"" + boardId + "\"")));
 			return boardId;
-		}
-
-		/// <summary>The row of the list line that holds text, -1 if none.</summary>
-		static int RowOf(string screen, string text)
-		{
-			int row = -1;
-			foreach (string line in screen.Split('\n'))
-			{
-				Match m = Regex.Match(line, @"^\s+row (\d+)$");
-				if (m.Success)
-					row = int.Parse(m.Groups[1].Value);
-				else if (line.Contains(text))
-					return row;
-			}
-			return -1;
 		}
 
 		/// <summary>The lines of one list row.</summary>
@@ -96,33 +45,9 @@ namespace Tests
 			return string.Join("\n", lines.Skip(start + 1).TakeWhile(l => l.Length - l.TrimStart().Length > indent));
 		}
 
-		static string WaitFor(Device device, Func<string, bool> shown, int seconds = 20)
-		{
-			string screen = device.Send("screen");
-			for (int i = 0; i < seconds && !shown(screen); i++)
-				screen = device.Send("wait 1");
-			return screen;
-		}
-
-		/// <summary>Goes from the picker's root folder by folder down to the given one.</summary>
-		static string Browse(Device device, string folder)
-		{
-			string screen = device.Send("screen");
-			foreach (string name in folder.Split('/', StringSplitOptions.RemoveEmptyEntries))
-				screen = device.Send("tap list " + RowOf(screen, "fileName TextView \"" + name + "\""));
-			return screen;
-		}
-
 		static string Pick(Device device, string screen, string name)
 		{
-			return device.Send("tap list " + RowOf(screen, "fileName TextView \"" + name + "\""));
-		}
-
-		static void WritePng(string path, int width, int height)
-		{
-			using (var bmp = Android.Graphics.Bitmap.CreateBitmap(width, height, Android.Graphics.Bitmap.Config.Argb8888))
-			using (var file = File.Create(path))
-				bmp.Compress(Android.Graphics.Bitmap.CompressFormat.Png, 100, file);
+			return device.Send("tap list " + Jobs.RowOf(screen, "fileName TextView \"" + name + "\""));
 		}
 
 		string[] ServerPostIds(Instance reader, string boardId)
@@ -165,7 +90,7 @@ namespace Tests
 		[Fact]
 		public void PostsShowOldestFirstAndShowMoreLoadsTheOlderOnes()
 		{
-			using (Device device = SignedInPhone())
+			using (Device device = Jobs.SignedIn(phone.Server))
 			{
 				OpenNewBoard(device);
 				for (int i = 1; i <= 10; i++)
@@ -178,7 +103,7 @@ namespace Tests
 				Assert.Contains("lvPosts ListView rows=11", posts);
 				Assert.Contains("\"Show more\"", Row(posts, 0));
 				Assert.DoesNotContain("Welcome to the board!", posts);
-				Assert.True(RowOf(posts, "\"post1\"") == 1 && RowOf(posts, "\"post10\"") == 10);
+				Assert.True(Jobs.RowOf(posts, "\"post1\"") == 1 && Jobs.RowOf(posts, "\"post10\"") == 10);
 
 				string all = device.Send("tap lvPosts 0");
 				Assert.DoesNotContain("Show more", all);
@@ -190,8 +115,8 @@ namespace Tests
 		[Fact]
 		public void TextPostIsSentAndHeldByTheServerButAnEmptyOneIsNot()
 		{
-			Instance reader = NewUser(out _);
-			using (Device device = SignedInPhone())
+			Instance reader = Jobs.NewUser(phone.Server, out _);
+			using (Device device = Jobs.SignedIn(phone.Server))
 			{
 				string boardId = OpenNewBoard(device);
 				device.Send("type etPost \"   \"");
@@ -199,7 +124,7 @@ namespace Tests
 
 				device.Send("type etPost \"Hello board\\nsecond line\"");
 				device.Send("tap btnSend");
-				string sent = Row(WaitFor(device, s => Row(s, 1).Contains("messageStatusImageView")), 1);
+				string sent = Row(Jobs.Awaited(device, "screen", s => Row(s, 1).Contains("messageStatusImageView")), 1);
 				Assert.Contains("textBodyTextView TextView \"Hello board\\nsecond line\"", sent);
 				Assert.Contains("messageStatusImageView", sent);
 
@@ -213,35 +138,35 @@ namespace Tests
 		[Fact]
 		public void FilesChosenWithTheSelectorAreUploadedAndACancelledUploadIsRetried()
 		{
-			string folder = Path.Combine(Path.GetTempPath(), NewId("gbfiles"));
+			string folder = Path.Combine(Path.GetTempPath(), Jobs.NewId("gbfiles"));
 			Directory.CreateDirectory(Path.Combine(folder, "pics"));
-			WritePng(Path.Combine(folder, "pics", "photo.png"), 64, 48);
+			Jobs.WritePng(Path.Combine(folder, "pics", "photo.png"), 64, 48);
 			File.WriteAllText(Path.Combine(folder, "notes.txt"), "Bring the plans.");
 			byte[] big = new byte[100 * 1024];
 			new Random().NextBytes(big);
 			File.WriteAllBytes(Path.Combine(folder, "big.pdf"), big);
-			Instance reader = NewUser(out _);
-			using (Device device = SignedInPhone())
+			Instance reader = Jobs.NewUser(phone.Server, out _);
+			using (Device device = Jobs.SignedIn(phone.Server))
 			{
 				string boardId = OpenNewBoard(device);
 				device.Send("tap btnAttach");
-				string screen = Browse(device, Path.Combine(folder, "pics"));
+				string screen = Jobs.Browse(device, "screen", Path.Combine(folder, "pics"));
 				Assert.Contains("path TextView \"" + Path.Combine(folder, "pics") + "\"", screen);
 				Assert.Contains("path TextView \"" + folder + "\"", device.Send("back"));
-				screen = device.Send("tap list " + RowOf(device.Send("screen"), "\"pics\""));
+				screen = device.Send("tap list " + Jobs.RowOf(device.Send("screen"), "\"pics\""));
 				Assert.Contains("activity BoardPosts", Pick(device, screen, "photo.png"));
-				Assert.Contains("msgImageView ImageView bitmap=", Row(WaitFor(device, s => Row(s, 1).Contains("messageStatusImageView")), 1));
+				Assert.Contains("msgImageView ImageView bitmap=", Row(Jobs.Awaited(device, "screen", s => Row(s, 1).Contains("messageStatusImageView")), 1));
 
 				device.Send("tap btnAttach");
-				Pick(device, Browse(device, folder), "notes.txt");
-				Assert.Contains("filenameShortTextView TextView \"notes.txt\"", Row(WaitFor(device, s => Row(s, 2).Contains("messageStatusImageView")), 2));
+				Pick(device, Jobs.Browse(device, "screen", folder), "notes.txt");
+				Assert.Contains("filenameShortTextView TextView \"notes.txt\"", Row(Jobs.Awaited(device, "screen", s => Row(s, 2).Contains("messageStatusImageView")), 2));
 
 				device.Send("tap btnAttach");
-				Assert.Contains("cancelImageButton", Row(Pick(device, Browse(device, folder), "big.pdf"), 3));
+				Assert.Contains("cancelImageButton", Row(Pick(device, Jobs.Browse(device, "screen", folder), "big.pdf"), 3));
 				device.Send("tap cancelImageButton 3");
-				Assert.Contains("statusBarLinearLayout", Row(WaitFor(device, s => Row(s, 3).Contains("statusBarLinearLayout")), 3));
+				Assert.Contains("statusBarLinearLayout", Row(Jobs.Awaited(device, "screen", s => Row(s, 3).Contains("statusBarLinearLayout")), 3));
 				device.Send("tap statusBarLinearLayout 3");
-				Assert.Contains("messageStatusImageView", Row(WaitFor(device, s => Row(s, 3).Contains("messageStatusImageView"), 30), 3));
+				Assert.Contains("messageStatusImageView", Row(Jobs.Awaited(device, "screen", s => Row(s, 3).Contains("messageStatusImageView"), 30), 3));
 
 				string[] ids = ServerPostIds(reader, boardId);
 				Assert.Equal(4, ids.Length);
@@ -255,26 +180,26 @@ namespace Tests
 		[Fact]
 		public void PostsOfAFollowedBoardArriveAndACorruptedImageIsNotShownComplete()
 		{
-			Instance owner = NewUser(out _);
-			string boardId = NewId("b");
+			Instance owner = Jobs.NewUser(phone.Server, out _);
+			string boardId = Jobs.NewId("b");
 			Assert.Equal(200, new ApiCreateBoard(owner) { boardId = boardId, dn = boardId, type = "pu", profile = "{}" }.Execute(owner.WebRequestUI));
 			Assert.Equal(200, new ApiPostMessage(owner) { boardId = boardId, right = "pu", msgText = "News for followers" }.Execute(owner.WebRequestUI));
-			string image = Path.Combine(Path.GetTempPath(), NewId("img") + ".png");
-			WritePng(image, 30, 20);
+			string image = Path.Combine(Path.GetTempPath(), Jobs.NewId("img") + ".png");
+			Jobs.WritePng(image, 30, 20);
 			PostImage(owner, boardId, image);
 			string signed = PostImage(owner, boardId, image);
 			// The second photo's stored bytes change after it was posted.
-			WritePng(image, 31, 20);
+			Jobs.WritePng(image, 31, 20);
 			Assert.True(ApiBase.UploadBlockBlob(owner.SPTempStoragePath, "img/png", signed, image, "p", boardId, null, null));
 
-			using (Device device = SignedInPhone())
+			using (Device device = Jobs.SignedIn(phone.Server))
 			{
 				device.Send("choose mnuFollowBoard");
 				device.Send("type etPromptText " + boardId);
 				device.Send("dialog positive");
-				WaitFor(device, s => s.Contains("tvUnreadCount TextView \"3\""));
+				Jobs.Awaited(device, "screen", s => s.Contains("tvUnreadCount TextView \"3\""));
 				device.Send("tap lvBoards 0");
-				string posts = WaitFor(device, s => Row(s, 1).Contains("bitmap=") && Row(s, 2).Contains("statusBarLinearLayout"));
+				string posts = Jobs.Awaited(device, "screen", s => Row(s, 1).Contains("bitmap=") && Row(s, 2).Contains("statusBarLinearLayout"));
 				Assert.Contains("textBodyTextView TextView \"News for followers\"", Row(posts, 0));
 				Assert.Contains("msgImageView ImageView bitmap=", Row(posts, 1));
 				Assert.DoesNotContain("msgImageView", Row(posts, 2));
@@ -285,18 +210,18 @@ namespace Tests
 		[Fact]
 		public void RatingFromThePadIsCountedByTheServer()
 		{
-			Instance owner = NewUser(out _);
-			string boardId = NewId("b");
+			Instance owner = Jobs.NewUser(phone.Server, out _);
+			string boardId = Jobs.NewId("b");
 			Assert.Equal(200, new ApiCreateBoard(owner) { boardId = boardId, dn = boardId, type = "pu", profile = "{}" }.Execute(owner.WebRequestUI));
 			var post = new ApiPostMessage(owner) { boardId = boardId, right = "pu", msgText = "Rate me" };
 			Assert.Equal(200, post.Execute(owner.WebRequestUI));
 
-			using (Device device = SignedInPhone())
+			using (Device device = Jobs.SignedIn(phone.Server))
 			{
 				device.Send("choose mnuFollowBoard");
 				device.Send("type etPromptText " + boardId);
 				device.Send("dialog positive");
-				WaitFor(device, s => s.Contains("tvUnreadCount TextView \"1\""));
+				Jobs.Awaited(device, "screen", s => s.Contains("tvUnreadCount TextView \"1\""));
 				device.Send("tap lvBoards 0");
 				device.Send("tap showRatingImageButton 0");
 				Assert.Contains("adoreImageButton ImageButton src=@drawable/tooth_up_blue", device.Send("tap adoreImageButton 0"));
@@ -313,19 +238,19 @@ namespace Tests
 		[Fact]
 		public void GallerySwipesBetweenPhotosShowsAMissingOneAsRemovedAndSaves()
 		{
-			string folder = Path.Combine(Path.GetTempPath(), NewId("gbphotos"));
+			string folder = Path.Combine(Path.GetTempPath(), Jobs.NewId("gbphotos"));
 			Directory.CreateDirectory(folder);
-			WritePng(Path.Combine(folder, "first.png"), 40, 30);
-			WritePng(Path.Combine(folder, "second.png"), 50, 30);
-			using (Device device = SignedInPhone(out string data))
+			Jobs.WritePng(Path.Combine(folder, "first.png"), 40, 30);
+			Jobs.WritePng(Path.Combine(folder, "second.png"), 50, 30);
+			using (Device device = Jobs.SignedIn(phone.Server, out _, out string data))
 			{
 				string boardId = OpenNewBoard(device);
 				foreach (string name in new[] { "first.png", "second.png" })
 				{
 					device.Send("tap btnAttach");
-					Pick(device, Browse(device, folder), name);
+					Pick(device, Jobs.Browse(device, "screen", folder), name);
 				}
-				WaitFor(device, s => Row(s, 2).Contains("messageStatusImageView"));
+				Jobs.Awaited(device, "screen", s => Row(s, 2).Contains("messageStatusImageView"));
 				// The photo, not its thumbnail (kept in a folder of a longer name).
 				File.Delete(Directory.GetFiles(data, "first.png", SearchOption.AllDirectories).OrderBy(f => f.Length).First());
 

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using SeldeMex;
 using Xunit;
 
@@ -29,37 +28,11 @@ namespace Tests
 			return screen;
 		}
 
-		/// <summary>
-		/// The screen after the command that shows the expected text, once the phone's background
-		/// work (a server call) has brought it.
-		/// </summary>
-		static string Expect(Device device, string command, string expected)
-		{
-			string screen = device.Send(command);
-			for (int i = 0; i < 40 && !screen.Contains(expected); i++)
-				screen = device.Send("wait 0.5");
-			Assert.Contains(expected, screen);
-			return screen;
-		}
-
-		/// <summary>A new account, signed in on a new phone.</summary>
-		Device SignedInPhone()
-		{
-			string email = "r" + Guid.NewGuid().ToString("N").Substring(0, 10) + "@mail.com";
-			var inst = new Instance((MainApplication)Android.Runtime.Phone.Application);
-			Assert.Equal(200, new ApiRegister(inst) { loginId = email, password = "pass1234" }.Execute(null));
-			ServerApiTests.OpenConfirmLink(phone.Server, email);
-			var device = new Device(Path.Combine(Path.GetTempPath(), "gb-device-" + Guid.NewGuid().ToString("N")), phone.Server);
-			Run(device, "allow", "tap btn_got_it", "tap btn_signin_email", "type tv_email " + email, "type tv_password pass1234");
-			Expect(device, "tap btn_login", "activity HomeTab");
-			return device;
-		}
-
 		static string NewBoard(Device owner)
 		{
-			string id = "rb" + Guid.NewGuid().ToString("N").Substring(0, 10);
+			string id = Jobs.NewId("rb");
 			Run(owner, "menu", "choose mnuNewBoard", "type create_board_tvBoardId " + id, "type create_board_tvDisplayName Rights board");
-			Expect(owner, "tap create_button", "negative \"Later\"");
+			Jobs.Expect(owner, "tap create_button", "negative \"Later\"");
 			owner.Send("dialog negative");
 			return id;
 		}
@@ -67,7 +40,7 @@ namespace Tests
 		static void Follow(Device reader, string id)
 		{
 			Run(reader, "menu", "choose mnuFollowBoard", "type etPromptText " + id);
-			Expect(reader, "dialog positive", "tvBoardName TextView \"" + id + "\"");
+			Jobs.Expect(reader, "dialog positive", "tvBoardName TextView \"" + id + "\"");
 		}
 
 		/// <summary>
@@ -76,7 +49,7 @@ namespace Tests
 		static string Settings(Device device, int tab, string expected = "activity OwnerPreferences")
 		{
 			Run(device, "tab " + tab, "longtap lvBoards 0");
-			return Expect(device, "choose mnuEditBoard", expected);
+			return Jobs.Expect(device, "choose mnuEditBoard", expected);
 		}
 
 		string Otp(string line) => phone.Server.LastWordOfLine(line);
@@ -87,17 +60,17 @@ namespace Tests
 		/// </summary>
 		void WriterWithRight(out Device owner, out Device writer, out string id)
 		{
-			owner = SignedInPhone();
+			owner = Jobs.SignedIn(phone.Server);
 			id = NewBoard(owner);
 			Settings(owner, 1);
-			Expect(owner, "tap op_btnPostRightOtp", "A one-time code has been sent to you.");
-			writer = SignedInPhone();
+			Jobs.Expect(owner, "tap op_btnPostRightOtp", "A one-time code has been sent to you.");
+			writer = Jobs.SignedIn(phone.Server);
 			Follow(writer, id);
 			Settings(writer, 3);
 			Run(writer, "tap op_btnPostingRight", "type prn_etName writer1", "type prn_etOtp 000000");
-			Expect(writer, "tap prn_btnAcquire", "toast \"" + ST(15278) + id + ST(14634) + "\"");
+			Jobs.Expect(writer, "tap prn_btnAcquire", "toast \"" + ST(15278) + id + ST(14634) + "\"");
 			writer.Send("type prn_etOtp " + Otp("Posting-right OTP for board " + id + ":"));
-			Expect(writer, "tap prn_btnAcquire", "toast \"" + ST(15134) + "\"");
+			Jobs.Expect(writer, "tap prn_btnAcquire", "toast \"" + ST(15134) + "\"");
 		}
 
 		[Fact]
@@ -124,7 +97,7 @@ namespace Tests
 				owner.Send("back");
 				Settings(owner, 1, "- TextView \"writer1 (");
 				owner.Send("tap op_lvUsers 0");
-				Expect(owner, "dialog positive", "No one holds a posting right.");
+				Jobs.Expect(owner, "dialog positive", "No one holds a posting right.");
 			}
 		}
 
@@ -137,7 +110,7 @@ namespace Tests
 			{
 				writer.Send("tap op_btnPostingRight");
 				// The server takes the right back; the hidden SQL that drops it locally fails (498).
-				Expect(writer, "tap prn_btnGiveUp", "toast \"" + ST(15506) + "Something went wrong with the received data from the server\"");
+				Jobs.Expect(writer, "tap prn_btnGiveUp", "toast \"" + ST(15506) + "Something went wrong with the received data from the server\"");
 				owner.Send("back");
 				Settings(owner, 1, "No one holds a posting right.");
 			}
@@ -146,8 +119,8 @@ namespace Tests
 		[Fact]
 		public void FollowerTakesTheBoardOverWithTheOwnersOtpAfterANewLogin()
 		{
-			using (Device owner = SignedInPhone())
-			using (Device heir = SignedInPhone())
+			using (Device owner = Jobs.SignedIn(phone.Server))
+			using (Device heir = Jobs.SignedIn(phone.Server))
 			{
 				string id = NewBoard(owner);
 				Settings(owner, 1);
@@ -155,14 +128,14 @@ namespace Tests
 				Follow(heir, id);
 				Settings(heir, 3);
 				heir.Send("tap op_btnTakeOwnership");
-				Expect(heir, "dialog positive", "activity LoginOptions");
+				Jobs.Expect(heir, "dialog positive", "activity LoginOptions");
 				Run(heir, "tap btn_signin_email", "type tv_password pass1234");
-				Expect(heir, "tap btn_login", "activity Confirmation");
+				Jobs.Expect(heir, "tap btn_login", "activity Confirmation");
 				heir.Send("type cf_etOtp 000000");
-				Expect(heir, "tap cf_btnConfirm", "toast \"" + ST(15278) + id + ST(14634) + "\"");
+				Jobs.Expect(heir, "tap cf_btnConfirm", "toast \"" + ST(15278) + id + ST(14634) + "\"");
 				heir.Send("type cf_etOtp " + Otp("Ownership OTP for board " + id + ":"));
-				Expect(heir, "tap cf_btnConfirm", "toast \"" + ST(15652) + "\"");
-				Expect(heir, "tab 1", "tvBoardName TextView \"" + id + "\"");
+				Jobs.Expect(heir, "tap cf_btnConfirm", "toast \"" + ST(15652) + "\"");
+				Jobs.Expect(heir, "tab 1", "tvBoardName TextView \"" + id + "\"");
 				owner.Send("back");
 				Settings(owner, 1, "You are not permitted to do this operation");
 			}
@@ -171,14 +144,14 @@ namespace Tests
 		[Fact]
 		public void OwnerDeletesTheBoardAfterANewLogin()
 		{
-			using (Device owner = SignedInPhone())
+			using (Device owner = Jobs.SignedIn(phone.Server))
 			{
 				NewBoard(owner);
 				Run(owner, "tab 1", "longtap lvBoards 0", "choose mnuDeleteFollowing");
-				Expect(owner, "dialog positive", "activity LoginOptions");
+				Jobs.Expect(owner, "dialog positive", "activity LoginOptions");
 				Run(owner, "tap btn_signin_email", "type tv_password pass1234");
-				Expect(owner, "tap btn_login", "Delete the board Rights board");
-				Expect(owner, "tap cf_btnConfirm", "toast \"" + ST(13940) + "Rights board" + ST(15954) + "\"");
+				Jobs.Expect(owner, "tap btn_login", "Delete the board Rights board");
+				Jobs.Expect(owner, "tap cf_btnConfirm", "toast \"" + ST(13940) + "Rights board" + ST(15954) + "\"");
 			}
 		}
 
@@ -186,23 +159,23 @@ namespace Tests
 		public void MobileIsLinkedChangedAndUnlinked()
 		{
 			string first = "9" + new Random().Next(100000000, 999999999), second = "8" + first.Substring(1);
-			using (Device device = SignedInPhone())
+			using (Device device = Jobs.SignedIn(phone.Server))
 			{
 				Run(device, "menu", "choose mnuMobileLinking", "tap linkMobBtn");
-				Expect(device, "type editTextMobilenum 12345", "errtext TextView \"Wrong number\"");
+				Jobs.Expect(device, "type editTextMobilenum 12345", "errtext TextView \"Wrong number\"");
 				device.Send("type editTextMobilenum " + first);
-				Expect(device, "tap nextbtn", "submitbtn Button");
+				Jobs.Expect(device, "tap nextbtn", "submitbtn Button");
 				device.Send("type editTextOtp 000000");
-				Expect(device, "tap submitbtn", "errtext TextView \"Invalid OTP\"");
-				Assert.DoesNotContain("errtext TextView \"", Expect(device, "tap resendtext", "submitbtn Button"));
+				Jobs.Expect(device, "tap submitbtn", "errtext TextView \"Invalid OTP\"");
+				Assert.DoesNotContain("errtext TextView \"", Jobs.Expect(device, "tap resendtext", "submitbtn Button"));
 				device.Send("type editTextOtp " + Otp("OTP for " + first + ":"));
-				Expect(device, "tap submitbtn", "linkedMob TextView \"" + first + "\"");
+				Jobs.Expect(device, "tap submitbtn", "linkedMob TextView \"" + first + "\"");
 				Run(device, "tap changeMob", "type editTextMobilenum " + second);
-				Expect(device, "tap nextbtn", "submitbtn Button");
+				Jobs.Expect(device, "tap nextbtn", "submitbtn Button");
 				device.Send("type editTextOtp " + Otp("OTP for " + second + ":"));
-				Expect(device, "tap submitbtn", "linkedMob TextView \"" + second + "\"");
-				Expect(device, "tap unlinkMob", "Unlink the mobile number " + second + "?");
-				Expect(device, "dialog positive", "No mobile number is linked to your account.");
+				Jobs.Expect(device, "tap submitbtn", "linkedMob TextView \"" + second + "\"");
+				Jobs.Expect(device, "tap unlinkMob", "Unlink the mobile number " + second + "?");
+				Jobs.Expect(device, "dialog positive", "No mobile number is linked to your account.");
 			}
 		}
 	}

@@ -25,8 +25,6 @@ namespace Tests
 			server = phone.Server;
 		}
 
-		static string NewId(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 12);
-
 		static DAL Db(Instance inst) => new DAL(inst.LoggedInUserId, inst.DbLock);
 
 		static string WrongOtp(string otp) => otp == "111111" ? "222222" : "111111";
@@ -34,32 +32,9 @@ namespace Tests
 		static int Login(Instance inst, string email, string password) =>
 			new ApiCustomLogin(inst) { loginId = email, password = password, av = 22 }.Execute(inst.WebRequestUI);
 
-		void OpenConfirmLink(string email) => OpenConfirmLink(server, email);
-
-		internal static void OpenConfirmLink(ServerProcess server, string email)
-		{
-			string link = server.LastWordOfLine("Verification code for " + email + ":").TrimEnd(')');
-			using (var http = new HttpClient())
-				Assert.Equal(HttpStatusCode.OK, http.GetAsync(link).Result.StatusCode);
-		}
-
-		/// <summary>A fresh user on its own Instance: registered, confirmed by the mailed link and logged in.</summary>
-		Instance SignedIn(out string email, out string password)
-		{
-			var inst = new Instance((MainApplication)Phone.Application);
-			email = NewId("u") + "@mail.com";
-			password = "pass" + new Random().Next(1000, 9999);
-			Assert.Equal(200, new ApiRegister(inst) { loginId = email, password = password }.Execute(null));
-			OpenConfirmLink(email);
-			Assert.Equal(200, Login(inst, email, password));
-			return inst;
-		}
-
-		Instance SignedIn() => SignedIn(out _, out _);
-
 		static string NewBoard(Instance owner, string type = "PUBLIC")
 		{
-			string id = NewId("b");
+			string id = Jobs.NewId("b");
 			var api = new ApiCreateBoard(owner) { boardId = id, dn = "Board " + id, type = type, profile = new BoardProfileDoc { dn = "Board " + id, d = "About" }.GetJsonString() };
 			Assert.Equal(200, api.Execute(owner.WebRequestUI));
 			return id;
@@ -80,10 +55,10 @@ namespace Tests
 		public void AccountRegistersConfirmsLogsInChangesPasswordsAndLogsOut()
 		{
 			var inst = new Instance((MainApplication)Phone.Application);
-			string email = NewId("acc") + "@mail.com";
+			string email = Jobs.NewEmail("acc");
 			Assert.Equal(200, new ApiRegister(inst) { loginId = email, password = "first1" }.Execute(null));
 			Assert.Equal(272, Login(inst, email, "first1"));
-			OpenConfirmLink(email);
+			Jobs.OpenConfirmLink(server, email);
 
 			Assert.Equal(273, Login(inst, email, "wrong1"));
 			Assert.Equal(200, Login(inst, email, "first1"));
@@ -109,7 +84,7 @@ namespace Tests
 		[Fact]
 		public void BoardIsCreatedOnceAndItsProfileUpdates()
 		{
-			var owner = SignedIn();
+			var owner = Jobs.NewUser(server, out _);
 			string id = NewBoard(owner);
 			Board row = Db(owner).GetItem<Board>(id);
 			Assert.NotEqual(0, row.ID);
@@ -120,8 +95,8 @@ namespace Tests
 			Assert.Equal(DateTime.UtcNow, row.CreationTime.ToUniversalTime(), TimeSpan.FromMinutes(1));
 
 			Assert.Equal(274, new ApiCreateBoard(owner) { boardId = id.ToUpperInvariant(), dn = "Other board", profile = "" }.Execute(null));
-			Assert.Equal(273, new ApiGetBoardDetails(owner) { boardId = NewId("nb") }.Execute(null));
-			Assert.Equal(272, new ApiUpdateBoardProfile(SignedIn()) { boardId = id, profile = "", dn = "Stolen" }.Execute(null));
+			Assert.Equal(273, new ApiGetBoardDetails(owner) { boardId = Jobs.NewId("nb") }.Execute(null));
+			Assert.Equal(272, new ApiUpdateBoardProfile(Jobs.NewUser(server, out _)) { boardId = id, profile = "", dn = "Stolen" }.Execute(null));
 
 			var doc = new BoardProfileDoc { dn = "Renamed board", d = "News of the town", t = "+123", e = "a@b.cd" };
 			Assert.Equal(200, new ApiUpdateBoardProfile(owner) { boardId = id, profile = doc.GetJsonString(), dn = "Renamed board" }.Execute(null));
@@ -138,8 +113,8 @@ namespace Tests
 		[Fact]
 		public void FollowingAndUnfollowingMoveTheFollowCount()
 		{
-			var owner = SignedIn();
-			var reader = SignedIn();
+			var owner = Jobs.NewUser(server, out _);
+			var reader = Jobs.NewUser(server, out _);
 			string id = NewBoard(owner);
 
 			Follow(reader, id);
@@ -158,16 +133,16 @@ namespace Tests
 			Assert.Equal("0", count.FollowCount);
 			Assert.Equal("0", Db(owner).GetItem<Board>(id).SubscriberCountText);
 			Assert.Equal(273, new ApiUnfollowBoard(reader) { boardId = id }.Execute(null));
-			Assert.Equal(273, new ApiFollowBoard(reader) { boardId = NewId("nb"), dn = "None" }.Execute(null));
+			Assert.Equal(273, new ApiFollowBoard(reader) { boardId = Jobs.NewId("nb"), dn = "None" }.Execute(null));
 		}
 
 		[Fact]
 		public void PrivateBoardMembersAreAddedListedEditedAndDeleted()
 		{
-			var owner = SignedIn();
-			var member = SignedIn(out string memberEmail, out _);
+			var owner = Jobs.NewUser(server, out _);
+			var member = Jobs.NewUser(server, out string memberEmail);
 			string id = NewBoard(owner, "pr");
-			string ann = NewId("ann") + "@mail.com", bob = NewId("bob") + "@mail.com";
+			string ann = Jobs.NewEmail("ann"), bob = Jobs.NewEmail("bob");
 
 			Assert.Equal(272, new ApiFollowBoard(member) { boardId = id, dn = "Club" }.Execute(null));
 			Assert.Equal(200, new ApiAddBoardMember(owner) { boardId = id, email = memberEmail, name = "joe_1" }.Execute(null));
@@ -197,7 +172,7 @@ namespace Tests
 		[Fact]
 		public void FilePostUploadsPostsAndDownloadsTheSameBytes()
 		{
-			var owner = SignedIn();
+			var owner = Jobs.NewUser(server, out _);
 			string id = NewBoard(owner);
 			var init = new ApiInitImageMessage(owner) { boardId = id, right = "pu", fileId = DateTime.UtcNow.ToString("yyMMddHHmmssffffff") };
 			Assert.Equal(200, init.Execute(owner.WebRequestUI));
@@ -228,9 +203,9 @@ namespace Tests
 		[Fact]
 		public void RatingsAreCountedOncePerReader()
 		{
-			var owner = SignedIn();
-			var first = SignedIn();
-			var second = SignedIn();
+			var owner = Jobs.NewUser(server, out _);
+			var first = Jobs.NewUser(server, out _);
+			var second = Jobs.NewUser(server, out _);
 			string id = NewBoard(owner);
 			Follow(first, id);
 			Follow(second, id);
@@ -254,8 +229,8 @@ namespace Tests
 		[Fact]
 		public void PostingRightIsGivenByOtpListedAndRevoked()
 		{
-			var owner = SignedIn();
-			var writer = SignedIn();
+			var owner = Jobs.NewUser(server, out _);
+			var writer = Jobs.NewUser(server, out _);
 			string id = NewBoard(owner);
 			Follow(writer, id);
 			Assert.Equal(272, PostText(writer, id, "Too early", out _));
@@ -284,8 +259,8 @@ namespace Tests
 		[Fact]
 		public void OwnershipMovesByOtp()
 		{
-			var owner = SignedIn();
-			var heir = SignedIn();
+			var owner = Jobs.NewUser(server, out _);
+			var heir = Jobs.NewUser(server, out _);
 			string id = NewBoard(owner);
 			Follow(heir, id);
 
@@ -304,7 +279,7 @@ namespace Tests
 		[Fact]
 		public void MobileIsLinkedByOtpAndRemoved()
 		{
-			var user = SignedIn();
+			var user = Jobs.NewUser(server, out _);
 			string mobile = "9" + new Random().Next(100000000, 999999999);
 			var generate = new ApiGenerateMobileLinkOtp(user) { mobile = mobile };
 			Assert.Equal(200, generate.Execute(user.WebRequestUI));
@@ -326,8 +301,8 @@ namespace Tests
 		[Fact]
 		public void UpdatesFeedListsANewPostOfAFollowedBoard()
 		{
-			var reader = SignedIn();
-			var owner = SignedIn();
+			var reader = Jobs.NewUser(server, out _);
+			var owner = Jobs.NewUser(server, out _);
 			string id = NewBoard(owner);
 			Follow(reader, id);
 

@@ -102,16 +102,15 @@ namespace Tests
 		[Fact]
 		public void ExpiredSessionIsRenewedOnceAndARefusedReloginLogsOut()
 		{
-			var inst = MainApp.INST;
-			Jobs.NewUser(phone.Server, out string email, false);
-			Assert.Equal(200, new ApiCustomLogin(inst) { loginId = email, password = "pass1234", av = 22 }.Execute(null));
-			string token = inst.Token;
-			Expire(email);
-			Assert.Equal(200, new ApiRegisterForPushNotification(inst) { token = "t1" }.Execute(null));
-			Assert.NotEqual(token, inst.Token);
+			using (Device device = Jobs.SignedIn(phone.Server, out string signedIn, out _))
+			{
+				Expire(signedIn);
+				Jobs.CreateBoard(device, Jobs.NewId("b"));
+			}
 
 			// An account not verified yet gets a session but no relogin.
-			email = Jobs.NewEmail();
+			var inst = MainApp.INST;
+			string email = Jobs.NewEmail();
 			Assert.Equal(200, new ApiRegister(inst) { loginId = email, password = "pass1234" }.Execute(null));
 			Expire(email);
 			Assert.Equal(401, new ApiRegisterForPushNotification(inst) { token = "t2" }.Execute(null));

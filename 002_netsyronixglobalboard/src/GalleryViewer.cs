@@ -75,6 +75,7 @@ namespace net.syronix.globalboard
             PhotoPager = FindViewById<GalleryViewPager>(Resource.Id.galleryPager);
             PhotoPager.Adapter = new GalleryPagerAdapter(SupportFragmentManager) { Viewer = this };
             PhotoPager.AddOnPageChangeListener(new GalleryViewerOnPageChangeListener(this));
+            PhotoPager.SetPageTransformer(true, new DepthPageTransformer());
             PhotoPager.CurrentItem = CurrentPhotoIndex;
         }
 

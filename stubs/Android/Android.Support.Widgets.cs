@@ -176,6 +176,14 @@ namespace Android.Support.V4.View
 			pageListeners.Add(listener);
 		}
 
+		IPageTransformer transformer;
+
+		/// <summary>Each page's view is handed to the transformer with its offset from the current page.</summary>
+		public void SetPageTransformer(bool reverseDrawingOrder, IPageTransformer transformer)
+		{
+			this.transformer = transformer;
+		}
+
 		public int CurrentItem
 		{
 			get { return current; }
@@ -303,6 +311,16 @@ namespace Android.Support.V4.View
 				adapter.SetPrimaryItem(this, current, primary.Object);
 			}
 			adapter.FinishUpdate(this);
+			if (transformer != null)
+			{
+				foreach (Item item in items)
+				{
+					foreach (View page in Children.Where(c => adapter.IsViewFromObject(c, item.Object)).ToList())
+					{
+						transformer.TransformPage(page, item.Position - current);
+					}
+				}
+			}
 		}
 
 		internal override IEnumerable<View> ShownChildren

@@ -1,6 +1,7 @@
 using System.Threading;
 using Android.App;
 using Android.Content;
+using Android.Support.V4.Content;
 
 namespace net.syronix.globalboard
 {
@@ -17,6 +18,26 @@ namespace net.syronix.globalboard
         {
             callback = cb;
             activity = act;
+        }
+
+        /// <summary>
+        /// Listens for the activity to AppService's results and to the other actions given.
+        /// </summary>
+        public static AppServiceBroadcastReceiver Register(Activity act, ApiCallback cb, params string[] actions)
+        {
+            AppServiceBroadcastReceiver receiver = new AppServiceBroadcastReceiver(cb, act);
+            IntentFilter filter = new IntentFilter("Global");
+            Global.InitAppIntentFilter(filter);
+            foreach (string action in actions)
+                filter.AddAction(action);
+            LocalBroadcastManager.GetInstance(act).RegisterReceiver(receiver, filter);
+            return receiver;
+        }
+
+        public void Unregister()
+        {
+            LocalBroadcastManager.GetInstance(activity).UnregisterReceiver(this);
+            Dispose();
         }
 
         public override void OnReceive(Context context, Intent intent)

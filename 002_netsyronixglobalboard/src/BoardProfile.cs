@@ -73,8 +73,7 @@ namespace net.syronix.globalboard
         protected override void OnStop()
         {
             base.OnStop();
-            LocalBroadcastManager.GetInstance(this).UnregisterReceiver(bcReceiver);
-            bcReceiver.Dispose();
+            bcReceiver.Unregister();
             bcReceiver = null;
         }
 

@@ -5,7 +5,6 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
-using Android.Support.V4.Content;
 using Android.Support.V4.View;
 using Android.Support.V7.App;
 using Android.Views;
@@ -109,13 +108,8 @@ namespace net.syronix.globalboard
         protected override void OnStart()
         {
             base.OnStart();
-            bcReceiver = new AppServiceBroadcastReceiver(OnBroadcastReceived, this);
-            IntentFilter filter = new IntentFilter("Global");
-            Global.InitAppIntentFilter(filter);
             Instance inst = MainApp.INST;
-            foreach (string action in new[] { "IsSyncCallInProgress", inst.BROADCAST_SYNCRONIZATION_SERVICE_STOPPED, inst.BROADCAST_REFRESH_BOARDS, inst.BROADCAST_REFRESH_PROFILEPIC, inst.BROADCAST_BOARD_NAME_CHANGED, inst.BROADCAST_BOARD_TYPE_CHANGED, inst.TEXT_POST_RECEIVED, inst.BROADCAST_FOLLOW_BOARD_COMPLETED })
-                filter.AddAction(action);
-            LocalBroadcastManager.GetInstance(this).RegisterReceiver(bcReceiver, filter);
+            bcReceiver = AppServiceBroadcastReceiver.Register(this, OnBroadcastReceived, "IsSyncCallInProgress", inst.BROADCAST_SYNCRONIZATION_SERVICE_STOPPED, inst.BROADCAST_REFRESH_BOARDS, inst.BROADCAST_REFRESH_PROFILEPIC, inst.BROADCAST_BOARD_NAME_CHANGED, inst.BROADCAST_BOARD_TYPE_CHANGED, inst.TEXT_POST_RECEIVED, inst.BROADCAST_FOLLOW_BOARD_COMPLETED);
         }
 
         protected override void OnResume()
@@ -129,8 +123,7 @@ namespace net.syronix.globalboard
             base.OnStop();
             if (bcReceiver != null)
             {
-                LocalBroadcastManager.GetInstance(this).UnregisterReceiver(bcReceiver);
-                bcReceiver.Dispose();
+                bcReceiver.Unregister();
                 bcReceiver = null;
             }
         }

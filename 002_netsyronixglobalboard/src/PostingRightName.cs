@@ -3,7 +3,6 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
-using Android.Support.V4.Content;
 using Android.Support.V7.App;
 using Android.Views;
 using Android.Widget;
@@ -81,17 +80,13 @@ namespace net.syronix.globalboard
         protected override void OnStart()
         {
             base.OnStart();
-            bcReceiver = new AppServiceBroadcastReceiver(OnServiceResult, this);
-            IntentFilter filter = new IntentFilter("Global");
-            Global.InitAppIntentFilter(filter);
-            LocalBroadcastManager.GetInstance(this).RegisterReceiver(bcReceiver, filter);
+            bcReceiver = AppServiceBroadcastReceiver.Register(this, OnServiceResult);
         }
 
         protected override void OnStop()
         {
             base.OnStop();
-            LocalBroadcastManager.GetInstance(this).UnregisterReceiver(bcReceiver);
-            bcReceiver.Dispose();
+            bcReceiver.Unregister();
             bcReceiver = null;
             try
             {

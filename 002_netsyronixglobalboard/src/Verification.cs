@@ -4,7 +4,6 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
-using Android.Support.V4.Content;
 using Android.Support.V7.App;
 using Android.Widget;
 
@@ -50,17 +49,13 @@ namespace net.syronix.globalboard {
         protected override void OnStart() {
             base.OnStart();
 
-            bcReceiver = new AppServiceBroadcastReceiver(OnRegisterCompleted, this);
-            IntentFilter appBcFilter = new IntentFilter("Global");
-            Global.InitAppIntentFilter(appBcFilter);
-            LocalBroadcastManager.GetInstance(this).RegisterReceiver(bcReceiver, appBcFilter);
+            bcReceiver = AppServiceBroadcastReceiver.Register(this, OnRegisterCompleted);
         }
 
         protected override void OnStop() {
             base.OnStop();
 
-            LocalBroadcastManager.GetInstance(this).UnregisterReceiver(bcReceiver);
-            bcReceiver.Dispose();
+            bcReceiver.Unregister();
             bcReceiver = null;
 
             CloseProgress();

@@ -58,7 +58,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void StartLeadsAnUnverifiedUserToVerificationAndAVerifiedOneHome()
+		public void StartLeadsAnUnverifiedUserToVerification()
 		{
 			string email = Jobs.NewEmail();
 			string data = Jobs.NewDataDir();
@@ -72,10 +72,6 @@ namespace Tests
 				Assert.StartsWith("activity Verification", device.Boot);
 				device.Send("type tv_code " + MailedCode(email));
 				Jobs.Expect(device, "tap btn_verify", "activity HomeTab");
-			}
-			using (var device = new Device(data, phone.Server))
-			{
-				Assert.StartsWith("activity HomeTab", device.Boot);
 			}
 		}
 

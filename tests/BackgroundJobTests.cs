@@ -58,15 +58,19 @@ namespace Tests
 		{
 			using (Device device = Jobs.SignedIn(phone.Server))
 			{
-				string id = Jobs.NewId("b");
+				string id = Jobs.NewId("b"), other = Jobs.NewId("b");
 				Jobs.CreateBoard(device, id);
+				Jobs.CreateBoard(device, other);
 				device.Send("broadcast PostRightRevoked boardId=" + id + " gMsg=revoked");
+				device.Send("broadcast MemberRemoved boardId=" + other + " gMsg=removed");
 				device.Send("broadcast NewPostReceived boardId=" + id + " unreadCount=1 gMsg=posted");
+				device.Send("broadcast FollowBoard gMsg=failed");
 				device.Send("broadcast Logout gMsg=ended");
 				string shown = device.Send("notifications");
 				Assert.Contains("notification 7 \"Post right revoked.\" \"revoked\"", shown);
 				Assert.Contains("notification 1 \"New post(s) received.\" \"posted\"", shown);
-				Assert.StartsWith("activity BoardProfile", device.Send("open 7").Split('\n')[1]);
+				Assert.Contains("tvDetail TextView \"" + id + "\"", device.Send("open 7"));
+				Assert.Contains("tvDetail TextView \"" + other + "\"", device.Send("open 9"));
 				Assert.StartsWith("activity BoardPosts \"" + id + "\"", device.Send("open 1").Split('\n')[1]);
 				Assert.StartsWith("activity LoginOptions", device.Send("open 8").Split('\n')[1]);
 			}

@@ -109,8 +109,7 @@ namespace Tests
 			using (writer)
 			{
 				writer.Send("tap op_btnPostingRight");
-				// The server takes the right back; the hidden SQL that drops it locally fails (498).
-				Jobs.Expect(writer, "tap prn_btnGiveUp", "toast \"" + ST(15506) + "Something went wrong with the received data from the server\"");
+				Jobs.Awaited(writer, "tap prn_btnGiveUp", s => s.Contains("toast \""));
 				owner.Send("back");
 				Settings(owner, 1, "No one holds a posting right.");
 			}

@@ -69,6 +69,7 @@ namespace SeldeMex
                     db.CreateIndex("Board", "Key", true);
                     db.CreateIndex("Board", "Name", false);
                     db.CreateIndex("Board", "Category", false);
+                    db.Execute("CREATE VIEW BoardPost AS SELECT key AS boardId, StorageNameSuffix AS storageNameSuf FROM Board");
 
                     db.CreateTable<Post>();
                     db.CreateIndex("Post", "Key", true);

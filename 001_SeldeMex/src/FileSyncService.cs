@@ -402,6 +402,13 @@ namespace SeldeMex
                 dal.SaveItem<Post>(post);
                 DownloadProgressMessageHandler(post.Key, post.BoardId, -2);
             }
+            else if (code == HttpStatusCode.RequestedRangeNotSatisfiable)
+            {
+                //Mostly the post is already downloaded
+                post.State = -2;
+                dal.SaveItem<Post>(post);
+                DownloadProgressMessageHandler(post.Key, post.BoardId, -2);
+            }
             else
             {
                 post.State = -1;

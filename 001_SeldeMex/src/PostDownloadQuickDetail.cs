@@ -1,5 +1,6 @@
 using System;
 using GarreDex.Db;
+using SQLite;
 
 namespace SeldeMex
 {
@@ -7,6 +8,7 @@ namespace SeldeMex
 	public class PostDownloadQuickDetail : LocalDBEntity
 	{
 		public String AccessType { get; set; }
+		[Column("storageNameSuf")]
 		public String StorageNameSuffix { get; set; }
 	}
 }

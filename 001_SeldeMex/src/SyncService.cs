@@ -1796,7 +1796,7 @@ namespace SeldeMex
 
                         // need to download message from server. So download it quick
 
-                        PostDownloadQuickDetail quickDetail1 = dal.QueryRecord<PostDownloadQuickDetail>("SELECT b.accessType, b.StorageNameSuffix FROM Board AS b WHERE b.key = ?", updateMetadata[3]);
+                        PostDownloadQuickDetail quickDetail1 = dal.QueryRecord<PostDownloadQuickDetail>("SELECT b.accessType, p.storageNameSuf FROM Board AS b INNER JOIN BoardPost AS p ON b.key = p.boardId WHERE b.key = ?", updateMetadata[3]);
 
                         if (string.IsNullOrEmpty(quickDetail1.AccessType) || string.IsNullOrEmpty(quickDetail1.StorageNameSuffix))
                         {

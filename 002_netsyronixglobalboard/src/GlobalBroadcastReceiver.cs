@@ -165,9 +165,9 @@ namespace net.syronix.globalboard
                         Android.Support.V4.App.TaskStackBuilder stackBuilder = Android.Support.V4.App.TaskStackBuilder.Create(context);
                         stackBuilder.AddParentStack(Java.Lang.Class.FromType(typeof(BoardPosts)));
                         stackBuilder.AddNextIntent(pIntent);
-                        // Request code 0 with UpdateCurrent means every stack-built pending intent
-                        // in this class shares one slot, and the newest extras replace older ones.
-                        PendingIntent pt = stackBuilder.GetPendingIntent(0, (int)PendingIntentFlags.UpdateCurrent);
+                        // The notification's id is the request code, so each notification keeps
+                        // its own tap target; UpdateCurrent gives a repeated one the newest extras.
+                        PendingIntent pt = stackBuilder.GetPendingIntent(NIdNewPostReceived, (int)PendingIntentFlags.UpdateCurrent);
                         SendNotification(context, pt, NIdNewPostReceived, msg, title);
                     }
                     else
@@ -200,7 +200,7 @@ namespace net.syronix.globalboard
                     Android.Support.V4.App.TaskStackBuilder stackBuilder = Android.Support.V4.App.TaskStackBuilder.Create(context);
                     stackBuilder.AddParentStack(Java.Lang.Class.FromType(typeof(PostingRightName)));
                     stackBuilder.AddNextIntent(pIntent);
-                    PendingIntent pt = stackBuilder.GetPendingIntent(0, (int)PendingIntentFlags.UpdateCurrent);
+                    PendingIntent pt = stackBuilder.GetPendingIntent(NIdPostRightAcquired, (int)PendingIntentFlags.UpdateCurrent);
                     SendNotification(context, pt, NIdPostRightAcquired, msg, "Post right acquired.");
                 }
                 else
@@ -227,7 +227,7 @@ namespace net.syronix.globalboard
                     Android.Support.V4.App.TaskStackBuilder stackBuilder = Android.Support.V4.App.TaskStackBuilder.Create(context);
                     stackBuilder.AddParentStack(Java.Lang.Class.FromType(typeof(PostingRightName)));
                     stackBuilder.AddNextIntent(pIntent);
-                    PendingIntent pt = stackBuilder.GetPendingIntent(0, (int)PendingIntentFlags.UpdateCurrent);
+                    PendingIntent pt = stackBuilder.GetPendingIntent(NIdPostRightGivenUp, (int)PendingIntentFlags.UpdateCurrent);
                     SendNotification(context, pt, NIdPostRightGivenUp, msg, "Post right released.");
                 }
                 else
@@ -253,7 +253,7 @@ namespace net.syronix.globalboard
                     Android.Support.V4.App.TaskStackBuilder stackBuilder = Android.Support.V4.App.TaskStackBuilder.Create(context);
                     stackBuilder.AddParentStack(Java.Lang.Class.FromType(typeof(BoardProfile)));
                     stackBuilder.AddNextIntent(pIntent);
-                    PendingIntent pt = stackBuilder.GetPendingIntent(0, (int)PendingIntentFlags.UpdateCurrent);
+                    PendingIntent pt = stackBuilder.GetPendingIntent(NIdPostRightRevoked, (int)PendingIntentFlags.UpdateCurrent);
                     SendNotification(context, pt, NIdPostRightRevoked, msg, "Post right revoked.");
                 }
                 else
@@ -278,7 +278,7 @@ namespace net.syronix.globalboard
                     Android.Support.V4.App.TaskStackBuilder stackBuilder = Android.Support.V4.App.TaskStackBuilder.Create(context);
                     stackBuilder.AddParentStack(Java.Lang.Class.FromType(typeof(BoardProfile)));
                     stackBuilder.AddNextIntent(pIntent);
-                    PendingIntent pt = stackBuilder.GetPendingIntent(0, (int)PendingIntentFlags.UpdateCurrent);
+                    PendingIntent pt = stackBuilder.GetPendingIntent(NIdMemberRemoved, (int)PendingIntentFlags.UpdateCurrent);
                     SendNotification(context, pt, NIdMemberRemoved, msg, "Board membership removed.");
                 }
                 else
@@ -307,7 +307,7 @@ namespace net.syronix.globalboard
                         Android.Support.V4.App.TaskStackBuilder stackBuilder = Android.Support.V4.App.TaskStackBuilder.Create(context);
                         stackBuilder.AddParentStack(Java.Lang.Class.FromType(typeof(BoardProfile)));
                         stackBuilder.AddNextIntent(pIntent);
-                        PendingIntent pt = stackBuilder.GetPendingIntent(0, (int)PendingIntentFlags.UpdateCurrent);
+                        PendingIntent pt = stackBuilder.GetPendingIntent(NIdBoardFollowed, (int)PendingIntentFlags.UpdateCurrent);
                         SendNotification(context, pt, NIdBoardFollowed, msg, "Started following new board.");
                     }
                     else
@@ -344,7 +344,7 @@ namespace net.syronix.globalboard
                     Android.Support.V4.App.TaskStackBuilder stackBuilder = Android.Support.V4.App.TaskStackBuilder.Create(context);
                     stackBuilder.AddParentStack(Java.Lang.Class.FromType(typeof(BoardProfile)));
                     stackBuilder.AddNextIntent(pIntent);
-                    PendingIntent pt = stackBuilder.GetPendingIntent(0, (int)PendingIntentFlags.UpdateCurrent);
+                    PendingIntent pt = stackBuilder.GetPendingIntent(NIdBoardOwnershipAcquired, (int)PendingIntentFlags.UpdateCurrent);
                     SendNotification(context, pt, NIdBoardOwnershipAcquired, msg, "Board ownership acquired.");
                 }
                 else
@@ -369,11 +369,10 @@ namespace net.syronix.globalboard
         }
 
         // Wraps a plain activity intent in a OneShot pending intent, so a tap works only once.
-        // Request code 0 means a later notification of this kind replaces the previous pending
-        // intent.
+        // The notification's id is the request code, so each notification keeps its own tap target.
         private static void SendNotification(Context context, Intent intent, int id, string msg, string title = "")
         {
-            PendingIntent pIntent = PendingIntent.GetActivity(context, 0, intent, PendingIntentFlags.OneShot);
+            PendingIntent pIntent = PendingIntent.GetActivity(context, id, intent, PendingIntentFlags.OneShot);
 
             var bigText = new NotificationCompat.BigTextStyle();
             bigText.BigText(msg);

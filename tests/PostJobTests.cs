@@ -74,17 +74,15 @@ namespace Tests
 
 		static string Text(IJsonValue item) => Encoding.UTF8.GetString(Convert.FromBase64String(item.Get("cnt").AsString()));
 
-		/// <summary>An image post made the way PostServiceEx makes it; returns the upload URL with its signature.</summary>
-		static string PostImage(Instance owner, string boardId, string file)
+		/// <summary>An image post made the way PostServiceEx makes it.</summary>
+		static void PostImage(Instance owner, string boardId, string file)
 		{
 			var init = new ApiInitImageMessage(owner) { boardId = boardId, right = "pu", fileId = DateTime.UtcNow.ToString("yyMMddHHmmssffffff") };
 			Assert.Equal(200, init.Execute(owner.WebRequestUI));
 			string url = init.Result.Get("blockBlobUrl").AsString();
-			string signed = url + "?" + init.Result.Get("sharedAccessSignature").AsString();
-			Assert.True(ApiBase.UploadBlockBlob(owner.SPTempStoragePath, "img/png", signed, file, "p", boardId, null, null));
+			Assert.True(ApiBase.UploadBlockBlob(owner.SPTempStoragePath, "img/png", url + "?" + init.Result.Get("sharedAccessSignature").AsString(), file, "p", boardId, null, null));
 			var post = new ApiPostMessage(owner) { boardId = boardId, right = "pu", msgUrl = url, ce = Path.GetFileName(file), fSize = "1 KB", fileChksm = FileSyncService.GetFileChecksum(file) };
 			Assert.Equal(200, post.Execute(owner.WebRequestUI));
-			return signed;
 		}
 
 		[Fact]

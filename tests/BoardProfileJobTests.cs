@@ -184,7 +184,8 @@ namespace Tests
 			string boardId = Jobs.NewId("b");
 			Assert.Equal(200, new ApiCreateBoard(owner) { boardId = boardId, dn = "Town Hall", type = "pu", profile = new BoardProfileDoc { dn = "Town Hall", d = "Town news" }.GetJsonString() }.Execute(null));
 			Jobs.NewUser(phone.Server, out string email);
-			using (var device = Jobs.SignIn(phone.Server, email, Jobs.NewDataDir()))
+			string data = Jobs.NewDataDir();
+			using (var device = Jobs.SignIn(phone.Server, email, data))
 			{
 				device.Send("choose mnuFollowBoard");
 				device.Send("type etPromptText " + boardId);
@@ -200,6 +201,13 @@ namespace Tests
 				device.Send("type edit_profile_field_value My Town");
 				device.Send("tap submit_button");
 				Assert.Contains("tvBoardName TextView \"My Town\"", device.Send("back"));
+
+				// The name the server took leaves no queued retry.
+				string db = Directory.GetFiles(data, "*gbv1.db3", SearchOption.AllDirectories).Single(f => !f.EndsWith("defaultgbv1.db3"));
+				Assert.True(Jobs.Eventually(() => {
+					using (var conn = new SQLite.SQLiteConnection(db))
+						return conn.ExecuteScalar<int>("select count(*) from BoardLocalDnUpdateQueue") == 0;
+				}));
 			}
 		}
 	}

@@ -115,7 +115,7 @@ namespace Tests
 			Instance owner = Jobs.NewUser(phone.Server, out _);
 			string other = Jobs.NewId("b");
 			Assert.Equal(200, new ApiCreateBoard(owner) { boardId = other, dn = other, type = "pu", profile = new BoardProfileDoc { dn = other }.GetJsonString() }.Execute(null));
-			using (Device device = Jobs.SignedIn(phone.Server))
+			using (Device device = Jobs.SignedIn(phone.Server, out _, out string data))
 			{
 				string unknown = Jobs.NewId("none");
 				device.Send("choose mnuFollowBoard");
@@ -126,6 +126,9 @@ namespace Tests
 				device.Send("type etPromptText " + other);
 				device.Send("dialog positive");
 				Assert.Contains("tvBoardName TextView \"" + other + "\"", device.Send("tab 3"));
+				// The follow stores the board's subscription, not its follower count.
+				using (var db = new SQLite.SQLiteConnection(Directory.GetFiles(data, "*gbv1.db3", SearchOption.AllDirectories).Single(f => !f.EndsWith("defaultgbv1.db3"))))
+					Assert.Equal(SeldeMex.Global.BSPaid, db.ExecuteScalar<string>("select Subscription from Board where Key = ?", other));
 				string followed = Menu(device, 0);
 				Assert.Contains("mnuUnfollow", followed);
 				Assert.DoesNotContain("mnuDeleteFollowing", followed);

@@ -140,7 +140,7 @@ namespace Tests
 		public void ApiBaseTurnsStatusesAndBodiesIntoResultCodes()
 		{
 			var replies = new Queue<(int, string)>(new[] {
-				(200, "{\"a\":1}"), (200, "TRUE"), (200, "{broken"), (274, ""), (271, "{\"a\":2}"), (500, ""), (404, "") });
+				(200, "{\"a\":1}"), (200, "TRUE"), (200, "{broken"), (274, ""), (271, "{\"a\":2}"), (500, ""), (404, ""), (404, ""), (404, ""), (200, "{}") });
 			var requests = new List<string>();
 			var probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
@@ -166,6 +166,7 @@ namespace Tests
 			thread.Start();
 			string root = Environment.GetEnvironmentVariable("GB_APPSERVICE_ROOT");
 			Environment.SetEnvironmentVariable("GB_APPSERVICE_ROOT", "http://127.0.0.1:" + port + "/");
+			var viaAppService = new Instance((MainApplication)Android.Runtime.Phone.Application);
 			try
 			{
 				ApiTest api = new ApiTest(MainApp.INST);
@@ -181,9 +182,17 @@ namespace Tests
 				Assert.Equal(500, api.Execute(null));
 				Assert.Equal(495, api.Execute(null));
 				Assert.Equal(7, requests.Count);
+
+				// A 404 from the app service is asked of the default root once, not again and again.
+				viaAppService.LoggedInUserType = 2;
+				viaAppService.ExcludedServiceIDs = "(Other(";
+				viaAppService.AppServiceRootUrl = "http://127.0.0.1:" + port + "/";
+				Assert.Equal(495, new ApiTest(viaAppService).Execute(null));
+				Assert.Equal(9, requests.Count);
 			}
 			finally
 			{
+				viaAppService.ExcludedServiceIDs = string.Empty;
 				Environment.SetEnvironmentVariable("GB_APPSERVICE_ROOT", root);
 				listener.Stop();
 			}

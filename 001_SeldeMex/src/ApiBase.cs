@@ -303,7 +303,7 @@ namespace SeldeMex
                     ie.PutExtra(StarterService.ServiceCmdKey, StringTable.Get(3156));
                     InstApp.InitService(ie);
                 }
-                else if (wee.Response != null && (int)(wee.Response as HttpWebResponse).StatusCode == 404 && NeedsAppService(ApiName))
+                else if (wee.Response != null && (int)(wee.Response as HttpWebResponse).StatusCode == 404 && NeedsAppService(ApiName) && !string.IsNullOrEmpty(InstApp.AppServiceRootUrl))
                 {
                     InstApp.AppServiceRootUrl = "";
                     Execute(cwr, dal, true, 45);
@@ -364,6 +364,8 @@ namespace SeldeMex
             Global.GetReloginUser(ref userId, ref password);
 
             ApiRelogin rli = new ApiRelogin(InstApp);
+            // The re-login itself is never renewed by a further re-login.
+            rli.flagRelogin = true;
             rli.userId = userId;
             rli.password = password;
             rli.av = 22;
@@ -811,15 +813,14 @@ namespace SeldeMex
                                 totalBytes += bytesRead;
                                 requestStream.Write(buffer, 0, bytesRead);
                                 requestStream.Flush();
-                                if (progressHandler != null)
+                                if (progressHandler != null && contentLength > 0)
                                 {
                                     DateTime currProgressMessage = DateTime.Now;
                                     if (currProgressMessage.Subtract(lastProgressMessage).TotalSeconds >= 1)
                                     {
                                         // contentLength is long, so the product cannot overflow.
                                         // For example, 5100 of 20400 bytes gives 25. A zero-byte
-                                        // file would divide by zero here, since this check has no
-                                        // length guard.
+                                        // file reports no progress.
                                         fileuploadPercentage = (int)((100L * totalBytes) / contentLength);
                                         progressHandler(postId, boardId, fileuploadPercentage);
                                         lastProgressMessage = currProgressMessage;
@@ -872,7 +873,7 @@ namespace SeldeMex
                         catch (Exception)
                         {
                         }
-                        return UploadBlockBlob(tempStoragePath, contentType, url, filePath, postId, boardId, progressHandler, cwr, false);
+                        ret = UploadBlockBlob(tempStoragePath, contentType, url, filePath, postId, boardId, progressHandler, cwr, false);
                     }
                 }
                 else if (resetConnectionOnError)
@@ -888,7 +889,7 @@ namespace SeldeMex
                     catch (Exception)
                     {
                     }
-                    return UploadBlockBlob(tempStoragePath, contentType, url, filePath, postId, boardId, progressHandler, cwr, false);
+                    ret = UploadBlockBlob(tempStoragePath, contentType, url, filePath, postId, boardId, progressHandler, cwr, false);
                 }
             }
             catch (Exception)

@@ -48,8 +48,7 @@ namespace SeldeMex
                 board.ProfileUpdatedAt = Result.Get("profileUpdatedAt").AsString();
                 board.ThumbPicUpdateToken = Result.Get("thumbPicUpdateToken").AsString();
                 board.AccessType = Result.Get("access").AsString();
-                // SubscriberCountText and Subscription are both read from "sub".
-                board.Subscription = Result.Get("sub").AsString();
+                board.Subscription = Result.Get(GbObfuscated.IOC.D0B.D0A[0x68E]).AsString();
                 board.PictureNameSuffix = Result.Get("picNameSuffix").AsString();
                 board.StorageNameSuffix = Result.Get("storageNameSuffix").AsString();
                 board.CreationTime = DateTime.Parse(Result.Get("ct").AsString()).ToUniversalTime();

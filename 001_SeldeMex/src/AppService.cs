@@ -17,6 +17,7 @@ namespace SeldeMex
     public class AppService : BaseIntentService
     {
         private DAL dal = null;
+        private string dalUserId;
         private Instance instance;
 
         public AppService() : base("AppService")
@@ -44,11 +45,12 @@ namespace SeldeMex
 
             try
             {
-                // The DAL is opened lazily and then kept for the service's lifetime. It is bound
-                // to the user id current on first use and is not rebuilt on later intents.
-                if (dal == null)
+                // The DAL is opened lazily and kept while the same user is signed in; another user
+                // gets a DAL of their own.
+                if (dal == null || dalUserId != instance.LoggedInUserId)
                 {
                     dal = new DAL(instance.LoggedInUserId, instance.DbLock);
+                    dalUserId = instance.LoggedInUserId;
                 }
 
                 // Every API branch follows the same order: mark the state ASCBusy, run the call
@@ -166,15 +168,16 @@ namespace SeldeMex
                                 intent1.PutExtra(StringTable.Get(13988), StringTable.Get(14220) + defaultErrorMessage);
                             }
 
+                            // The result code and board key are stored before the broadcast, so a
+                            // reader that reacts to it or to ASCFree sees this call's values.
+                            instance.App.ApiCreateBoardResultCode = api.ResultCode;
+                            instance.App.ApiCreateBoardKey = api.boardId;
+
                             // Broadcast mode 3 is used for the user-facing outcomes here. Branches
                             // that feed only in-app listeners use mode 1.
                             BroadcastCompletion(intent1, 3);
 
-                            instance.App.ApiCreateBoardResultCode = api.ResultCode;
                             instance.App.ApiCreateBoardState = Global.ASCFree;
-                            // The board key is stored after the state is freed. A reader that
-                            // reacts to ASCFree may still see the previous key.
-                            instance.App.ApiCreateBoardKey = api.boardId;
                         }
                         break;
                     case string command when command == StringTable.Get(13772):
@@ -237,11 +240,8 @@ namespace SeldeMex
                             Global.UpdateBoardPostSummary(boardId, dal);
 
                             BroadcastCompletion(StringTable.Get(14494), 1, 200, boardId);
-                            // The keyword is dereferenced here without a null check, although the
-                            // branch above allowed it to be empty. With no keyword given, this
-                            // throws, and the outer catch ends the command after the first
-                            // broadcast.
-                            if (keyword.IndexOf(StringTable.Get(1772), System.StringComparison.OrdinalIgnoreCase) == -1)
+                            // With no keyword given, the second broadcast is sent as well.
+                            if (string.IsNullOrEmpty(keyword) || keyword.IndexOf(StringTable.Get(1772), System.StringComparison.OrdinalIgnoreCase) == -1)
                                 BroadcastCompletion(StringTable.Get(14520), 1, 200, keyword);
                             break;
                         }
@@ -673,11 +673,20 @@ namespace SeldeMex
             }
             catch (Exception exc)
             {
+                // A command that throws ends as failed (code 0): its state is freed and its result
+                // broadcast, so a screen waiting on it does not hang.
+                instance.App.ApiCustomLoginState = Global.ASCFree;
+                instance.App.ApiLoginState = Global.ASCFree;
+                instance.App.ApiRegisterState = Global.ASCFree;
+                instance.App.ApiSendAccountPasswordState = Global.ASCFree;
+                instance.App.ApiCreateBoardState = Global.ASCFree;
+                instance.App.ApiFollowBoardState = Global.ASCFree;
+                BroadcastCompletion(ServiceCommand, 1, 0, intent.GetStringExtra(StringTable.Get(722)));
             }
 
-            // This runs after both success and a swallowed exception. It clears the post service's
-            // request and not this service's own request.
-            instance.WebRequestPostService.WebReq = null;
+            // This runs after both success and a handled exception, and clears this service's
+            // request.
+            instance.WebRequestAppService.WebReq = null;
             ReleaseWakeLock();
         }
 

@@ -63,7 +63,8 @@ namespace SeldeMex
                 // without its tables takes the upgrade path instead.
                 if (!File.Exists(databasePath))
                 {
-                    var db = new SQLiteConnection(databasePath, false);
+                    // Closed when this block ends, also on an exception.
+                    using var db = new SQLiteConnection(databasePath, false);
 
                     db.CreateTable<Board>();
                     db.CreateIndex("Board", "Key", true);
@@ -170,71 +171,79 @@ namespace SeldeMex
                     string initStatus = Global.GetStringPreference(Global.ProfileKeys, Global.DBInitStatusPrefix + uid, "");
                     SQLiteConnection db = null;
                     bool legacyInitRequired = false;
-                    // DB init Status should not be empty. So in case it is empty, try to apply missing tables.
-                    if (initStatus == "")
+                    try
                     {
-                        db = new SQLiteConnection(databasePath, false);
-
-                        db.CreateTable<SyncUpdate>();
-                        db.CreateIndex("SyncUpdate", "Key", true);
-
-                        db.CreateTable<SyncState>();
-                        db.CreateIndex("SyncState", "Key", true);
-
-                        db.CreateTable<SynchronizedUpdates>();
-                        db.CreateIndex("SynchronizedUpdates", "Key", true);
-
-                        db.CreateTable<PostRatingStat>();
-                        db.CreateIndex("PostRatingStat", "Key", true);
-                        db.CreateIndex("PostRatingStat", "PostKey", false);
-
-                        legacyInitRequired = true;
-                    }
-
-                    // Each stage sets legacyInitRequired, so starting at any stage runs every
-                    // stage after it in order. CreateTable and CreateIndex do nothing when the
-                    // item already exists, so running a stage again does no harm.
-                    if (legacyInitRequired || initStatus == Global.InitStage_One)
-                    {
-                        if (db == null)
+                        // DB init Status should not be empty. So in case it is empty, try to apply missing tables.
+                        if (initStatus == "")
                         {
                             db = new SQLiteConnection(databasePath, false);
+
+                            db.CreateTable<SyncUpdate>();
+                            db.CreateIndex("SyncUpdate", "Key", true);
+
+                            db.CreateTable<SyncState>();
+                            db.CreateIndex("SyncState", "Key", true);
+
+                            db.CreateTable<SynchronizedUpdates>();
+                            db.CreateIndex("SynchronizedUpdates", "Key", true);
+
+                            db.CreateTable<PostRatingStat>();
+                            db.CreateIndex("PostRatingStat", "Key", true);
+                            db.CreateIndex("PostRatingStat", "PostKey", false);
+
+                            legacyInitRequired = true;
                         }
 
-                        // Critical
-                        db.CreateTable<PostFields>();
-                        db.CreateIndex("PostFields", "Key", true);
-                        db.CreateIndex("PostFields", "PostKey", false);
-
-                        legacyInitRequired = true;
-                    }
-
-                    // The status is marked complete here and again in the last stage; if the last
-                    // stage throws, the status is already complete and the last stage is not tried
-                    // again.
-                    if (legacyInitRequired || initStatus == Global.InitStage_Two)
-                    {
-                        if (db == null)
+                        // Each stage sets legacyInitRequired, so starting at any stage runs every
+                        // stage after it in order. CreateTable and CreateIndex do nothing when the
+                        // item already exists, so running a stage again does no harm.
+                        if (legacyInitRequired || initStatus == Global.InitStage_One)
                         {
-                            db = new SQLiteConnection(databasePath, false);
+                            if (db == null)
+                            {
+                                db = new SQLiteConnection(databasePath, false);
+                            }
+
+                            // Critical
+                            db.CreateTable<PostFields>();
+                            db.CreateIndex("PostFields", "Key", true);
+                            db.CreateIndex("PostFields", "PostKey", false);
+
+                            legacyInitRequired = true;
                         }
 
-                        db.CreateTable<Post>();
-
-                        Global.SetStringPreference(Global.ProfileKeys, Global.DBInitStatusPrefix + uid, Global.DBInitStatusCompleteKey);
-                        legacyInitRequired = true;
-                    }
-
-                    if (legacyInitRequired || initStatus == Global.InitStage_Three)
-                    {
-                        if (db == null)
+                        // The status is marked complete here and again in the last stage; if the last
+                        // stage throws, the status is already complete and the last stage is not tried
+                        // again.
+                        if (legacyInitRequired || initStatus == Global.InitStage_Two)
                         {
-                            db = new SQLiteConnection(databasePath, false);
+                            if (db == null)
+                            {
+                                db = new SQLiteConnection(databasePath, false);
+                            }
+
+                            db.CreateTable<Post>();
+
+                            Global.SetStringPreference(Global.ProfileKeys, Global.DBInitStatusPrefix + uid, Global.DBInitStatusCompleteKey);
+                            legacyInitRequired = true;
                         }
 
-                        db.CreateTable<Post>();
+                        if (legacyInitRequired || initStatus == Global.InitStage_Three)
+                        {
+                            if (db == null)
+                            {
+                                db = new SQLiteConnection(databasePath, false);
+                            }
 
-                        Global.SetStringPreference(Global.ProfileKeys, Global.DBInitStatusPrefix + uid, Global.DBInitStatusCompleteKey);
+                            db.CreateTable<Post>();
+
+                            Global.SetStringPreference(Global.ProfileKeys, Global.DBInitStatusPrefix + uid, Global.DBInitStatusCompleteKey);
+                        }
+                    }
+                    finally
+                    {
+                        // The upgrade connection is closed on every path.
+                        db?.Close();
                     }
                 }
             }

@@ -151,14 +151,16 @@ namespace SeldeMex
                         if (!IsCurrentPostInterrupted)
                         {
                             // Abort runs off the lock on a pool thread so the caller does not
-                            // block. The guard makes the abort run only once per post.
+                            // block. The guard makes the abort run only once per post. The request
+                            // is taken now, so a late abort cannot reach the next post's.
+                            var webReq = inst.WebRequestFileSync.WebReq;
                             Task.Run(() =>
                             {
                                 try
                                 {
-                                    if (inst.WebRequestFileSync.WebReq != null)
+                                    if (webReq != null)
                                     {
-                                        inst.WebRequestFileSync.WebReq.Abort();
+                                        webReq.Abort();
                                     }
                                 }
                                 catch (Exception)

@@ -99,7 +99,7 @@ namespace SeldeMex
                 filePath = Path.Combine(dirPath, fileName + "_" + cnt + extension);
                 cnt++;
             }
-            return (cnt == 50) ? false : true;
+            return !File.Exists(filePath);
         }
 
         /// <summary>
@@ -125,10 +125,14 @@ namespace SeldeMex
                 else if (IsDownloadsDocument(uri))
                 {
                     String documentId = DocumentsContract.GetDocumentId(uri);
-                    // long.Parse throws for a non-numeric id, and nothing in this method catches
-                    // it.
+                    // A non-numeric id is read from the document itself.
+                    long id;
+                    if (!long.TryParse(documentId, out id))
+                    {
+                        return GetDataColumn(activity, uri, null, null, storagePath);
+                    }
                     Uri contentUri = ContentUris.WithAppendedId(
-                            Uri.Parse("content://downloads/public_downloads"), long.Parse(documentId));
+                            Uri.Parse("content://downloads/public_downloads"), id);
                     return GetDataColumn(activity, contentUri, null, null, storagePath);
                 }
                 else if (IsMediaDocument(uri))
@@ -175,7 +179,8 @@ namespace SeldeMex
 
         /// <summary>
         /// Reads the _data column. Any exception makes it copy the content into storagePath/Local
-        /// and return that copy's path. A null cursor returns an empty string with no copy.
+        /// and return that copy's path, or an empty string when no copy was made. A null cursor
+        /// returns an empty string with no copy.
         /// </summary>
         public static string GetDataColumn(Android.App.Activity activity, Uri uri, string selection, string[] selectionArgs, string storagePath)
         {
@@ -207,17 +212,18 @@ namespace SeldeMex
                     // same second share a name, and FileMode.Create overwrites the first.
                     string fileName = DateTime.UtcNow.ToString("yyMMdd_HHmmss");
                     string tempFilePath = Path.Combine(tempFolderPath, fileName);
-                    System.IO.Stream source = activity.ContentResolver.OpenInputStream(uri);
+                    using System.IO.Stream source = activity.ContentResolver.OpenInputStream(uri);
                     if (source != null)
                     {
-                        FileStream dest = new FileStream(tempFilePath, FileMode.Create);
+                        using FileStream dest = new FileStream(tempFilePath, FileMode.Create);
 
                         source.CopyTo(dest);
                         dest.Flush();
                         dest.Close();
                         source.Close();
+                        // Only a finished copy is returned.
+                        resultPath = tempFilePath;
                     }
-                    resultPath = tempFilePath;
                 }
                 catch (Exception) { }    
             }

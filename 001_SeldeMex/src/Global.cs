@@ -699,13 +699,13 @@ namespace SeldeMex
                 // summary without adding to the badge.
                 if (!post.IsRead)
                 {
-                    // LastPostQuickDetailId is set to the saved post's ID, which can differ from
-                    // the newest post whose time and excerpt were written.
-                    dal.ExecuteScalerValue<int>("Update Board Set LastPostAt=?, LastPostExcerpt=?, UnreadCount=UnreadCount+1, LastPostQuickDetailId=? Where Key=?", new object[] { postedAt, message, post.ID, post.BoardId });
+                    // LastPostQuickDetailId is the newest post's ID, the post whose time and
+                    // excerpt were written.
+                    dal.ExecuteScalerValue<int>("Update Board Set LastPostAt=?, LastPostExcerpt=?, UnreadCount=UnreadCount+1, LastPostQuickDetailId=? Where Key=?", new object[] { postedAt, message, qd.ID, post.BoardId });
                 }
                 else
                 {
-                    dal.ExecuteScalerValue<int>("Update Board Set LastPostAt=?, LastPostExcerpt=?, LastPostQuickDetailId=? Where Key=?", new object[] { postedAt, message, post.ID, post.BoardId });
+                    dal.ExecuteScalerValue<int>("Update Board Set LastPostAt=?, LastPostExcerpt=?, LastPostQuickDetailId=? Where Key=?", new object[] { postedAt, message, qd.ID, post.BoardId });
                 }
 
                 return true;

@@ -121,7 +121,10 @@ namespace SeldeMex
 						isRotated = true;
 					}
 					if (isLargeFile || isRotated){
+						// The decoded original is released once the transformed copy replaces it.
+						Bitmap original = out_image;
 						out_image = Bitmap.CreateBitmap(out_image, 0, 0, out_image.Width, out_image.Height, matrix, true);
+						if (out_image != original) original.Dispose();
 					}
 				}
 				catch (IOException) {
@@ -184,9 +187,9 @@ namespace SeldeMex
 			}
 			catch (Exception ee)
 			{
+				return false;
 			}
-			// Returns true even after an exception. It returns false only when the full decode
-			// yields null.
+			// It returns false when the full decode yields null or a step throws.
 			return true;
 		}
 		/// <summary>

@@ -563,10 +563,9 @@ namespace SeldeMex
             account.Properties.Add("ï±¯ç¨¦ñ¹êñ¨¤ó¯õ¨¦õá", userId);               // holding User Id
             account.Properties.Add("ê¿ç³§ï±¯ó¨£ó§´¹ó ¿¦þ", token);
             account.Properties.Add("ê¦ç±µó¨¤ó¦ðº«ñÃô", password);
-            // Reads the Token property, which still holds the previous session's value because the
-            // new token is assigned only further down. An empty previous token gives type 1,
-            // otherwise type 2.
-            if (string.IsNullOrEmpty(Token))
+            // The new session's token decides the type: an empty token gives type 1, otherwise
+            // type 2.
+            if (string.IsNullOrEmpty(token))
             {
                 LoggedInUserType = 1;
             }

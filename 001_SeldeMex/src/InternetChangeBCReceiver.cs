@@ -23,21 +23,21 @@ namespace SeldeMex
                 // to wait for the next change.
                 if (Global.GetInternetConnectionType() != eInternetConnectionType.None)
                 {
-                    // Disable first, so that further connectivity broadcasts do not start the sync
-                    // service again.
+                    MainApplication app = context.ApplicationContext as MainApplication;
+                    Intent serviceIntent = new Intent(context, app.CoreINST.TypeSyncService);
+                    serviceIntent.PutExtra(Constants.Userkey, app.CoreINST.LoggedInUserId);
+                    serviceIntent.PutExtra("MigrateLiveToMobile", Constants.True);
+                    // Any failure, including a missing CoreINST, is swallowed before the receiver
+                    // is disabled, so the next connectivity change tries again.
+                    context.StartService(serviceIntent);
+
+                    // Disabled once the service is started, so that further connectivity
+                    // broadcasts do not start it again.
                     var receiver = new ComponentName(context, Java.Lang.Class.FromType(typeof(InternetChangeBCReceiver)));
                     context.PackageManager.SetComponentEnabledSetting(
                         receiver,
                         Android.Content.PM.ComponentEnabledState.Disabled,
                         Android.Content.PM.ComponentEnableOption.DontKillApp);
-
-                    MainApplication app = context.ApplicationContext as MainApplication;
-                    Intent serviceIntent = new Intent(context, app.CoreINST.TypeSyncService);
-                    serviceIntent.PutExtra(Constants.Userkey, app.CoreINST.LoggedInUserId);
-                    serviceIntent.PutExtra("MigrateLiveToMobile", Constants.True);
-                    // Any failure, including a missing CoreINST, is swallowed; the receiver may
-                    // then already be disabled without the service having started.
-                    context.StartService(serviceIntent);
                 }
             }
             catch (Exception) { }

@@ -37,9 +37,9 @@ namespace SeldeMex
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set{
-				// Each setter saves all four fields, so the other cached fields must already be
-				// loaded or they overwrite stored values with empty ones.
-				sessionUserId = value;SaveRecord();
+				// Each setter saves all four fields, so the stored ones are loaded first and are
+				// not overwritten with empty ones.
+				GetRecord();sessionUserId = value;SaveRecord();
 			}
 		}
 		public string SessionToken{
@@ -49,7 +49,7 @@ namespace SeldeMex
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set{
-				sessionToken = value;SaveRecord();
+				GetRecord();sessionToken = value;SaveRecord();
 			}
 		}
 		public string ReloginUserId{
@@ -59,7 +59,7 @@ namespace SeldeMex
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set{
-				reloginUserId = value;SaveRecord();
+				GetRecord();reloginUserId = value;SaveRecord();
 			}
 		}
 		public string ReloginPassword{
@@ -69,7 +69,7 @@ namespace SeldeMex
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set{
-				reloginPassword = value;SaveRecord();
+				GetRecord();reloginPassword = value;SaveRecord();
 			}
 		}
 

@@ -146,14 +146,16 @@ namespace SeldeMex
                         if (!IsCurrentPostInterrupted)
                         {
                             // Aborting the shared request makes the blocking upload or API call
-                            // return early on the worker thread.
+                            // return early on the worker thread. The request is taken now, so a
+                            // late abort cannot reach the next post's.
+                            var webReq = inst.WebRequestPostService.WebReq;
                             Task.Run(() =>
                             {
                                 try
                                 {
-                                    if (inst.WebRequestPostService.WebReq != null)
+                                    if (webReq != null)
                                     {
-                                        inst.WebRequestPostService.WebReq.Abort();
+                                        webReq.Abort();
                                     }
                                 }
                                 catch (Exception)
@@ -543,9 +545,8 @@ namespace SeldeMex
                 Global.UpdateBoardPostSummary(api.boardId, dal);
             }
 
-            // The result comes from the passed-in object, whose State stays -4 (in progress). The
-            // outcome is in the database copy.
-            return post.State == -2;
+            // The server's acceptance is the outcome; the passed-in object keeps State -4.
+            return resultCode == 200;
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace SeldeMex
 		public class Id
 		{
 			
-			// aapt resource value: 0x7f030000
+			// aapt resource value: 0x7f040000
 			public static int contentFrame = 2130968576;
 			
 			static Id()
@@ -60,10 +60,10 @@ namespace SeldeMex
 		public class String
 		{
 			
-			// aapt resource value: 0x7f040001
+			// aapt resource value: 0x7f030001
 			public static int app_name = 2130903041;
 			
-			// aapt resource value: 0x7f040000
+			// aapt resource value: 0x7f030000
 			public static int hello = 2130903040;
 			
 			static String()

@@ -125,16 +125,14 @@ namespace SeldeMex
                 return;               //we will not process
             }
 
-            // The DAL is bound to the user logged in at creation time. The check above ensures
-            // this matches the requested user on the first intent.
-            if (dal == null)
+            // The DAL and userId follow the user logged in now; the check above ensures this
+            // matches the requested user.
+            if (dal == null || userId != coreInstance.LoggedInUserId)
             {
                 dal = new DAL(coreInstance.LoggedInUserId, coreInstance.DbLock);
             }
 
-            // Only filled on the first intent. Later intents keep this value even if the logged-in
-            // user changes.
-            if (string.IsNullOrEmpty(userId))
+            if (userId != coreInstance.LoggedInUserId)
             {
                 userId = coreInstance.LoggedInUserId;
             }
@@ -1071,11 +1069,11 @@ namespace SeldeMex
 
         private void UploadPendingDisplayNames()
         {
-            // Iterates BoardProfileUpdateQueue and sends the stored display name for each board
+            // Iterates BoardLocalDnUpdateQueue and sends the stored display name for each board
             // that still exists locally.
-            IEnumerable<BoardProfileUpdateQueue> enum2 = dal.QueryRecords<BoardProfileUpdateQueue>("SELECT * FROM BoardProfileUpdateQueue");
+            IEnumerable<BoardLocalDnUpdateQueue> enum2 = dal.QueryRecords<BoardLocalDnUpdateQueue>("SELECT * FROM BoardLocalDnUpdateQueue");
 
-            foreach (BoardProfileUpdateQueue item in enum2)
+            foreach (BoardLocalDnUpdateQueue item in enum2)
             {
 
                 if (item.RetryCount < 25)
@@ -1093,16 +1091,15 @@ namespace SeldeMex
                 else
                 {
                     // give up.
-                    dal.ExecuteScalerValue<int>("DELETE FROM BoardProfileUpdateQueue WHERE key = ?", item.Key);
+                    dal.ExecuteScalerValue<int>("DELETE FROM BoardLocalDnUpdateQueue WHERE key = ?", item.Key);
                 }
 
             }
         }
 
         /// <summary>
-        /// Sends one board's display name. 200 removes the BoardProfileUpdateQueue row. 271 to 273
-        /// and 275 remove the BoardLocalDnUpdateQueue row. Any other code leaves both rows in
-        /// place.
+        /// Sends one board's display name. 200, 271 to 273 and 275 remove the
+        /// BoardLocalDnUpdateQueue row. Any other code leaves it in place.
         /// </summary>
         private void UpdateLocalDisplayName(string boardId, string dn)
         {
@@ -1114,7 +1111,7 @@ namespace SeldeMex
 
             if (api.ResultCode == 200)
             {
-                dal.ExecuteScalerValue<int>("DELETE FROM BoardProfileUpdateQueue WHERE key = ?", boardId);
+                dal.ExecuteScalerValue<int>("DELETE FROM BoardLocalDnUpdateQueue WHERE key = ?", boardId);
             }
             else if ((api.ResultCode >= 271 && api.ResultCode <= 273) || api.ResultCode == 275)
             {

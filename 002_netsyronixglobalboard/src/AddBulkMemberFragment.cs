@@ -179,8 +179,9 @@ namespace net.syronix.globalboard
 
         /// <summary>
         /// Sends the bulk add request, merges the addresses the server added into the cached member
-        /// list, then shows or broadcasts the outcome. Any exception is swallowed, which also skips
-        /// the wake lock release here. OnStop releases it instead.
+        /// list, then shows or broadcasts the outcome. An exception closes a progress indicator
+        /// still up and is reported; it skips the wake lock release here, which OnStop does
+        /// instead.
         /// </summary>
         async void AddMembers(JsonArray ja)
         {
@@ -271,6 +272,8 @@ namespace net.syronix.globalboard
                                     RejectedMembers = RejectedMembers + ", " + jaRjMails[i].AsString();
                                 }
                             }
+                            // Counted once here, not each time the summary is shown again.
+                            (Activity as AddMemebers).MemberAddCount += AddedMembersCount;
                         }
                         ProcessApiResult(api.ResultCode);
                     });
@@ -300,6 +303,13 @@ namespace net.syronix.globalboard
             }
             catch (Exception)
             {
+                // A failure while the indicator is still up closes it and tells the user.
+                if (Opi != null)
+                {
+                    Opi.Cancel();
+                    Opi = null;
+                    Toast.MakeText(Activity, Global.GetDefaultErrorMessage(0), ToastLength.Short).Show();
+                }
             }
         }
 
@@ -372,8 +382,6 @@ namespace net.syronix.globalboard
             switch (code)
             {
                 case (int)GbResultCode.Ok:
-                    (Activity as AddMemebers).MemberAddCount += AddedMembersCount;
-
                     string msg = AddedMembersCount.ToString() + " members added successfully.";
                     if(!string.IsNullOrEmpty(RejectedMembers))
                     {

@@ -93,7 +93,7 @@ namespace net.syronix.globalboard
         /// <summary>
         /// Checks the input, calls the add-member API, patches the locally cached member list on
         /// success, then either shows the result or broadcasts it if the screen moved on meanwhile.
-        /// Any exception is swallowed, so a failure leaves no dialog or toast.
+        /// An exception closes a progress indicator still up and is reported with a toast.
         /// </summary>
         async void AddMember()
         {
@@ -169,6 +169,9 @@ namespace net.syronix.globalboard
                         // Stored before it is shown so OnSaveInstanceState can keep it and
                         // OnResume can show it again.
                         SingleApiResult = api.ResultCode;
+                        // Counted once here, not each time the result is shown again.
+                        if (api.ResultCode == (int)GbResultCode.Ok)
+                            (Activity as AddMemebers).MemberAddCount++;
                         ProcessApiResult(api.ResultCode);
                     });
                 }
@@ -193,6 +196,13 @@ namespace net.syronix.globalboard
             }
             catch (Exception)
             {
+                // A failure while the indicator is still up closes it and tells the user.
+                if (Opi != null)
+                {
+                    Opi.Cancel();
+                    Opi = null;
+                    Toast.MakeText(Activity, Global.GetDefaultErrorMessage(0), ToastLength.Short).Show();
+                }
             }
         }
 
@@ -274,7 +284,6 @@ namespace net.syronix.globalboard
             switch (code)
             {
                 case (int)GbResultCode.Ok:
-                    (Activity as AddMemebers).MemberAddCount++;
                     Sad = new SimpleAlertDialog(Activity, string.Empty, "User added successfully.", this.OnDialogDismissed);
                     Sad.SetPositiveButton("Ok", (b, c) =>
                     {

@@ -122,6 +122,7 @@ namespace net.syronix.globalboard
             // The paths are reset on every global layout pass, so a stale curve never survives
             // once the list gains boards or the button position changes.
             svInfo.InfoPath.Reset();
+            svInfo.InfoArrow.Reset();
             // Global layout fires many times, so this must stay cheap and idempotent; it only
             // fills the paths and leaves drawing to the canvas view.
             if (listAdapter.Count == 0) // return path to info canvas if board list is empty
@@ -189,12 +190,13 @@ namespace net.syronix.globalboard
             SetFeedbackButton(HomeActivity.FeedbackButtonState);
         }
 
-        public override void OnDestroy()
+        public override void OnDestroyView()
         {
-            // The global layout listener holds this fragment, so it is detached here to stop
-            // callbacks after the fragment is destroyed.
+            // The global layout listener holds this fragment, so it is detached here, while the
+            // view is still attached and hands out the observer it was added to, to stop
+            // callbacks after the view is destroyed.
             svInfo.ViewTreeObserver.RemoveGlobalOnLayoutListener(uill);
-            base.OnDestroy();
+            base.OnDestroyView();
         }
 
         public void UpdateBoards(string searchText)

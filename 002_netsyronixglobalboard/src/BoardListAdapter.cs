@@ -331,7 +331,7 @@ namespace net.syronix.globalboard
                             if (convertView != null)
                             {
                                 view = convertView;
-                                view.FindViewById<ImageView>(Resource.Id.msgImageView).Resources.Dispose();
+                                view.FindViewById<ImageView>(Resource.Id.msgImageView).Drawable?.Dispose();
                             }
                             else
                             {
@@ -347,7 +347,7 @@ namespace net.syronix.globalboard
                                 if (convertView != null)
                                 {
                                     view = convertView;
-                                    view.FindViewById<ImageView>(Resource.Id.playImageButton).Resources.Dispose();
+                                    view.FindViewById<ImageView>(Resource.Id.playImageButton).Drawable?.Dispose();
                                 }
                                 else
                                 {
@@ -360,7 +360,7 @@ namespace net.syronix.globalboard
                                 if (convertView != null)
                                 {
                                     view = convertView;
-                                    view.FindViewById<ImageView>(Resource.Id.fileBgImageView).Resources.Dispose();
+                                    view.FindViewById<ImageView>(Resource.Id.fileBgImageView).Drawable?.Dispose();
                                 }
                                 else
                                 {
@@ -442,12 +442,13 @@ namespace net.syronix.globalboard
                 Post post = posts[adapterDataPosition];
                 // Posts dated before 2014 are treated as having no usable timestamp, and their
                 // date field is hidden. This early return leaves any text from a recycled row in
-                // place but invisible.
+                // place but invisible; other posts show it again.
                 if (post.PostedAt.Year < 2014)
                 {
                     view.FindViewById<TextView>(Resource.Id.dateTextView).Visibility = ViewStates.Invisible;
                     return;
                 }
+                view.FindViewById<TextView>(Resource.Id.dateTextView).Visibility = ViewStates.Visible;
                 string txtDT = "";
                 // Compares local calendar dates, so a post from just before midnight shows with
                 // its date after midnight passes.
@@ -683,9 +684,9 @@ namespace net.syronix.globalboard
                                 imgFrameLayout.SetOnClickListener((View.IOnClickListener)context);
                                 imgFrameLayout.SetOnLongClickListener((View.IOnLongClickListener)context);
                             }
-                            else if (post.State == Post.TypeOfState.Confirmed || post.Direction == Post.TypeOfDirection.Send)
+                            else if ((post.State == Post.TypeOfState.Confirmed || post.Direction == Post.TypeOfDirection.Send) && !string.IsNullOrEmpty(post.LocalImageFileName))
                             {
-                                // Available locally
+                                // Available locally; without a local file the row is cleared below
                                 if (!string.IsNullOrEmpty(post.LocalImageFileName))
                                 {
                                     // Decodes the thumbnail synchronously on the UI thread. A null

@@ -32,7 +32,7 @@ namespace net.syronix.globalboard
         private string requestedBoardType = string.Empty;
         /// <summary>
         /// Holds the ID of the request in flight. Broadcasts whose "key" differs are ignored. An
-        /// empty value means nothing was submitted from this screen.
+        /// empty value means nothing was submitted from this screen, or its error was acknowledged.
         /// </summary>
         private string requestedBoardId = string.Empty;
         private string limitError = string.Empty;
@@ -200,9 +200,9 @@ namespace net.syronix.globalboard
                 }
                 else if ((Application as MainApp).ApiCreateBoardKey == requestedBoardId)
                 {
+                    // A result that arrived while the screen was stopped is taken up as if live.
                     Intent intent = new Intent();
                     intent.PutExtra(SeldeMex.Global.ExtraKey,requestedBoardId);
-                    intent.PutExtra("source", "resume");
                     OnCreateBoardCallCompleted(StringTable.Get(1058), (Application as MainApp).ApiCreateBoardResultCode, intent);
                 }
             }
@@ -300,8 +300,9 @@ namespace net.syronix.globalboard
                     switch (code)
                     {
                         case 200:
-                            // The welcome post is sent only for a live broadcast. Results replayed
-                            // on resume skip it, so a board gets one welcome post.
+                            // The welcome post is sent when the result first reaches this screen,
+                            // live or recovered on resume. A replay of a result already shown has
+                            // no intent and skips it, so a board gets one welcome post.
                             if(intent != null && intent.GetStringExtra("source") != "resume")
                             {
                                 this.SendWelcomePost(requestedBoardId);
@@ -326,10 +327,11 @@ namespace net.syronix.globalboard
                             prompt.Display(dismissable: false);
                             break;
                         case 274:
-                            prompt = new SimpleAlertDialog(this, "Board ID not available.", "Board with this ID already exist, please try another option.");
+                            prompt = new SimpleAlertDialog(this, "Board ID not available.", "Board with this ID already exist, please try another option.", delegate { apiResultCode = -1; requestedBoardId = string.Empty; });
                             prompt.SetPositiveButton("Ok", delegate (object b, DialogClickEventArgs c)
                             {
                                 apiResultCode = -1;
+                                requestedBoardId = string.Empty;
                             });
                             prompt.Display(dismissable: true, onDismissed: null);
                             break;
@@ -342,18 +344,20 @@ namespace net.syronix.globalboard
                             }
                             if (string.IsNullOrEmpty(limitError))
                             {
-                                prompt = new SimpleAlertDialog(this, "Oops!", "You have already created maximum allowed boards.");
+                                prompt = new SimpleAlertDialog(this, "Oops!", "You have already created maximum allowed boards.", delegate { apiResultCode = -1; requestedBoardId = string.Empty; });
                                 prompt.SetPositiveButton("Ok", delegate (object b, DialogClickEventArgs c)
                                 {
                                     apiResultCode = -1;
+                                    requestedBoardId = string.Empty;
                                 });
                             }
                             else
                             {
-                                prompt = new SimpleAlertDialog(this, "Oops!", "You have reached a limit. " + limitError);
+                                prompt = new SimpleAlertDialog(this, "Oops!", "You have reached a limit. " + limitError, delegate { apiResultCode = -1; requestedBoardId = string.Empty; });
                                 prompt.SetPositiveButton("Ok", delegate (object b, DialogClickEventArgs c)
                                 {
                                     apiResultCode = -1;
+                                    requestedBoardId = string.Empty;
                                 });
                             }
                             prompt.Display(true, null);
@@ -368,10 +372,11 @@ namespace net.syronix.globalboard
                             prompt.Display(true, null);
                             break;
                         default:
-                            prompt = new SimpleAlertDialog(this, "Operation failed.", SeldeMex.Global.GetDefaultErrorMessage(code));
+                            prompt = new SimpleAlertDialog(this, "Operation failed.", SeldeMex.Global.GetDefaultErrorMessage(code), delegate { apiResultCode = -1; requestedBoardId = string.Empty; });
                             prompt.SetPositiveButton("Ok", delegate (object b, DialogClickEventArgs c)
                             {
                                 apiResultCode = -1;
+                                requestedBoardId = string.Empty;
                             });
                             prompt.Display(dismissable: true, onDismissed: null);
                             break;

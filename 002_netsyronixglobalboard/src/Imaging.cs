@@ -23,12 +23,10 @@ namespace net.syronix.globalboard
 
                 Java.IO.File f = new Java.IO.File(gallerSaveFolder);
 
-                // The authority must equal the package name plus ".provider", matching the
-                // provider declared for this app.
-                Android.Net.Uri contentUri = Android.Support.V4.Content.FileProvider.GetUriForFile(Android.App.Application.Context,
-                                                Android.App.Application.Context.PackageName + ".provider", f);
+                // The media scanner takes only a file path, not a provider's content URI.
+                Android.Net.Uri fileUri = Android.Net.Uri.FromFile(f);
                 Android.Content.Intent mediaScanIntent = new Android.Content.Intent("android.intent.action.MEDIA_SCANNER_SCAN_FILE");
-                mediaScanIntent.SetData(contentUri);
+                mediaScanIntent.SetData(fileUri);
                 Android.App.Application.Context.SendBroadcast(mediaScanIntent);
                 f.Dispose();
 

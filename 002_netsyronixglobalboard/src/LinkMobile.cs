@@ -190,8 +190,8 @@ namespace net.syronix.globalboard
                     IsApiCallInProgress = true;
                     await api.ExecuteAsync(MainApp.INST.WebRequestUI);
 
-                    // When the screen has stopped, the result is dropped and the orientation lock
-                    // is not released here.
+                    // When the screen has stopped, the result is dropped here; OnStart offers the
+                    // step again and releases the orientation lock.
                     if (!IsActivityStopped)
                     {
                         switch (api.ResultCode)
@@ -414,6 +414,14 @@ namespace net.syronix.globalboard
         {
             base.OnStart();
             IsActivityStopped = false;
+            // A request whose result was dropped while stopped leaves its waiting mode; the step
+            // before it is shown again.
+            if (mode == ActNames.UserConMgmtMobLinkMode_GeneratingOtp || mode == ActNames.UserConMgmtMobLinkMode_Submitting)
+            {
+                mode = string.IsNullOrEmpty(MainApp.INST.OtpMobile) ? ActNames.UserConMgmtMobLinkMode_EnterMobile : ActNames.UserConMgmtMobLinkMode_OtpEntering;
+                UpdateUiControls();
+                Global.ReleaseScreenOrientationLock(this);
+            }
         }
 
         /// <summary>

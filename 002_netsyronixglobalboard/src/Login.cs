@@ -141,7 +141,7 @@ namespace net.syronix.globalboard {
             this.prg.Show("Logging in...");
             // The format uses the 12-hour "hh", so two attempts twelve hours apart at the same
             // clock time give the same stamp.
-            this.processTimeStamp = this.prg.TimeStamp = System.DateTime.UtcNow.ToString("yyyyMMddhhmmss");
+            string attemptTimeStamp = this.processTimeStamp = this.prg.TimeStamp = System.DateTime.UtcNow.ToString("yyyyMMddhhmmss");
 
             SeldeMex.ApiCustomLogin api = new SeldeMex.ApiCustomLogin(MainApp.INST);
 
@@ -155,13 +155,15 @@ namespace net.syronix.globalboard {
 
             await api.ExecuteAsync(this.prg.WebReq, null);
 
-            // Skips the result if the activity has stopped or a newer attempt replaced the stamp.
-            if (!this.isActivityStopped && this.processTimeStamp == this.prg.TimeStamp) {
+            // Skips the result if the activity has stopped, OnStop cancelled the indicator, or a
+            // newer attempt's indicator replaced this attempt's.
+            if (!this.isActivityStopped && this.prg != null && attemptTimeStamp == this.prg.TimeStamp) {
                 OnCustomLoginProcessCompleted("CustomLogin", api.ResultCode);
             }
 
-            // prg may already be null if OnStop cleared it while the request was running.
-            if (this.prg != null) {
+            // prg may already be null if OnStop cleared it while the request was running, and a
+            // newer attempt's indicator is left to that attempt.
+            if (this.prg != null && attemptTimeStamp == this.prg.TimeStamp) {
                 try {
                     this.prg.Cancel();
                     this.prg = null;

@@ -95,7 +95,7 @@ namespace net.syronix.globalboard
             //If I don't do this, images were not getting released every time from memory.
             if (imgView != null)
             {
-                imgView.Resources.Dispose();
+                imgView.Drawable?.Dispose();
                 imgView.Dispose();
                 imgView = null;
             }
@@ -151,7 +151,7 @@ namespace net.syronix.globalboard
             {
                 // A reload drops the old image resources first. The first load from OnCreateView
                 // has nothing to drop.
-                if (!fromCreate) imgView.Resources.Dispose();
+                if (!fromCreate) imgView.Drawable?.Dispose();
 
                 if (string.IsNullOrEmpty(fragData.LocalFileName))
                 {
@@ -195,6 +195,10 @@ namespace net.syronix.globalboard
                         imgView.Enabled = false;
                     }
                 }
+
+                // The page may have been destroyed or detached while the decode was awaited.
+                if (imgView == null || Activity == null)
+                    return false;
 
                 imgView.Visibility = ViewStates.Visible;
                 pbImgView.Visibility = ViewStates.Gone;

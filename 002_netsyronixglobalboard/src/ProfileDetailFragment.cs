@@ -114,6 +114,8 @@ namespace net.syronix.globalboard
                         tvDetail1.Hint = Fields[i].Hint;
                         if (!Fields[i].IsEditable)
                             imgEdit1.Visibility = ViewStates.Invisible;
+                        else
+                            imgEdit1.Visibility = ViewStates.Visible;
                         break;
                     case 1:
                         tvTitle2 = llDetail2.FindViewById<TextView>(Resource.Id.tvTitle);
@@ -123,6 +125,8 @@ namespace net.syronix.globalboard
                         tvDetail2.Hint = Fields[i].Hint;
                         if (!Fields[i].IsEditable)
                             imgEdit2.Visibility = ViewStates.Invisible;
+                        else
+                            imgEdit2.Visibility = ViewStates.Visible;
                         break;
                     case 2:
                         tvTitle3 = llDetail3.FindViewById<TextView>(Resource.Id.tvTitle);
@@ -132,6 +136,8 @@ namespace net.syronix.globalboard
                         tvDetail3.Hint = Fields[i].Hint;
                         if (!Fields[i].IsEditable)
                             imgEdit3.Visibility = ViewStates.Invisible;
+                        else
+                            imgEdit3.Visibility = ViewStates.Visible;
                         break;
                 }
             }

@@ -64,8 +64,8 @@ namespace net.syronix.globalboard
 
         public void Show(string message)
         {
-            // Orientation stays locked until Cancel, so a rotation cannot recreate the activity
-            // while the request runs.
+            // Orientation stays locked until the dialog is dismissed, so a rotation cannot recreate
+            // the activity while the request runs.
             SeldeMex.Global.LockScreenOrientation(act);
             if (EnableDimScreenWakeLock)
             {
@@ -85,11 +85,12 @@ namespace net.syronix.globalboard
             if (!IsCancelable)
                 pd.SetCancelable(false);
 
-            // Dismissing the dialog by Back, by Cancel or any other way releases the wake lock and
-            // aborts the pending web request.
+            // Dismissing the dialog by Back, by Cancel or any other way releases the orientation
+            // lock and the wake lock and aborts the pending web request.
             pd.DismissEvent += new EventHandler(delegate (object b, EventArgs c) {
                 try
                 {
+                    SeldeMex.Global.ReleaseScreenOrientationLock(act);
                     if (dimScreenWakeLock != null)
                     {
                         dimScreenWakeLock.Release();

@@ -48,6 +48,11 @@ namespace Android.Net
 			return new Uri(uriString);
 		}
 
+		public static Uri FromFile(Java.IO.File file)
+		{
+			return new Uri("file://" + string.Join("/", file.AbsolutePath.Split('/').Select(System.Uri.EscapeDataString)));
+		}
+
 		public override string ToString()
 		{
 			return text;

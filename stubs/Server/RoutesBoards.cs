@@ -368,6 +368,7 @@ namespace BackendReplacement
 				["profileUpdatedAt"] = b.ProfileVersion,
 				["thumbPicUpdateToken"] = b.HasPicture ? b.PictureToken : "0",
 				["access"] = b.Access,
+				[D0B.D0A[0x68E]] = Global.BSPaid,
 				["picNameSuffix"] = b.PictureSuffix,
 				["storageNameSuffix"] = b.StorageSuffix,
 				["ct"] = Store.Iso(b.Created),

@@ -203,10 +203,9 @@ namespace Tests
 				Assert.Contains("tvBoardName TextView \"My Town\"", device.Send("back"));
 
 				// The name the server took leaves no queued retry.
-				string db = Directory.GetFiles(data, "*gbv1.db3", SearchOption.AllDirectories).Single(f => !f.EndsWith("defaultgbv1.db3"));
 				Assert.True(Jobs.Eventually(() => {
-					using (var conn = new SQLite.SQLiteConnection(db))
-						return conn.ExecuteScalar<int>("select count(*) from BoardLocalDnUpdateQueue") == 0;
+					using (var db = Jobs.Database(data))
+						return db.ExecuteScalar<int>("select count(*) from BoardLocalDnUpdateQueue") == 0;
 				}));
 			}
 		}

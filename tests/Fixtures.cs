@@ -206,6 +206,10 @@ namespace Tests
 			return created;
 		}
 
+		/// <summary>The signed-in user's database on the phone with the data folder given.</summary>
+		public static SQLite.SQLiteConnection Database(string data) =>
+			new SQLite.SQLiteConnection(Directory.GetFiles(data, "*gbv1.db3", SearchOption.AllDirectories).Single(f => !f.EndsWith("defaultgbv1.db3")));
+
 		/// <summary>The row of the list line that holds text, -1 if none.</summary>
 		public static int RowOf(string screen, string text)
 		{

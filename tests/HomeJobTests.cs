@@ -98,7 +98,7 @@ namespace Tests
 				var latest = new ApiGetLatestPostIdsForBoard(owner) { boardId = pub };
 				Assert.Equal(200, latest.Execute(null));
 				string suffix;
-				using (var db = new SQLite.SQLiteConnection(Directory.GetFiles(data, "*gbv1.db3", SearchOption.AllDirectories).Single(f => !f.EndsWith("defaultgbv1.db3"))))
+				using (var db = Jobs.Database(data))
 					suffix = db.ExecuteScalar<string>("select StorageNameSuffix from Board where Key = ?", pub);
 				string item = phone.Server.StorageRoot + "Public/BoardProfile/" + pub + "/BoardPostItem/" + suffix + "/" + latest.Result.Get("ids").AsArray().Single().AsString();
 				using (var http = new System.Net.Http.HttpClient())
@@ -127,7 +127,7 @@ namespace Tests
 				device.Send("dialog positive");
 				Assert.Contains("tvBoardName TextView \"" + other + "\"", device.Send("tab 3"));
 				// The follow stores the board's subscription, not its follower count.
-				using (var db = new SQLite.SQLiteConnection(Directory.GetFiles(data, "*gbv1.db3", SearchOption.AllDirectories).Single(f => !f.EndsWith("defaultgbv1.db3"))))
+				using (var db = Jobs.Database(data))
 					Assert.Equal(SeldeMex.Global.BSPaid, db.ExecuteScalar<string>("select Subscription from Board where Key = ?", other));
 				string followed = Menu(device, 0);
 				Assert.Contains("mnuUnfollow", followed);
